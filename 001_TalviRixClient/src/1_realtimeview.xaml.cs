@@ -1,0 +1,19 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace TalviRix.Client
+{
+    /// <summary>
+    /// 1_realtimeview.xaml 的交互逻辑
+    /// </summary>
+    public partial class RealtimeView : UserControl
+    {
+        /// <summary>
+        /// Code-behind only loads the XAML. The Materials list binds by name to the view model.
+        /// </summary>
+        public RealtimeView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using TalviRix.Framework;
+using System.Windows;
+using MeldaVex.DapperFramework.Columns;
+
+namespace TalviRix.Client
+{
+    /// <summary>
+    /// AddMeetingMembersSetingView.xaml 的交互逻辑
+    /// </summary>
+    public partial class AddMeetingMembersSetingView : Window
+    {
+        public AddMeetingMembersSetingView()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// The role list is filled on Loaded from the application's shared data, not bound in XAML.
+        /// </summary>
+        private void Window_Loaded(object sender, RoutedEventArgs e)
+        {
+            _meetRole.ItemsSource = ApplicationManager.GetInstance().Data.MeetRole_TYPE_LIST;
+        }
+    }
+}

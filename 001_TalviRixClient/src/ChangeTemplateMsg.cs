@@ -1,0 +1,15 @@
+using TalviRix.Client.Models;
+using ObvoDex;
+
+namespace TalviRix.Client
+{
+    public sealed class ChangeTemplateMsg : IMessenger
+    {
+        public ChangeTemplateMsg(TemplateInfoViewModel template)
+        {
+            Template = template;
+        }
+
+        public TemplateInfoViewModel Template { get; }
+    }
+}

@@ -1,0 +1,52 @@
+using TalviRix.Framework.Helpers;
+using TalviRix.Framework.Models;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace TalviRix.Client.Controls
+{
+    /// <summary>
+    /// 消息模板选择器
+    /// </summary>
+    public class ListItemSelector: DataTemplateSelector
+    {
+        public DataTemplate ItemTxtLeft { get; set; }
+        public DataTemplate ItemTxtRight { get; set; }
+        public DataTemplate ItemImgLeft { get; set; }
+        public DataTemplate ItemImgRight { get; set; }
+        /// <summary>
+        /// An empty or null TaskImage picks a text bubble, otherwise an image bubble; Location must
+        /// equal the enum member's name.
+        /// </summary>
+        public override DataTemplate SelectTemplate(object item, DependencyObject container)
+        {
+            if (item is SendMessageInfo dd)
+            {
+                if (string.IsNullOrEmpty(dd.TaskImage))
+                {
+                    if (dd.Location == nameof(CustomLocation.左))
+                    {
+                        return ItemTxtLeft;
+                    }
+                    else if (dd.Location == nameof(CustomLocation.右))
+                    {
+                        return ItemTxtRight;
+                    }
+                }
+                else if(!string.IsNullOrEmpty(dd.TaskImage))
+                {
+                    if (dd.Location == nameof(CustomLocation.左))
+                    {
+                        return ItemImgLeft;
+                    }
+                    else if (dd.Location == nameof(CustomLocation.右))
+                    {
+                        return ItemImgRight;
+                    }
+                }
+            }
+            // Non-message items and any other Location fall back to the base selector.
+            return base.SelectTemplate(item, container);
+        }
+    }
+}

@@ -1,0 +1,149 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using System.Net.Http;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Documents;
+using Caliburn.Micro;
+using Caliburn.Micro.ValidationExtension;
+using TalviRix.Client.Accessors;
+using TalviRix.Framework.Models;
+using MeldaVex.DapperFramework.Entity;
+using MeldaVex.DapperFramework.IMEntity;
+using LiteDB;
+using NAudio.Wave;
+using Newtonsoft.Json;
+using NLog;
+using Screen = Caliburn.Micro.Screen;
+
+namespace TalviRix.Client
+{
+    /// <summary>
+    /// Holds audience voice join requests and updates the list as join notifications arrive through
+    /// the event aggregator.
+    /// </summary>
+    public class EvenMichaelPersonnelViewModel : Screen,IHandle<EvenMichaelNotification>
+    {
+        private readonly IWindowManager windowManager;
+        private readonly HttpAccessor httpAccessor;
+        private readonly WindowAccessor windowAccessor;
+        private List<TalviRix_EvenMichaelInfo> _mSC_EvenMichaelInfos = new List<TalviRix_EvenMichaelInfo>();
+        private BindableCollection<TalviRix_EvenMichaelInfo> _myMeetings = new BindableCollection<TalviRix_EvenMichaelInfo>();
+
+        public EvenMichaelPersonnelViewModel(IWindowManager windowManager, HttpAccessor httpAccessor, WindowAccessor windowAccessor)
+        {
+            this.windowManager = windowManager;
+            this.httpAccessor = httpAccessor;
+            this.windowAccessor = windowAccessor;
+
+            // Subscribing in the constructor means notifications are received even while the
+            // screen is not active.
+            IoC.Get<IEventAggregator>().Subscribe(this);
+        }
+
+        /// <summary>
+        /// Reads the live collection count, but change notice is raised only when MyMeetings is
+        /// replaced, not on Add or Remove.
+        /// </summary>
+        public int EvenMichaelCount => MyMeetings.Count;
+
+        public List<TalviRix_EvenMichaelInfo> mSC_EvenMichaelInfos
+        {
+            get => _mSC_EvenMichaelInfos;
+            set
+            {
+                if (Equals(mSC_EvenMichaelInfos, value)) return;
+                _mSC_EvenMichaelInfos = value;
+                OnPropertyChanged(new PropertyChangedEventArgs(nameof(mSC_EvenMichaelInfos)));
+            }
+        }
+
+        public BindableCollection<TalviRix_EvenMichaelInfo> MyMeetings
+        {
+            get => _myMeetings;
+            private set
+            {
+                if (Equals(MyMeetings, value)) return;
+                _myMeetings = value;
+                OnPropertyChanged(new PropertyChangedEventArgs(nameof(EvenMichaelCount)));
+                OnPropertyChanged(new PropertyChangedEventArgs(nameof(MyMeetings)));
+            }
+        }
+
+        /// <summary>
+        /// Matches by Id; a request not in the list gives null and the status assignment throws.
+        /// </summary>
+        public void ConsentMichael(TalviRix_EvenMichaelInfo mSC_EvenMichaelInfo)
+        {
+            TalviRix_EvenMichaelInfo oo = MyMeetings.Where(x => x.Id == mSC_EvenMichaelInfo.Id).FirstOrDefault();
+
+            oo.EvenCheckStatus = CustomEvenStatus.正常;
+            oo.EvenStatus = 1;
+        }
+
+        public async void RefuseMichael(TalviRix_EvenMichaelInfo mSC_EvenMichaelInfo)
+        {
+            // The entry leaves the list before the server call, so a failed delete still hides it
+            // locally.
+            MyMeetings.Remove(mSC_EvenMichaelInfo);
+            mSC_EvenMichaelInfo.EvenCheckStatus = CustomEvenStatus.拒绝接受;
+
+            await this.httpAccessor.DeleteLinkTheMicMeetingsAsync(mSC_EvenMichaelInfo);
+        }
+
+        public async void HangUpSeting(TalviRix_EvenMichaelInfo mSC_EvenMichaelInfo)
+        {
+            MyMeetings.Remove(mSC_EvenMichaelInfo);
+            mSC_EvenMichaelInfo.EvenCheckStatus = CustomEvenStatus.挂起设置;
+
+            await this.httpAccessor.DeleteLinkTheMicMeetingsAsync(mSC_EvenMichaelInfo);
+        }
+
+
+        public async Task LoadMeetingsAsync()
+        {
+
+        }
+
+        protected override async void OnActivate()
+        {
+            base.OnActivate();
+
+            await LoadMeetingsAsync();
+        }
+
+        private static readonly NLog.ILogger logger = LogManager.GetCurrentClassLogger();
+
+        /// <summary>
+        /// Status 0 adds a new waiting request; any other status removes the entry with the same
+        /// phone number.
+        /// </summary>
+        public void Handle(EvenMichaelNotification message)
+        {
+            if(message != null)
+            {
+                if (message.Status == 0)
+                {
+                    TalviRix_EvenMichaelInfo user = new TalviRix_EvenMichaelInfo();
+                    user.EvenName = message.EvenName;
+                    user.EvenPhone = message.EvenPhone;
+                    user.EvenStatus = 0;
+                    user.EvenDateTime = DateTime.Now;
+                    user.EvenCheckStatus = CustomEvenStatus.等待结果;
+
+                    MyMeetings.Add(user);
+                }
+                else 
+                {
+                    // Only the first match by phone is removed; Remove with null does nothing when
+                    // none matches.
+                    TalviRix_EvenMichaelInfo user = MyMeetings.Where(x => x.EvenPhone == message.EvenPhone).FirstOrDefault();
+                    MyMeetings.Remove(user);
+                }
+                
+            }            
+        }
+    }
+}

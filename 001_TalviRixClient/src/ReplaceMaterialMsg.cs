@@ -1,0 +1,14 @@
+using ObvoDex;
+
+namespace TalviRix.Client
+{
+    public sealed class ReplaceMaterialMsg : IMessenger
+    {
+        public ReplaceMaterialMsg(MaterialViewModel material)
+        {
+            Material = material;
+        }
+
+        public MaterialViewModel Material { get; }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace TalviRix.Client
+{
+    public class ViewLoadedEventArgs<T> : EventArgs
+    {
+        public T View { get; set; }
+    }
+}

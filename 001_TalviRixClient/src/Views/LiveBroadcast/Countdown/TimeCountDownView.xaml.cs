@@ -1,0 +1,88 @@
+using System.Windows;
+using System.Windows.Media;
+using System.Windows.Media.Animation;
+
+namespace TalviRix.Client.Views.LiveBroadcast.Countdown
+{
+    public partial class TimeCountDownView : Window
+    {
+         private System.Windows.Threading.DispatcherTimer Timer;//计数器记时器
+         public int timeCountDown;
+         int time = 900; Storyboard sb = null; Storyboard min_storyboard = null; Storyboard sends_storyboard = null; bool TimeA = false; 
+        bool TimeB = false; bool TimeC = false;
+
+        public TimeCountDownView()
+        {
+            InitializeComponent();
+        }
+
+        private void Window_Loaded(object sender, RoutedEventArgs e)
+        {
+            time = 60 * timeCountDown;
+            Timer = new System.Windows.Threading.DispatcherTimer();
+            Timer.Interval = new System.TimeSpan(0, 0, 1);
+            Timer.Tick += new System.EventHandler(Timer_tick);
+            
+            Timer.Start();
+            sb = this.FindResource("OnLoaded") as Storyboard;//绕Z轴摆动
+            min_storyboard = this.FindResource("OnLoadedMin") as Storyboard;
+            sends_storyboard = this.FindResource("OnLoadedSen") as Storyboard;
+        }
+
+        void Timer_tick(object sender, System.EventArgs e)
+        {
+            if (time > 0)
+            {
+                if (time >= 300)
+                {
+                    if (!TimeA)
+                    {
+                        tbTimeMin.Foreground = Brushes.Green;//五分钟以上绿色
+                        tbTimeSends.Foreground = Brushes.Green;
+                        tbThe_colon.Foreground = Brushes.Green;
+                        TimeA = true;
+                    }
+                }
+                else if (time > 120 && time < 300)
+                {
+                    if (!TimeB)
+                    {
+                        tbTimeMin.Foreground = Brushes.Yellow;//五分钟黄色
+                        tbTimeSends.Foreground = Brushes.Yellow;
+                        tbThe_colon.Foreground = Brushes.Yellow;
+                        TimeB = true;
+                    }
+                }
+                else if (time > 0 && time < 120)
+                {
+                   if (!TimeC)
+                    {
+                        tbTimeMin.Foreground = Brushes.Red;//两分钟红色低头
+                        tbTimeSends.Foreground = Brushes.Red;
+                        tbThe_colon.Foreground = Brushes.Red;
+                        TimeC = true;
+                        sb.Begin();
+                    }
+                }
+               
+                time--;
+                tbTimeMin.Text = string.Format("{0:d2}", time / 60, time % 60);
+                tbTimeSends.Text = string.Format("{1:d2}", time / 60, time % 60);
+            }
+            else
+            {
+                sb.Pause();
+                Timer.Stop();
+                sb.Resume();
+                
+                min_storyboard.Begin();//时间为0摔碎
+                sends_storyboard.Begin();
+            }
+        }
+
+        private void Window_Closed(object sender, System.EventArgs e)
+        {
+            Timer.Stop();
+        }
+    }
+}

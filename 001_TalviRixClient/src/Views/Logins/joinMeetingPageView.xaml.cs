@@ -1,0 +1,16 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace TalviRix.Client.Views.Logins
+{
+    /// <summary>
+    /// joinMeetingPageView.xaml 的交互逻辑
+    /// </summary>
+    public partial class JoinMeetingPageView : UserControl
+    {
+        public JoinMeetingPageView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,26 @@
+namespace TImSdk
+{
+
+    using System;
+    using System.Runtime.InteropServices;
+
+    public static class ByteExtension
+    {
+        /// <summary>
+        /// byte[]转换为IntPtr
+        /// </summary>
+        /// <param name="bytes"></param>
+        /// <returns></returns>
+        public static IntPtr BytesToStruct(this byte[] bytes)
+        {
+            int num = bytes.Length;
+            // The caller owns this unmanaged block and must release it with Marshal.FreeHGlobal. A
+            // null array throws here.
+            IntPtr ptr = Marshal.AllocHGlobal(num);
+            Marshal.Copy(bytes, 0, ptr, num);
+
+            return ptr;
+        }
+
+    }
+}

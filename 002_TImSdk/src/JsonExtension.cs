@@ -1,0 +1,35 @@
+using Newtonsoft.Json;
+
+namespace TImSdk
+{
+    public static class  JsonExtension
+    {
+
+        /// <summary>
+        ///  对象转成json字符
+        /// </summary>
+        /// <typeparam name="T"></typeparam>
+        /// <param name="t"></param>
+        /// <returns></returns>
+        public static string ToJsonString<T>(this T t)
+        {
+            // Uses default settings: null members are written and no type names are emitted.
+            string json = JsonConvert.SerializeObject(t);
+            return json;
+        }
+
+
+        /// <summary>
+        /// json字符转成对象
+        /// </summary>
+        /// <typeparam name="T"></typeparam>
+        /// <param name="value"></param>
+        /// <returns></returns>
+        public static T StringToObject<T>(this string value)
+        {
+            // Malformed JSON throws, and nothing is caught here.
+            T t = JsonConvert.DeserializeObject<T>(value);
+            return t;
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace TImSdk
+{
+    public class WriteInfo 
+    {
+        public static void Write(string info)
+        {
+          
+        }
+
+
+    }
+}

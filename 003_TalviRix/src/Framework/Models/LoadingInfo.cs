@@ -1,0 +1,25 @@
+namespace TalviRix.Framework.Models
+{
+    /// <summary>
+    /// Holds the app-wide loading flag for binding.
+    /// </summary>
+    public class LoadingInfo : NotifyBase
+    {
+        public bool ShowLoading
+        {
+            get
+            {
+                return showLoading;
+            }
+            set
+            {
+                showLoading = value;
+                // Raises the notice under the name "LoadingInfo", not "ShowLoading", and raises it
+                // even when the value does not change.
+                this.NotifyPropertyChanged("LoadingInfo");
+            }
+        }
+
+        private bool showLoading = false;
+    }
+}

@@ -1,0 +1,18 @@
+namespace TalviRix.Framework.Models
+{
+    public class RenameNotification
+    {
+        /// <summary>
+        /// Note the argument order: the guid comes first, the new name second.
+        /// </summary>
+        public RenameNotification(string _guid, string message)
+        {
+            rename = message;
+            guid = _guid;
+        }
+
+        public string guid { get; set; }
+
+        public string rename { get; set; }
+    }
+}

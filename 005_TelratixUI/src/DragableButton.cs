@@ -1,0 +1,40 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Input;
+
+namespace Telratix.UI
+{
+    /// <summary>
+    /// A drag does not leave the button pressed. Only the first move after a press clears
+    /// IsPressed, so releasing after a move raises no Click.
+    /// </summary>
+    public class DragableButton:ButtonBase
+    {
+
+        protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)
+        {
+            needCancelPress = true;
+            base.OnMouseLeftButtonDown(e);
+        }
+
+        protected override void OnMouseLeftButtonUp(MouseButtonEventArgs e)
+        {
+            needCancelPress = false;
+            base.OnMouseLeftButtonUp(e);
+        }
+
+        protected override void OnMouseMove(MouseEventArgs e)
+        {
+            base.OnMouseMove(e);
+
+            if (needCancelPress)
+            {
+                this.IsPressed = false;
+                needCancelPress = false;
+            }
+        }
+
+        private bool needCancelPress = false; 
+    }
+}

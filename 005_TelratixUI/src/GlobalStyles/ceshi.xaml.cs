@@ -1,0 +1,21 @@
+using System.Windows;
+using System.Windows.Controls;
+
+
+
+namespace Telratix.UI.GlobalStyles {
+    /// <summary>
+    /// ceshi.xaml 的交互逻辑
+    /// </summary>
+    public partial class ceshi : Page {
+
+        /// <summary>
+        /// The page only loads its XAML, an empty grid.
+        /// </summary>
+        public ceshi() {
+            InitializeComponent();
+         }
+
+       
+    }
+}

@@ -1,0 +1,178 @@
+using System;
+using System.ComponentModel;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+
+namespace Telratix.UI
+{
+    /// <summary>
+    /// 仅能输入数字的文本框
+    /// </summary>
+    public class NumberTextBox : TextBox
+    {
+
+        public static readonly DependencyProperty MaxCharProperty;
+
+        public static readonly DependencyProperty MaxValueProperty;
+
+        public static readonly DependencyProperty MinValueProperty;
+
+        static NumberTextBox()
+        {
+            // Defaults: MaxChar 0 means no length limit, and MaxValue/MinValue span the whole
+            // double range, so nothing is clamped until they are set.
+            MaxCharProperty = DependencyProperty.Register("MaxChar", typeof(int), typeof(NumberTextBox), new PropertyMetadata((object)0));
+            MaxValueProperty = DependencyProperty.Register("MaxValue", typeof(double), typeof(NumberTextBox), new FrameworkPropertyMetadata((object)Double.MaxValue));
+            MinValueProperty = DependencyProperty.Register("MinValue", typeof(double), typeof(NumberTextBox), new FrameworkPropertyMetadata((object)Double.MinValue));
+            TextBox.DefaultStyleKeyProperty.OverrideMetadata(typeof(NumberTextBox), new FrameworkPropertyMetadata(typeof(NumberTextBox)));
+        }
+
+        public NumberTextBox()
+        {
+            // Pasting is a routed event on DataObject, so it is attached with AddHandler; pasted
+            // text does not go through PreviewTextInput and needs its own check.
+            AddHandler(DataObject.PastingEvent, new DataObjectPastingEventHandler(TextBox_PastingEvent));
+            PreviewTextInput += new TextCompositionEventHandler(TextBox_PreviewTextInput);
+            TextChanged += new TextChangedEventHandler(NumberOnlyTextBox_TextChanged);
+        }
+
+        /// <summary>
+        /// Clamps the text into [MinValue, MaxValue] after every change, e.g. with MaxValue 100,
+        /// "150" becomes "100". Setting Text raises TextChanged again, and the second pass finds
+        /// the value in range. Text that parses as neither int nor double is left alone.
+        /// </summary>
+        private void NumberOnlyTextBox_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            if (!string.IsNullOrEmpty(this.Text))
+            {
+                int temp = -1;
+                // Whole numbers are tried as Int32 first; decimals and values beyond int range
+                // fall through to the double parse.
+                if (Int32.TryParse(this.Text, out temp))
+                {
+                    if (temp > MaxValue)
+                    {
+                        this.Text = MaxValue.ToString();
+                    }
+                    else if (temp < MinValue)
+                    {
+                        this.Text = MinValue.ToString();
+                    }
+                }
+                else
+                {
+                    double d = 0;
+                    if (Double.TryParse(this.Text, out d))
+                    {
+                        if (d > MaxValue)
+                        {
+                            this.Text = MaxValue.ToString();
+                        }
+                        else if (d < MinValue)
+                        {
+                            this.Text = MinValue.ToString();
+                        }
+                    }
+                }
+            }
+        }
+
+        protected override void OnDrop(DragEventArgs e)
+        {
+            // Non-text data yields null, which IsNumber rejects.
+            string text = e.Data.GetData(DataFormats.Text) as String;
+            e.Handled = !IsNumber(text);
+
+            base.OnDrop(e);
+        }
+
+        protected override void OnDragOver(DragEventArgs e)
+        {
+            string text = e.Data.GetData(DataFormats.Text) as String;
+            if (!IsNumber(text))
+            {
+                e.Handled = true;
+                // None shows the no-drop cursor for text that is not a non-negative number.
+                e.Effects = DragDropEffects.None;
+            }
+
+            base.OnDragEnter(e);
+        }
+        /// <summary>
+        /// 允许输入的最大字数
+        /// </summary>
+        [Description("Maximized allowed character in this control")]
+        public int MaxChar
+        {
+            get { return (int)GetValue(MaxCharProperty); }
+            set { SetValue(MaxCharProperty, value); }
+        }
+
+        public double MaxValue
+        {
+            get { return (double)GetValue(MaxValueProperty); }
+            set { SetValue(MaxValueProperty, value); }
+        }
+
+        public double MinValue
+        {
+            get { return (double)GetValue(MinValueProperty); }
+            set { SetValue(MinValueProperty, value); }
+        }
+
+
+        private void TextBox_PreviewTextInput(object sender, TextCompositionEventArgs e)
+        {
+            // Checks the text as if the new characters were appended at the end, e.g. "12" + "."
+            // gives "12.", which parses as a double. A leading "-" never passes, so negative
+            // values cannot be typed.
+            e.Handled = !IsNumber(this.Text + e.Text);
+
+            if (MaxChar != 0)
+            {
+                if (Text.Length > MaxChar)
+                {
+                    e.Handled = true;
+                }
+            }
+            base.OnPreviewTextInput(e);
+        }
+
+        private void TextBox_PastingEvent(object sender, DataObjectPastingEventArgs e)
+        {
+            string text = e.DataObject.GetData(DataFormats.Text) as String;
+            if (!IsNumber(text))
+            {
+                e.Handled = true;
+            }
+        }
+
+        /// <summary>
+        /// True only for non-empty text that parses as an int or double and is zero or more; null,
+        /// empty and whitespace-only text give false. Parsing uses the current culture.
+        /// </summary>
+        protected virtual bool IsNumber(string text)
+        {
+            var txt = text == null ? null : text.Trim();
+            bool right = false;
+            if (!string.IsNullOrEmpty(txt))
+            {
+                int temp = -1;
+                if (Int32.TryParse(text, out temp))
+                {
+                    if (temp >= 0) right = true;
+                }
+                else
+                {
+                    double d = 0;
+                    if (Double.TryParse(text, out d))
+                    {
+                        if (d >= 0) right = true;
+                    }
+                }
+            }
+            return right;
+        }
+    }
+}
