@@ -13,5 +13,9 @@ namespace TalviRix.Framework.Helpers
 
         [Description("右")]
         Right = 1,
+
+        左 = Left,
+
+        右 = Right,
     }
 }

@@ -3,6 +3,16 @@ namespace TalviRix.Framework.Models
     public class EvenMichaelNotification
     {
         /// <summary>
+        /// Status codes of a mic-link notification.
+        /// </summary>
+        public static class EvenState
+        {
+            public const int Close = 0;
+
+            public const int Open = 1;
+        }
+
+        /// <summary>
         /// Status is an integer code with no range check.
         /// </summary>
         public EvenMichaelNotification(string _EvenName, string _EvenPhone, int _Status)

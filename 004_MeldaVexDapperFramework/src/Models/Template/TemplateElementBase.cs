@@ -1,5 +1,6 @@
 using LiteDB;
 using Newtonsoft.Json;
+using TalviRix.Client.Models;
 
 namespace MeldaVex.DapperFramework.Models.Template
 {

@@ -1,6 +1,9 @@
 using System;
 using Newtonsoft.Json;
 using LiteDB;
+using JsonReader = Newtonsoft.Json.JsonReader;
+using JsonSerializer = Newtonsoft.Json.JsonSerializer;
+using JsonWriter = Newtonsoft.Json.JsonWriter;
 
 namespace TalviRix.Client.Models
 {
