@@ -183,7 +183,7 @@ namespace TalviRix.Client.Accessors
             var meetId = Meeting?.MeetId;
             var userGuid = TalviRixUser?.UserGuId;
 
-            var socketInfo = new SocketCommand()
+            var socketInfo = new WebSocketCommand()
             {
                 MeetId = meetId,
                 MessageType = customMessageType,

@@ -16,7 +16,11 @@ namespace  MeldaVex.DapperFramework.Entity
         /// Sent to all receivers in the list.
         /// </summary>
         [Description("群发指令")]
-        GroupInstructions=1
+        GroupInstructions=1,
+        /// <summary>Name the client gives Instructions.</summary>
+        下达命令 = Instructions,
+        /// <summary>Name the client gives GroupInstructions.</summary>
+        下达命令给操作者 = GroupInstructions
     }
 
     /// <summary>
@@ -134,7 +138,67 @@ namespace  MeldaVex.DapperFramework.Entity
         /// Joint mic switched off.
         /// </summary>
         [Description("连麦状态关闭")]
-        OffEvenMichael=21
+        OffEvenMichael=21,
+        /// <summary>Meeting dissolved by the super administrator.</summary>
+        SUPERDISsolutionMEETING = 22,
+        /// <summary>Sender's name for CloseMike.</summary>
+        CloseMicAll = CloseMike,
+        /// <summary>Receiver's name for CloseMike.</summary>
+        Mic_Off = CloseMike,
+        /// <summary>Sender's name for OpenMikeAll.</summary>
+        OpenMicAll = OpenMikeAll,
+        /// <summary>Receiver's name for OpenMikeAll.</summary>
+        Mic_On = OpenMikeAll,
+        /// <summary>Receiver's name for ShutUp.</summary>
+        NoSpeaking = ShutUp,
+        /// <summary>Sender's name for Designated_Moderator (host hand-over).</summary>
+        AssignMaster = Designated_Moderator,
+        /// <summary>Receiver's name for Designated_Moderator (host hand-over).</summary>
+        ChangeDirector = Designated_Moderator,
+        /// <summary>Sender's name for NameInform.</summary>
+        GuestModifyName = NameInform,
+        /// <summary>Receiver's name for NameInform.</summary>
+        Rename = NameInform,
+        /// <summary>Director console's name for NameInform.</summary>
+        CMD_WS_MEETING_RENAME = NameInform,
+        /// <summary>Sender's name for MeetingUserRemove.</summary>
+        RemoveGuest = MeetingUserRemove,
+        /// <summary>Receiver's name for MeetingUserRemove.</summary>
+        Remove_Attendee = MeetingUserRemove,
+        /// <summary>Sender's name for RequestOpenUserCamera.</summary>
+        GuestOpenCamera = RequestOpenUserCamera,
+        /// <summary>Receiver's name for RequestOpenUserCamera.</summary>
+        ControlCameraOn = RequestOpenUserCamera,
+        /// <summary>Sender's name for RequestCloseUserCamera.</summary>
+        GuestCloseCamera = RequestCloseUserCamera,
+        /// <summary>Receiver's name for RequestCloseUserCamera.</summary>
+        Camera_Off = RequestCloseUserCamera,
+        /// <summary>Receiver's name for OpenScreen.</summary>
+        Host_AllOpenShareScreen = OpenScreen,
+        /// <summary>Sender's and receiver's name for OverScreen.</summary>
+        Guest_OpenShareScreen = OverScreen,
+        /// <summary>Sender's name for GuestTop.</summary>
+        声道置顶 = GuestTop,
+        /// <summary>Director console's name for GuestTop.</summary>
+        DermeetSelectAttendeeSecretary = GuestTop,
+        /// <summary>Sender's name for OpenMic.</summary>
+        OnMic = OpenMic,
+        /// <summary>Receiver's name for OpenMic.</summary>
+        Microphone_BreakOn = OpenMic,
+        /// <summary>Sender's name for CloseMic.</summary>
+        OffMic = CloseMic,
+        /// <summary>Receiver's name for CloseMic.</summary>
+        Microphone_BreakOff = CloseMic,
+        /// <summary>Sender's name for CombinationStream (page turn).</summary>
+        Page = CombinationStream,
+        /// <summary>Director console's name for CombinationStream.</summary>
+        SocketCommandSendRequest = CombinationStream,
+        /// <summary>Director console's name for CombinationStream.</summary>
+        UpdateLeader = CombinationStream,
+        /// <summary>Host's name for EvenMichaelStart.</summary>
+        EvenMichaelEnable = EvenMichaelStart,
+        /// <summary>Host's name for OffEvenMichael.</summary>
+        EvenMichaelDisable = OffEvenMichael
     }
 
     /// <summary>
@@ -162,6 +226,14 @@ namespace  MeldaVex.DapperFramework.Entity
         /// </summary>
         [Description("未审核")]
         MeetCheckNo=3, 
+        /// <summary>Name the client gives MeetEvenOK.</summary>
+        正常 = MeetEvenOK,
+        /// <summary>Name the client gives MeetEvenNo.</summary>
+        拒绝接受 = MeetEvenNo,
+        /// <summary>Name the client gives MeetEvenCancel (hang-up).</summary>
+        挂起设置 = MeetEvenCancel,
+        /// <summary>Name the client gives MeetCheckNo (awaiting review).</summary>
+        等待结果 = MeetCheckNo,
     }
 
 
@@ -204,7 +276,17 @@ namespace  MeldaVex.DapperFramework.Entity
         /// 助教
         /// </summary>
         [Description("助教")]
-        Compere=6
+        Compere=6,
+        /// <summary>Host: the same role as Compere (meetRole 6).</summary>
+        Chair = Compere,
+        /// <summary>主持人 (host): the same role as Compere.</summary>
+        主持人 = Compere,
+        /// <summary>Director console user: the same role as Director (meetRole 5).</summary>
+        Announcer = Director,
+        /// <summary>导播: the Director role.</summary>
+        导播 = Director,
+        /// <summary>导演: the Director role.</summary>
+        导演 = Director
     }
 
 
@@ -273,7 +355,9 @@ namespace  MeldaVex.DapperFramework.Entity
         /// 已结束
         /// </summary>
         [Description("已结束")]
-        MeetHasEnded = 2
+        MeetHasEnded = 2,
+        /// <summary>Name the client gives MeetNotlive (waiting to start).</summary>
+        Wait = MeetNotlive
     }
 
     /// <summary>
@@ -332,6 +416,8 @@ namespace  MeldaVex.DapperFramework.Entity
         /// <summary>
         /// Meeting stopped.
         /// </summary>
-        StopMeeting=1
+        StopMeeting=1,
+        /// <summary>Name the client gives StopMeeting.</summary>
+        Conclude = StopMeeting
     }
 }

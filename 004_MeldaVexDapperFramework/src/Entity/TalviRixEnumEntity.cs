@@ -51,6 +51,8 @@ namespace MeldaVex.DapperFramework.Entity
         /// 普通用户
         /// </summary>
         GeneralUser = 2,
+        /// <summary>Name the client gives LargeManagement.</summary>
+        Administrator = LargeManagement,
     }
 
     /// <summary>
@@ -66,6 +68,8 @@ namespace MeldaVex.DapperFramework.Entity
         /// <summary>
         /// 否(未授权)
         /// </summary>
-        NoAuthorizationStatus = 1
+        NoAuthorizationStatus = 1,
+        /// <summary>Name the client gives NoAuthorizationStatus (authorization run out).</summary>
+        Expired = NoAuthorizationStatus
     }
 }

@@ -23,5 +23,10 @@ namespace MeldaVex.DapperFramework.Users
         /// 用户类型 （TalviRixUserType）
         /// </summary>
         public int obvodexUser { get; set; }
+
+        /// <summary>
+        /// 用户类型: the client's name for obvodexUser
+        /// </summary>
+        public int elabUser { get => obvodexUser; set => obvodexUser = value; }
     }
 }

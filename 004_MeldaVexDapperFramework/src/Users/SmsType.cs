@@ -21,5 +21,11 @@ namespace MeldaVex.DapperFramework.Users
         /// Low-battery notice.
         /// </summary>
         DeviceNotice=3, //设备低电量消息通知
+        /// <summary>Name the client gives VerifyCode (register).</summary>
+        Register = VerifyCode,
+        /// <summary>Name the client gives LoginCode.</summary>
+        Login = LoginCode,
+        /// <summary>Name the client gives FindPassword.</summary>
+        FindPwd = FindPassword,
     }
 }

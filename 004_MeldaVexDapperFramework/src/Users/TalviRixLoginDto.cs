@@ -29,5 +29,10 @@ namespace MeldaVex.DapperFramework.Users
         /// 用户类型 （TalviRixUserType）
         /// </summary>
         public TalviRixUserType obvodexUser { get; set; }
+
+        /// <summary>
+        /// 用户类型: the client's name for obvodexUser
+        /// </summary>
+        public TalviRixUserType elabUser { get => obvodexUser; set => obvodexUser = value; }
     }
 }

@@ -27,5 +27,7 @@ namespace MeldaVex.DapperFramework.VersionInfo
         /// </summary>
         [Description("MAC")]
         MAC=3,
+        /// <summary>Name the client gives PC.</summary>
+        WindowsWpf64 = PC,
     }
 }

@@ -3,13 +3,14 @@ namespace TalviRix.Framework.Models
     public class EvenMichaelNotification
     {
         /// <summary>
-        /// Status codes of a mic-link notification.
+        /// Status codes of a mic-link notification; the list's handler adds a request on 0 and
+        /// removes it on any other status.
         /// </summary>
         public static class EvenState
         {
-            public const int Close = 0;
+            public const int Open = 0;
 
-            public const int Open = 1;
+            public const int Close = 1;
         }
 
         /// <summary>

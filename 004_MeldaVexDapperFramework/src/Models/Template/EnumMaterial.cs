@@ -12,6 +12,10 @@ namespace MeldaVex.DapperFramework.Models.Template
         /// <summary>
         /// Element material.
         /// </summary>
-        ElementMaterial = 1
+        ElementMaterial = 1,
+        /// <summary>Name the client gives Text.</summary>
+        文字 = Text,
+        /// <summary>Name the client gives ElementMaterial (an image).</summary>
+        图片 = ElementMaterial
     }
 }
