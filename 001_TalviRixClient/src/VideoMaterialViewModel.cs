@@ -196,6 +196,10 @@ namespace TalviRix.Client
         public virtual bool ShowThumb { get; } = true;
         protected abstract MaterialViewModel CloneProtected();
         public abstract void LoadInfo();
+        /// <summary>
+        /// Opens the material's editor; a material that has none (CanEditMaterial false) does nothing.
+        /// </summary>
+        public virtual System.Threading.Tasks.Task EditMaterialAsync() => System.Threading.Tasks.Task.CompletedTask;
         public MaterialInfo Material
         {
             get => material;

@@ -1,0 +1,7 @@
+namespace TalviRix.Client.Resources
+{
+    public enum InformsKind
+    {
+        System,
+    }
+}
