@@ -1,6 +1,5 @@
 using TalviRix.Framework;
 using System.Windows;
-using MeldaVex.DapperFramework.Columns;
 
 namespace TalviRix.Client
 {

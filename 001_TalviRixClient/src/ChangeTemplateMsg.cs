@@ -1,5 +1,4 @@
 using TalviRix.Client.Models;
-using ObvoDex;
 
 namespace TalviRix.Client
 {

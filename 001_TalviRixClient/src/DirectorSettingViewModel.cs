@@ -2,7 +2,7 @@ using Caliburn.Micro;
 using TalviRix.Client.Accessors;
 using TalviRix.Client.Common;
 using TalviRix.Client.Models;
-using TalviRix.Framework.ObsDirector.socketModelInfo;
+using static TalviRix.Framework.ObsDirector.socketModelInfo;
 using MeldaVex.DapperFramework.Entity;
 using MeldaVex.DapperFramework.IMEntity;
 using System;

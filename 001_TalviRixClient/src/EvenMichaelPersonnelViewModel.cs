@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Documents;
 using Caliburn.Micro;
-using Caliburn.Micro.ValidationExtension;
 using TalviRix.Client.Accessors;
 using TalviRix.Framework.Models;
 using MeldaVex.DapperFramework.Entity;

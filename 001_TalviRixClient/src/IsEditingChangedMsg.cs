@@ -1,5 +1,3 @@
-using ObvoDex;
-
 namespace TalviRix.Client
 {
     public sealed class IsEditingChangedMsg : IMessenger

@@ -12,8 +12,6 @@ using Caliburn.Micro;
 using Autofac;
 using NLog;
 using SunTaiLibrary;
-using ELab.Widgets.Controls;
-using ELab.Widgets.CaliburnExtension;
 using System.Windows.Controls;
 
 namespace TalviRix.Client

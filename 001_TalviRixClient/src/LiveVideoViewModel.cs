@@ -9,6 +9,7 @@ using ManageLiteAV;
 using Autofac;
 using NLog;
 using ObnoDexLibrary;
+using SunTaiLibrary;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

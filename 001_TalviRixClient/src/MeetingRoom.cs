@@ -11,7 +11,6 @@ using System.Diagnostics;
 using System.Threading.Tasks;
 using System.Windows;
 using MeldaVex.DapperFramework.IMEntity;
-using TalviRix.Elder.BodyModels;
 using TalviRix.Elder;
 using TalviRix.Client.Models;
 using Newtonsoft.Json;

@@ -1,5 +1,3 @@
-using ELab;
-
 namespace TalviRix.Client
 {
     /// <summary>

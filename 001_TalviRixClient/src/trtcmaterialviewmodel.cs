@@ -7,7 +7,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using ManageLiteAV;
 using NLog;
-using ELab.Widgets.Controls;
 using Autofac;
 using MeldaVex.DapperFramework.Entity;
 using Caliburn.Micro;

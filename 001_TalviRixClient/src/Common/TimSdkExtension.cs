@@ -1,5 +1,4 @@
 using TImSdk;
-using TImSdk.Modules.File.Moudle;
 using TalviRix.Client.Models;
 using NLog;
 

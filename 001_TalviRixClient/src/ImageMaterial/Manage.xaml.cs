@@ -3,14 +3,9 @@ using System.Windows.Controls;
 using TalviRix.Framework;
 using ELab.Widgets;
 using SunTaiLibrary;
-using ELab.Widgets.Controls;
 using Autofac;
-using TalviRix.Client.UI.Messages;
 using Caliburn.Micro;
-using TalviRix.Client.Core;
 using TalviRix.Client.Models;
-using TalviRix.Client.Core.Helper;
-using TalviRix.Client.ImageEditor;
 
 namespace TalviRix.Client.ImageMaterial
 {

@@ -41,7 +41,7 @@ namespace TalviRix.Client.Models
                 Height = 30,
                 Width = 40,
                 Name = member.meetName,
-                UserId = (int)member.MeetMembersId,
+                UserId = member.MeetMembersId,
             };
             return material;
         }
@@ -59,7 +59,7 @@ namespace TalviRix.Client.Models
                 Height = 30,
                 Width = 40,
                 Name = memberInfo.meetName,
-                UserId = (int)memberInfo.MeetMembersId,
+                UserId = memberInfo.MeetMembersId,
             };
             return material;
         }

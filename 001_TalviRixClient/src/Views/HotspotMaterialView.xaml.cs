@@ -7,10 +7,7 @@ using NLog;
 using ELab.Widgets;
 using ELab.Widgets.Links;
 using SunTaiLibrary;
-using ELab.Widgets.Controls;
 using Autofac;
-using TalviRix.Client.UI.Messages;
-using TalviRix.Client.Core.Helper;
 
 namespace TalviRix.Client.Views
 {

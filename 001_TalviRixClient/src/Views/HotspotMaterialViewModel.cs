@@ -13,8 +13,6 @@ using Caliburn.Micro;
 using NLog;
 using ELab.Widgets;
 using Autofac;
-using ELab.Widgets.Controls;
-using TalviRix.Client.UI.Messages;
 
 namespace TalviRix.Client.Views
 {

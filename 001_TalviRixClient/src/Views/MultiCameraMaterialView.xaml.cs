@@ -1,11 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
-using TalviRix.Client.SDK;
 using ELab.Widgets;
-using ELab.Widgets.Foundations;
 using Caliburn.Micro;
 using TalviRix.Client.Models;
-using TalviRix.Client.Core;
 
 namespace TalviRix.Client.Views
 {

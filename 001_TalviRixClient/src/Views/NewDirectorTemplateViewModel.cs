@@ -12,7 +12,6 @@ using System.Windows.Media.Animation;
 using System.IO;
 using System.Windows;
 using ELab.Widgets;
-using TalviRix.Client.Helper;
 
 namespace TalviRix.Client.Views
 {

@@ -7,7 +7,6 @@ using System.Windows;
 using Autofac;
 using TalviRix.Client.Accessors;
 using TalviRix.Client.Extensions;
-using TalviRix.Client.Helpers;
 using TalviRix.Client.Models;
 using Caliburn.Micro;
 using ELab.Widgets;

@@ -1,10 +1,8 @@
 using Autofac;
 using ELab.Widgets;
 using TalviRix.Client.Accessors;
-using TalviRix.Client.Helper;
 using TalviRix.Client.Models;
 using TalviRix.Framework.Exceptions;
-using MeldaVex.DapperFramework.Models.Tims;
 using NLog;
 using System.Windows;
 using CM = Caliburn.Micro;

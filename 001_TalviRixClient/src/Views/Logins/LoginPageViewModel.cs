@@ -11,7 +11,6 @@ using TalviRix.Elder;
 using TalviRix.Framework.Exceptions;
 using MeldaVex.DapperFramework.Users;
 using NLog;
-using TalviRix.WPF.FrameComponents.TimMessages;
 
 namespace TalviRix.Client.Views.Logins
 {

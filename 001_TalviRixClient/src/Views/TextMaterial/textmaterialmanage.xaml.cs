@@ -1,4 +1,3 @@
-using ELab.Widgets.Controls;
 using System.Windows;
 using System.Windows.Controls;
 
