@@ -1,0 +1,112 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+
+using Newtonsoft.Json.Linq;
+
+namespace TalviRix.Tests.Server
+{
+    /// <summary>
+    /// Starts the backend stand-in (stubs/TalviRixServer, built by `dotnet build TalviRix.sln`) on
+    /// a free loopback port with its test-only endpoints open, and stops it on Dispose. Use it as
+    /// an xunit class or collection fixture; point the client at BaseAddress and WsAddress.
+    /// </summary>
+    public sealed class ServerFixture : IDisposable
+    {
+        private readonly Process process;
+        private readonly StringBuilder log = new StringBuilder();
+
+        public int Port { get; }
+        public string BaseAddress => $"http://127.0.0.1:{Port}/";
+        public string WsAddress => $"ws://127.0.0.1:{Port}/socket/Connect";
+
+        /// <summary>What the server has written so far (SMS codes are logged here too).</summary>
+        public string Log { get { lock (log) return log.ToString(); } }
+
+        public ServerFixture()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            Port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+
+            var info = new ProcessStartInfo("dotnet", $"\"{FindServer()}\" --urls {BaseAddress.TrimEnd('/')} --TestEndpoints true")
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+            };
+            info.EnvironmentVariables["DOTNET_CLI_TELEMETRY_OPTOUT"] = "1";
+            process = Process.Start(info);
+            process.OutputDataReceived += (s, e) => { lock (log) log.AppendLine(e.Data); };
+            process.ErrorDataReceived += (s, e) => { lock (log) log.AppendLine(e.Data); };
+            process.BeginOutputReadLine();
+            process.BeginErrorReadLine();
+
+            for (var until = DateTime.Now.AddSeconds(60); ; Thread.Sleep(200))
+            {
+                try
+                {
+                    using (var client = new TcpClient()) client.Connect(IPAddress.Loopback, Port);
+                    return;
+                }
+                catch (SocketException) when (DateTime.Now < until && !process.HasExited) { }
+                catch (SocketException)
+                {
+                    Dispose();
+                    throw new InvalidOperationException("The server stand-in did not start:\n" + Log);
+                }
+            }
+        }
+
+        private static string FindServer()
+        {
+            var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            while (dir != null && !File.Exists(Path.Combine(dir.FullName, "TalviRix.sln")))
+                dir = dir.Parent;
+            var bin = Path.Combine(dir?.FullName ?? ".", "stubs", "TalviRixServer", "bin");
+#if DEBUG
+            var order = new[] { "Debug", "Release" };
+#else
+            var order = new[] { "Release", "Debug" };
+#endif
+            foreach (var config in order)
+            {
+                var dll = Path.Combine(bin, config, "net10.0", "TalviRixServer.dll");
+                if (File.Exists(dll)) return dll;
+            }
+            throw new FileNotFoundException("Build the server stand-in first (dotnet build TalviRix.sln).", bin);
+        }
+
+        /// <summary>A plain JSON POST; the reply envelope as parsed.</summary>
+        public JObject Post(string path, object body, string token = null) => Send(path, body == null ? "" : JToken.FromObject(body).ToString(), token);
+
+        /// <summary>A plain GET; the reply envelope as parsed.</summary>
+        public JObject Get(string path, string token = null) => Send(path, null, token);
+
+        private JObject Send(string path, string json, string token)
+        {
+            using (var web = new WebClient { Encoding = Encoding.UTF8 })
+            {
+                if (token != null) web.Headers[HttpRequestHeader.Authorization] = "Bearer " + token;
+                if (json == null) return JObject.Parse(web.DownloadString(BaseAddress + path));
+                web.Headers[HttpRequestHeader.ContentType] = "application/json";
+                return JObject.Parse(web.UploadString(BaseAddress + path, json));
+            }
+        }
+
+        public void Dispose()
+        {
+            try
+            {
+                if (!process.HasExited) { process.Kill(); process.WaitForExit(5000); }
+            }
+            catch (InvalidOperationException) { }
+            process.Dispose();
+        }
+    }
+}
