@@ -24,7 +24,7 @@ namespace TalviRixServer
 
         public static void Map(WebApplication app, Store store)
         {
-            store.IsOnline = guid => Conns.Keys.Any(c => c.UserGuId == guid);
+            store.IsOnline = (guid, meetId) => Conns.Keys.Any(c => c.UserGuId == guid && (c.MeetId == null || c.MeetId == meetId));
             app.Map("socket/Connect/{userGuid?}/{meetId?}", async ctx =>
             {
                 if (!ctx.WebSockets.IsWebSocketRequest) { ctx.Response.StatusCode = 400; return; }

@@ -36,7 +36,8 @@ namespace TalviRixServer
         public readonly Dictionary<string, List<string>> Notices = new();
         public TalviRix_StreamAddress StreamAddress;
         public TalviRix_CountDown CountDown = new() { Id = 1, CountDownTime = 15, CountDown = false };
-        public Func<string, bool> IsOnline = _ => false;
+        /// <summary>Whether a user has a WebSocket open in the meeting (set by Relay).</summary>
+        public Func<string, string, bool> IsOnline = (userGuid, meetId) => false;
         private int nextId;
 
         public Store(IConfiguration config, ILogger log)
@@ -153,7 +154,7 @@ namespace TalviRixServer
         public List<TalviRix_MeetingMembersInfo> Ordered(string meetId)
         {
             var all = Members.Where(m => m.MeetId == meetId).ToList();
-            all.ForEach(m => m.OnlineStatus = IsOnline(m.MeetMembersId));
+            all.ForEach(m => m.OnlineStatus = IsOnline(m.MeetMembersId, meetId));
             var rest = all.Where(m => m.meetOrder != null).ToList();
             var result = new List<TalviRix_MeetingMembersInfo>();
             var next = rest.FirstOrDefault(m => m.meetOrder == "");
