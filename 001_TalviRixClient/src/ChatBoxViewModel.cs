@@ -352,7 +352,7 @@ namespace TalviRix.Client
         {
             // Callback for our own sent message. It is shown on the right under this member's
             // meeting name, and the input box is cleared only when the first element is text.
-            Message message = JsonConvert.DeserializeObject<Message>(json_msg_array);
+            TImSdk.Message message = JsonConvert.DeserializeObject<TImSdk.Message>(json_msg_array);
             String m_message_seq = message.Message_Seq.ToString();
             String m_message_sender = message.Message_Sender.ToString();
             SendMessageInfo sendMessageInfo = new SendMessageInfo
