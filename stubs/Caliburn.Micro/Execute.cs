@@ -1,4 +1,4 @@
-// Stand-in for Caliburn.Micro 3.x: the service locator and UI-thread marshalling.
+// Stand-in for Caliburn.Micro 3.x: the service locator, UI-thread marshalling and Apply.
 using System;
 using System.Collections.Generic;
 
@@ -44,6 +44,20 @@ namespace Caliburn.Micro
         public static T Get<T>(string key = null)
         {
             return (T)GetInstance(typeof(T), key);
+        }
+    }
+
+    public static class EnumerableExtensions
+    {
+        /// <summary>
+        /// Runs the action on each item.
+        /// </summary>
+        public static void Apply<T>(this IEnumerable<T> enumerable, System.Action<T> action)
+        {
+            foreach (var item in enumerable)
+            {
+                action(item);
+            }
         }
     }
 }
