@@ -56,6 +56,13 @@ namespace TalviRix.Framework.ObsDirector
                 enum_ErrorCode_InvalidURL,                                       //无效地址
                 enum_ErrorCode_ConnectToServerFaild,                             //连接服务器失败
                 enum_ErrorCode_InvalidStream,                                    //无效视频流
+                ERR_BIND_WINDOW,                                                 //绑定预览窗口失败，客户端重发预览窗口
+                // Names the client uses for the codes above; the wire values stay.
+                ERR_SUCCESSE = enum_ErrorCode_Suceed,
+                ERR_NO_WINDOW = enum_ErrorCode_PushWindNotExit,
+                ERR_INVALID_URL = enum_ErrorCode_InvalidURL,
+                ERR_CREATE_SERVER_FAIL = enum_ErrorCode_ConnectToServerFaild,
+                ERR_INVALID_STREAM = enum_ErrorCode_InvalidStream,
             }
 
             public enum enum_MessageType : byte
@@ -81,6 +88,17 @@ namespace TalviRix.Framework.ObsDirector
                 enum_PushStreamCommandID_StopRecVideo,                           //停止录制视频
                 enum_PushStreamCommandID_RecScreenVideo,                         //录制屏幕
                 enum_PushStreamCommandID_StopRecScreenVideo,                     //停止录制屏幕
+                PUSH_PVW_TRTC,                                                   //发送会议房间号
+                // Names the client uses for the commands above; the wire values stay.
+                PUSH_START = enum_PushStreamCommandID_Push,
+                PUSH_STOP = enum_PushStreamCommandID_StopPush,
+                SET_ADD_PUSH_STREAM = enum_PushStreamCommandID_SetPushAddress,
+                PUSH_PVW_SETING = enum_PushStreamCommandID_SetPushWinName,
+                PUSH_PVW = enum_PushStreamCommandID_SetPreWinID,
+                PUSH_REOCDING_START = enum_PushStreamCommandID_RecCurrVideo,
+                PUSH_REOCDING_STOP = enum_PushStreamCommandID_StopRecVideo,
+                PushStreamCommandID_StartRecording = enum_PushStreamCommandID_RecScreenVideo,
+                PushStreamCommandID_StopRecording = enum_PushStreamCommandID_StopRecScreenVideo,
             }
         }
         /// <summary>
