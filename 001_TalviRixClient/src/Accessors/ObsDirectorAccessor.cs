@@ -172,7 +172,7 @@ namespace TalviRix.Client.Accessors
                 {
                     ObsPushChanged?.Invoke(this, reply);
                 }
-                catch (Exception ex)
+                catch (Exception ex) when (!(ex is ThreadAbortException))
                 {
                     logger.Error(ex);
                 }
