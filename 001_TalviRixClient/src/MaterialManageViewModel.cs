@@ -460,11 +460,10 @@ namespace TalviRix.Client
         public void NewTemplate()
         {
             var vm = lifetimeScope.Resolve<NewDirectorTemplateViewModel>();
-            var vmp = lifetimeScope.Resolve<SelectDirectorTemplateViewModel>();
             var r = windowAccessor.ShowDialog(vm);
             if (r == true)
             {
-                AddSelectTemplateUI(vm.SavedTemplate, vmp);
+                AddTemplateUI(vm.SavedTemplate);
             }
         }
 
@@ -519,10 +518,11 @@ namespace TalviRix.Client
                             // IsBusy is cleared after the switch and after the catch block, so it
                             // is reset whether the copy loop completes or throws.
                             IsBusy = true;
+                            var importFolder = (dataAccessor.FindOne<SettingInfo>() ?? SettingInfo.Default).ImportFolder;
                             foreach (var f in filenames)
                             {
-                                var aimPath = Path.Combine(Bag.ImportFolder, fgroup.DisplayName, Path.GetFileName(f));
-                                var folder = Path.Combine(Bag.ImportFolder, fgroup.DisplayName);
+                                var aimPath = Path.Combine(importFolder, fgroup.DisplayName, Path.GetFileName(f));
+                                var folder = Path.Combine(importFolder, fgroup.DisplayName);
                                 if (!Directory.Exists(folder))
                                 {
                                     Directory.CreateDirectory(folder);

@@ -55,7 +55,7 @@ namespace TalviRix.Client
         /// <summary>
         /// Member changes raise DisplayName and UserId too, because both are derived from it.
         /// </summary>
-        public override string DisplayName => Member?.meetName;
+        public override string DisplayName { get => Member?.meetName; set { Member.meetName = value; NotifyOfPropertyChange(); } }
         public string UserId => Member?.MeetMembersId;
         bool isLocal;
         public bool IsLocal

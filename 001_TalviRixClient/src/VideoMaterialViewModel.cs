@@ -237,7 +237,7 @@ namespace TalviRix.Client
 
         public virtual string Key => Material.Id.ToString();
 
-        public override string DisplayName => Material.Name;
+        public override string DisplayName { get => Material.Name; set { Material.Name = value; NotifyOfPropertyChange(); } }
 
         /// <summary>
         /// Width, Height, Left and Top write straight through to the material, so they need a

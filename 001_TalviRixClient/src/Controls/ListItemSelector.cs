@@ -24,22 +24,22 @@ namespace TalviRix.Client.Controls
             {
                 if (string.IsNullOrEmpty(dd.TaskImage))
                 {
-                    if (dd.Location == nameof(CustomLocation.左))
+                    if (dd.Location == nameof(CustomLocation.Left))
                     {
                         return ItemTxtLeft;
                     }
-                    else if (dd.Location == nameof(CustomLocation.右))
+                    else if (dd.Location == nameof(CustomLocation.Right))
                     {
                         return ItemTxtRight;
                     }
                 }
                 else if(!string.IsNullOrEmpty(dd.TaskImage))
                 {
-                    if (dd.Location == nameof(CustomLocation.左))
+                    if (dd.Location == nameof(CustomLocation.Left))
                     {
                         return ItemImgLeft;
                     }
-                    else if (dd.Location == nameof(CustomLocation.右))
+                    else if (dd.Location == nameof(CustomLocation.Right))
                     {
                         return ItemImgRight;
                     }

@@ -13,9 +13,5 @@ namespace TalviRix.Framework.Helpers
 
         [Description("右")]
         Right = 1,
-
-        左 = Left,
-
-        右 = Right,
     }
 }
