@@ -403,7 +403,7 @@ namespace TalviRix.Client
         public void Remove(IEnumerable<string> guids)
         {
             // Walks backwards so RemoveAt does not shift indexes that are still to be visited.
-            for(int i = AttendeeModels.Count - 1; i > 0; i--)
+            for(int i = AttendeeModels.Count - 1; i >= 0; i--)
             {
                 if(guids.Contains(AttendeeModels[i].MemberId))
                 {
@@ -522,6 +522,7 @@ namespace TalviRix.Client
         private void HttpAccessor_WsMessageReceived(object sender, EventArgs<WSMessageInfo> e)
         {
             var wsInfo = e.Args;
+            if (wsInfo.Command != CustomCommand.GuestTop) return;
             // Only the first operating user id is taken as the new top, and a message without one
             // leaves the order unchanged.
             UpdateAttendeeModelSort(wsInfo.SocketCommand.OperatingUserGuid.FirstOrDefault());

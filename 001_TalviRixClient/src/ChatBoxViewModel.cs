@@ -56,7 +56,7 @@ namespace TalviRix.Client
         /// IM可否发言
         /// </summary>
         private bool _canSendMsg = true;
-        public bool CanSendMsg
+        public bool CanMessageSending
         {
             get
             {
@@ -68,7 +68,7 @@ namespace TalviRix.Client
                     return;
 
                 _canSendMsg = value;
-                OnPropertyChanged(new PropertyChangedEventArgs(nameof(CanSendMsg)));
+                OnPropertyChanged(new PropertyChangedEventArgs(nameof(CanMessageSending)));
             }
         }
         /// <summary>
@@ -188,7 +188,7 @@ namespace TalviRix.Client
         /// </summary>
         public void LocalNoSpeaking()
         {
-            CanSendMsg = false;
+            CanMessageSending = false;
             // Resetting the count before starting means a second mute during an active one
             // restarts the full wait instead of continuing the old one.
             TickCount = 0;
@@ -202,7 +202,7 @@ namespace TalviRix.Client
         /// </summary>
         int TickCount = 0;
         /// <summary>
-        /// The timer is created on the dispatcher so the Tick handler can set CanSendMsg, which is
+        /// The timer is created on the dispatcher so the Tick handler can set CanMessageSending, which is
         /// bound to the UI, without marshalling. A new timer is built on every activation.
         /// </summary>
         protected override void OnActivate()
@@ -221,7 +221,7 @@ namespace TalviRix.Client
                 // re-enables it on the first tick.
                 if (TickCount >= NoSpeakingTime)
                 {
-                    CanSendMsg = true;
+                    CanMessageSending = true;
                     TimerRelease.Stop();
                 }
             };

@@ -376,8 +376,8 @@ namespace TalviRix.Client
 
         public override async void CanClose(Action<bool> callback)
         {
-            // The close only goes ahead when the user confirms. The callback receives the answer.
-            var wr = await windowAccessor.ConfirmAsync("是否要退出会议？一些操作可能不会被保存。", "退出", MessageBoxImage.None);
+            // A close the code forces itself (CloseWithoutHint) goes ahead; otherwise only when the user confirms.
+            var wr = CloseWithoutHint || await windowAccessor.ConfirmAsync("是否要退出会议？一些操作可能不会被保存。", "退出", MessageBoxImage.None);
             callback?.Invoke(wr);
         }
 

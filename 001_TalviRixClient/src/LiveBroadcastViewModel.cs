@@ -53,7 +53,7 @@ namespace TalviRix.Client
         private BindableCollection<KeyValuePair<string, string>> cameraDevices = new BindableCollection<KeyValuePair<string, string>>();
         private bool countdown = true;
         /// <summary>
-        /// This default of 15 seconds applies until Time() loads the meeting's own countdown
+        /// This default of 15 minutes applies until Time() loads the meeting's own countdown
         /// settings.
         /// </summary>
         private int countdownTime = 15;
@@ -350,7 +350,7 @@ namespace TalviRix.Client
         }
 
         /// <summary>
-        /// 会议进入时倒计时的秒数。
+        /// 会议进入时倒计时的分钟数。
         /// </summary>
         public int CountdownTime
         {
@@ -795,7 +795,7 @@ namespace TalviRix.Client
 
                             if (e.State)
                             {
-                                // The countdown window opens first, using the seconds Time()
+                                // The countdown window opens first, using the minutes Time()
                                 // loaded just before sharing started.
                                 if (Countdown)
                                 {
@@ -1308,12 +1308,12 @@ namespace TalviRix.Client
                     }
 
                     // Cancel and unknown choices keep the room open. Leaving and ending both allow
-                    // the close.
+                    // the close, and leave the meeting's IM group.
+                    if (isAllowClose)
+                        TImSdk.TImSdkService.GetInstance.TIMGroupQuit(Meeting.IMGroupId);
                     callback(isAllowClose);
                 };
                 windowManager.ShowDialog(vm);
-                // This runs once the modal dialog returns and leaves the meeting's IM group.
-                var result = TImSdk.TImSdkService.GetInstance.TIMGroupQuit(Meeting.IMGroupId);
             }
         }
 

@@ -745,9 +745,7 @@ namespace TalviRix.Client
 
                         if (args.State)//加入
                         {
-                            // This check tests the bare user id against the cache keys, which is a
-                            // different form from vmkey.
-                            if (materialsCache.Keys.Contains(args.UserId))
+                            if (materialsCache.Keys.Contains(vmkey))
                                 return;
 
                             var fQuery = trtcAccessor.MeetMembers

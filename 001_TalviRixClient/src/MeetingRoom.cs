@@ -96,6 +96,7 @@ namespace TalviRix.Client
             {
                 logger.Error(ex);
                 await windowAccessor.AlertAsync("进入会议失败。" + ex.Message, "", MessageBoxImage.None);
+                CloseWithoutHint = true;
                 TryClose();
             }
         }
