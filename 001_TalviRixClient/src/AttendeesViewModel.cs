@@ -243,6 +243,7 @@ namespace TalviRix.Client
                 if(info.GetMemberRole() != CustomMembers.Compere)
                 {
                     ParentScreen.IsCompereOrDirector = false;
+                    IsCompereOrDirector = false;
                     RefreshAttendeeModels();
                 }
             }
