@@ -40,6 +40,13 @@ namespace TImSdk
         kTIMElem_FriendChange = 10,
 
         /// 个人资料变更事件元素
-        kTIMElem_ProfileChange = 11
+        kTIMElem_ProfileChange = 11,
+
+        /// Names the client's chat and notices use for the same kinds
+        TIM_ELEM_TYPE_TEXT = kTIMElem_Text,
+        Text = kTIMElem_Text,
+        TIM_ELEM_TYPE_IMAGE = kTIMElem_Image,
+        Image = kTIMElem_Image,
+        GroupSystem = kTIMElem_GroupReport
     };
 }

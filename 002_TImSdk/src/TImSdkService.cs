@@ -1338,8 +1338,8 @@ namespace TImSdk
             int size = GetNativeDataSize(pNativeData);
             if (size == 0)
                 return "";
-            var arrayStr = new byte[size - 1];
-            Marshal.Copy(pNativeData, arrayStr, 0, size - 1);
+            var arrayStr = new byte[size];
+            Marshal.Copy(pNativeData, arrayStr, 0, size);
             return Encoding.UTF8.GetString(arrayStr);
         }
 

@@ -46,6 +46,10 @@ namespace TImSdk
         [Description("群组会话")]
         kTIMConv_Group = 2,
         /// <summary>
+        /// 群组会话 (the name the client's chat uses)
+        /// </summary>
+        TIM_CONV_TYPE_GROUP = kTIMConv_Group,
+        /// <summary>
         /// 系统会话
         /// </summary>
         [Description("系统会话")]
