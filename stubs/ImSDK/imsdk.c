@@ -701,7 +701,7 @@ int TIMFriendshipAddFriend(const char *json_param, TIMCommCallback cb, const voi
     if (!r) {
         pair_add(&friends, self, id);
         buf b = {0};
-        putf(&b, "{\"friend_result_code\":0,\"friend_result_identifier\":\"");
+        puts_(&b, "{\"friend_result_code\":0,\"friend_result_identifier\":\"");
         puts_(&b, id);
         puts_(&b, "\"}");
         comm(cb, 0, done(&b), user_data);
