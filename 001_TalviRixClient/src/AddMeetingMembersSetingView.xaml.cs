@@ -21,5 +21,13 @@ namespace TalviRix.Client
         {
             _meetRole.ItemsSource = ApplicationManager.GetInstance().Data.MeetRole_TYPE_LIST;
         }
+
+        /// <summary>
+        /// The model's Submit reads the role ComboBox and the phone TextBox themselves.
+        /// </summary>
+        private async void Submit_Click(object sender, RoutedEventArgs e)
+        {
+            await ((AddMeetingMembersSetingViewModel)DataContext).Submit(_meetRole, _meetName);
+        }
     }
 }
