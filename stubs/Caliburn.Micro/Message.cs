@@ -16,8 +16,8 @@ namespace Caliburn.Micro
     /// <summary>
     /// <c>cal:Message.Attach="Method(args)"</c> or <c>"[Event Name] = [Action Method(args)]"</c>,
     /// several separated by ';'. The method runs on the first model up the tree that has it with
-    /// that many parameters. Arguments: $source (the element), $dataContext, $eventArgs, or a
-    /// literal ('quoted' or bare) converted to the parameter's type. Without [Event], a button
+    /// that many parameters. Arguments: $source or $this (the element), $this.Property, $dataContext,
+    /// $eventArgs, or a literal ('quoted' or bare) converted to the parameter's type. Without [Event], a button
     /// uses Click, a text box TextChanged, a selector SelectionChanged, anything else Loaded.
     /// </summary>
     public static class Message
@@ -96,6 +96,12 @@ namespace Caliburn.Micro
                         return Element.DataContext;
                     case "$eventargs":
                         return e;
+                    case "$this":
+                        return Element;
+                }
+                if (argument.StartsWith("$this.", StringComparison.OrdinalIgnoreCase))
+                {
+                    return Element.GetType().GetProperty(argument.Substring("$this.".Length))?.GetValue(Element);
                 }
                 var text = argument.Trim('\'');
                 if (type.IsEnum)

@@ -2,6 +2,7 @@
 // a view is attached. WPF side, loaded only when a view is present.
 using System;
 using System.Globalization;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
@@ -22,9 +23,14 @@ namespace Caliburn.Micro
                 return attached;
             }
             var viewType = LocateTypeForModelType(model.GetType(), context);
-            return viewType != null
-                ? (UIElement)Activator.CreateInstance(viewType)
-                : new TextBlock { Text = "Cannot find view for " + model.GetType() + "." };
+            if (viewType == null)
+            {
+                return new TextBlock { Text = "Cannot find view for " + model.GetType() + "." };
+            }
+            var view = (UIElement)Activator.CreateInstance(viewType);
+            // A view whose constructor does not load its XAML is loaded here, as Caliburn does.
+            viewType.GetMethod("InitializeComponent", BindingFlags.Public | BindingFlags.Instance)?.Invoke(view, null);
+            return view;
         }
 
         /// <summary>

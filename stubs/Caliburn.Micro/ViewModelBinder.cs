@@ -229,7 +229,7 @@ namespace Caliburn.Micro
         internal static object FindTarget(DependencyObject from, string methodName, int argumentCount, out MethodInfo method)
         {
             object last = null;
-            for (var current = from; current != null; current = LogicalTreeHelper.GetParent(current) ?? (current is Visual ? VisualTreeHelper.GetParent(current) : null))
+            for (var current = from; current != null; current = (current as ContextMenu)?.PlacementTarget ?? LogicalTreeHelper.GetParent(current) ?? (current is Visual ? VisualTreeHelper.GetParent(current) : null))
             {
                 if (current is FrameworkElement element && element.DataContext != null && element.DataContext != last)
                 {
