@@ -35,6 +35,13 @@ namespace TalviRix.Client.Accessors
     {
         private static readonly ILogger logger = LogManager.GetCurrentClassLogger();
 
+        /// <summary>
+        /// The REST and WebSocket addresses come from the application settings.
+        /// </summary>
+        public HttpAccessor() : base(new Uri(Properties.Settings.Default.TalviRixApi_Address), Properties.Settings.Default.TalviRixWs_Address)
+        {
+        }
+
         public event EventHandler<EventArgs<WSMessageInfo>> WsMessageReceived;
 
         public SDKInitialize Initialize { get; private set; }
