@@ -15,7 +15,7 @@ namespace TalviRix.Elder
     }
 
     /// <summary>
-    /// How the user signs in (0 as TalviRixEnumEntity numbers the password login).
+    /// How the user signs in (0 as LoginType numbers the password login).
     /// </summary>
     public enum UserLoginType
     {
@@ -23,13 +23,13 @@ namespace TalviRix.Elder
     }
 
     /// <summary>
-    /// Which client the user signs in from.
+    /// Which client the user signs in from (the live client's SMS login sends elabUser = 1).
     /// </summary>
     public enum ELabUserType
     {
         /// <summary>
         /// 直播端
         /// </summary>
-        LiveMaster = 0,
+        LiveMaster = 1,
     }
 }
