@@ -461,11 +461,10 @@ namespace TalviRix.Client
         public void NewTemplate()
         {
             var vm = lifetimeScope.Resolve<NewDirectorTemplateViewModel>();
-            var vmp = lifetimeScope.Resolve<SelectDirectorTemplateViewModel>();
             var r = windowAccessor.ShowDialog(vm);
             if (r == true)
             {
-                AddSelectTemplateUI(vm.SavedTemplate, vmp);
+                AddTemplateUI(vm.SavedTemplate);
             }
         }
 
@@ -520,10 +519,11 @@ namespace TalviRix.Client
                             // IsBusy is cleared after the switch and after the catch block, so it
                             // is reset whether the copy loop completes or throws.
                             IsBusy = true;
+                            var importFolder = (dataAccessor.FindOne<SettingInfo>() ?? SettingInfo.Default).ImportFolder;
                             foreach (var f in filenames)
                             {
-                                var aimPath = Path.Combine(Bag.ImportFolder, fgroup.DisplayName, Path.GetFileName(f));
-                                var folder = Path.Combine(Bag.ImportFolder, fgroup.DisplayName);
+                                var aimPath = Path.Combine(importFolder, fgroup.DisplayName, Path.GetFileName(f));
+                                var folder = Path.Combine(importFolder, fgroup.DisplayName);
                                 if (!Directory.Exists(folder))
                                 {
                                     Directory.CreateDirectory(folder);
@@ -746,9 +746,7 @@ namespace TalviRix.Client
 
                         if (args.State)//加入
                         {
-                            // This check tests the bare user id against the cache keys, which is a
-                            // different form from vmkey.
-                            if (materialsCache.Keys.Contains(args.UserId))
+                            if (materialsCache.Keys.Contains(vmkey))
                                 return;
 
                             var fQuery = trtcAccessor.MeetMembers
