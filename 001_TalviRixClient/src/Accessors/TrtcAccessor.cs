@@ -12,9 +12,7 @@ using System.Collections.Concurrent;
 using RENRILIO.Widgets;
 using Renderer.Core;
 using MeldaVex.DapperFramework.Entity;
-using static TalviRix.Client.PlatformCore.PublicValue;
 using NLog;
-using TalviRix.Client.PlatformCore;
 using System.Windows.Threading;
 using RENRILIO.Widgets.Helper;
 
