@@ -150,7 +150,7 @@ namespace TalviRix.Client.Accessors
     public class TrtcRenderMember
     {
         private static readonly ILogger logger = LogManager.GetCurrentClassLogger();
-        private Action<string, TRTCVideoStreamType, ImageSource> onImageSourceChangedDelegate;
+        private Delegate onImageSourceChangedDelegate; // untyped, so the class loads where ImageSource (WPF) cannot
         private Size pSize = Size.Empty;
 
         public TrtcRenderMember(Action<string, TRTCVideoStreamType, ImageSource> onImageSourceChangedDelegate)
@@ -193,7 +193,7 @@ namespace TalviRix.Client.Accessors
                     this.pSize = new Size(w, h);
                     this.ImageSource.SetupSurface(w, h, FrameFormat.ARGB);
                     Trace.WriteLine("初始化");
-                    this.onImageSourceChangedDelegate?.Invoke(userId, streamType, this.ImageSource.ImageSource);
+                    (this.onImageSourceChangedDelegate as Action<string, TRTCVideoStreamType, ImageSource>)?.Invoke(userId, streamType, this.ImageSource.ImageSource);
                 }
 
                 // The image is drawn on the UI thread, since the frame callback does not run on
