@@ -1,10 +1,7 @@
 // Stand-in for the TalviRix backend: undoes what the client's RSAHelper does to the login data.
-// Convention: RSA with PKCS#1 v1.5 padding, the UTF-8 bytes of a value encrypted with the public
-// key (RSA_PUBLIC_KEY.xml, kept by the client), the ciphertext sent as base64; a text longer than
-// one block is cut into blocks whose ciphertexts are joined before the base64. The server accepts
-// either each string value of the login object encrypted on its own, or the whole JSON object
-// encrypted as one text. Values that do not decrypt are taken as sent. The private half of the
-// key pair lives only here.
+// Convention (TalviRix.Elder.HttpServer): the login object's JSON, its UTF-8 bytes encrypted with
+// the public key (RSA, PKCS#1 v1.5) in blocks whose ciphertexts are joined, sent as base64 in the
+// body {"data":"<base64>"}. The private half of the key pair lives only here.
 using System.Security.Cryptography;
 using System.Text;
 using Newtonsoft.Json.Linq;
@@ -24,22 +21,11 @@ namespace TalviRixServer
             return rsa;
         }
 
-        /// <summary>The login object with its encryption undone.</summary>
+        /// <summary>The login object that the client encrypted into the body's "data".</summary>
         public static JObject Open(JToken body)
         {
-            if (body is JValue v && v.Type == JTokenType.String)
-            {
-                var plain = Decrypt((string)v);
-                body = plain == null ? null : JToken.Parse(plain);
-            }
-            if (body is not JObject o)
-                return new JObject();
-            foreach (var p in o.Properties().Where(p => p.Value.Type == JTokenType.String).ToList())
-            {
-                var plain = Decrypt((string)p.Value);
-                if (plain != null) p.Value = plain;
-            }
-            return o;
+            var plain = Decrypt((string)(body as JObject)?["data"]);
+            return plain == null ? new JObject() : JObject.Parse(plain);
         }
 
         /// <summary>The plain text of base64 ciphertext, or null when the text is not that.</summary>

@@ -18,12 +18,16 @@ namespace TalviRix.Tests.Server
 
         public ServerRulesTests(ServerFixture server) => this.server = server;
 
+#pragma warning disable CS0612
+        private JObject SignIn(string url, object body) => new TalviRix.Elder.HttpServer(new TalviRix.Elder.RSAHelper()).PostDicData<JObject>(server.BaseAddress + Login + url, body);
+#pragma warning restore CS0612
+
         private string Register(string phone)
         {
             Assert.Equal("0", (string)server.Post(Login + "send", new { userPhone = phone, smsType = 0 })["statusCode"]);
             var code = (string)server.Get("test/sms/" + phone)["data"];
             Assert.Equal("0", (string)server.Post(Login + "register", new { userPhone = phone, pwd = "SIGN", userType = 1, smsCode = code })["statusCode"]);
-            return (string)server.Post(Login + "login", new { userPhone = phone, pwd = "sign", loginType = 0, elabUser = 1 })["data"]["Token"];
+            return (string)SignIn("login", new { userPhone = phone, pwd = "sign", loginType = 0, elabUser = 1 })["data"]["Token"];
         }
 
         private JObject Create(string token) => server.Post(Meeting + "NewMeeting", new
@@ -36,7 +40,7 @@ namespace TalviRix.Tests.Server
         public void Accounts_start_unauthorized_and_only_an_authorized_administrator_creates_meetings()
         {
             var token = Register("13500000001");
-            var user = server.Post(Login + "login", new { userPhone = "13500000001", pwd = "SIGN" })["data"];
+            var user = SignIn("login", new { userPhone = "13500000001", pwd = "SIGN" })["data"];
             Assert.Equal(2, (int)user["PowerGroup"]);
             Assert.Equal(1, (int)user["AuthorizationId"]);
             Assert.Equal("U00011", (string)Create(token)["statusCode"]);
@@ -55,9 +59,9 @@ namespace TalviRix.Tests.Server
         public void Login_and_casual_join_refuse_wrong_credentials()
         {
             Register("13500000002");
-            Assert.Equal("U00002", (string)server.Post(Login + "login", new { userPhone = "13500000002", pwd = "other" })["statusCode"]);
-            Assert.Equal("U00001", (string)server.Post(Login + "login", new { userPhone = "13599999999", pwd = "SIGN" })["statusCode"]);
-            Assert.Equal("S00001", (string)server.Post(Login + "smslogin", new { userPhone = "13500000002", smsCode = "x", elabUser = 1 })["statusCode"]);
+            Assert.Equal("U00002", (string)SignIn("login", new { userPhone = "13500000002", pwd = "other" })["statusCode"]);
+            Assert.Equal("U00001", (string)SignIn("login", new { userPhone = "13599999999", pwd = "SIGN" })["statusCode"]);
+            Assert.Equal("S00001", (string)SignIn("smslogin", new { userPhone = "13500000002", smsCode = "x", elabUser = 1 })["statusCode"]);
             Assert.Equal("M00001", (string)server.Post(Login + "casuallogin", new { CasualUserName = "13500000009", CasualMeetRoomNo = 1, CasualMeetPwd = 1, CasualLocalIs = 1 })["statusCode"]);
         }
 
