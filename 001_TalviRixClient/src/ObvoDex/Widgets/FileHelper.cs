@@ -1,11 +1,5 @@
 using System.Windows.Forms;
 
-// The client also imports the root namespace ObvoDex on its own.
-namespace ObvoDex
-{
-    internal static class NamespaceDoc { }
-}
-
 namespace ObvoDex.Widgets
 {
     public static class FileHelper
