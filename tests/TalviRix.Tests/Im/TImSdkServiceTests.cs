@@ -13,6 +13,7 @@ namespace TalviRix.Tests.Im
     /// InitTImSdk and Login; chat sends to the meeting's group and reads EventServer's events), on
     /// the native IM SDK stand-in libImSDK.so. Config.json is read from the working directory.
     /// </summary>
+    [Collection(TalviRix.Tests.Server.ClientCollection.Name)]
     public class TImSdkServiceTests
     {
         private const string User = "im-user";

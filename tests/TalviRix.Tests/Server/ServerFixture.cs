@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
@@ -7,6 +8,10 @@ using System.Text;
 using System.Threading;
 
 using Newtonsoft.Json.Linq;
+
+using TalviRix.Client.Accessors;
+
+using Xunit;
 
 namespace TalviRix.Tests.Server
 {
@@ -82,6 +87,17 @@ namespace TalviRix.Tests.Server
             throw new FileNotFoundException("Build the server stand-in first (dotnet build TalviRix.sln).", bin);
         }
 
+        /// <summary>
+        /// Points the client's settings at this server; an HttpAccessor made after this call talks
+        /// to it.
+        /// </summary>
+        public void PointClientAtMe()
+        {
+            var settings = (ApplicationSettingsBase)typeof(HttpAccessor).Assembly.GetType("TalviRix.Client.Properties.Settings").GetProperty("Default").GetValue(null);
+            settings["TalviRixApi_Address"] = BaseAddress;
+            settings["TalviRixWs_Address"] = WsAddress;
+        }
+
         /// <summary>A plain JSON POST; the reply envelope as parsed.</summary>
         public JObject Post(string path, object body, string token = null) => Send(path, body == null ? "" : JToken.FromObject(body).ToString(), token);
 
@@ -108,5 +124,15 @@ namespace TalviRix.Tests.Server
             catch (InvalidOperationException) { }
             process.Dispose();
         }
+    }
+
+    /// <summary>
+    /// Tests that point the client's settings at one shared server, or log the IM singleton in,
+    /// run one at a time in this collection.
+    /// </summary>
+    [CollectionDefinition(Name)]
+    public class ClientCollection : ICollectionFixture<ServerFixture>
+    {
+        public const string Name = "Client";
     }
 }

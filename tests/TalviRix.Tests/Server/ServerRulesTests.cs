@@ -1,5 +1,3 @@
-using System.Linq;
-
 using Newtonsoft.Json.Linq;
 
 using Xunit;
@@ -7,8 +5,8 @@ using Xunit;
 namespace TalviRix.Tests.Server
 {
     /// <summary>
-    /// The server stand-in's own rules, over plain HTTP: the client's jobs against it are tested
-    /// through HttpAccessor.
+    /// The server stand-in's refusals, over plain HTTP, that no client job reaches: the client's
+    /// jobs against it are tested through HttpAccessor (Jobs/HttpAccessorJobsTests.cs).
     /// </summary>
     public class ServerRulesTests : IClassFixture<ServerFixture>
     {
@@ -37,7 +35,7 @@ namespace TalviRix.Tests.Server
         }, token);
 
         [Fact]
-        public void Accounts_start_unauthorized_and_only_an_authorized_administrator_creates_meetings()
+        public void Accounts_start_unauthorized_and_an_unauthorized_or_expired_one_creates_no_meeting()
         {
             var token = Register("13500000001");
             var user = SignIn("login", new { userPhone = "13500000001", pwd = "SIGN" })["data"];
@@ -47,46 +45,6 @@ namespace TalviRix.Tests.Server
 
             server.Post("test/authorize", new { userPhone = "13500000001", days = -1 });
             Assert.Equal("U00024", (string)Create(token)["statusCode"]);
-
-            server.Post("test/authorize", new { userPhone = "13500000001", days = 30 });
-            var meet = Create(token)["data"];
-            Assert.NotEqual(0, (int)meet["MeetRoomNo"]);
-            Assert.Equal(0, (int)meet["AuthorizationId"]);
-            Assert.Equal((string)meet["MeetId"], (string)server.Get(Meeting + "metting", token)["data"].Single()["MeetId"]);
-        }
-
-        [Fact]
-        public void Login_and_casual_join_refuse_wrong_credentials()
-        {
-            Register("13500000002");
-            Assert.Equal("U00002", (string)SignIn("login", new { userPhone = "13500000002", pwd = "other" })["statusCode"]);
-            Assert.Equal("U00001", (string)SignIn("login", new { userPhone = "13599999999", pwd = "SIGN" })["statusCode"]);
-            Assert.Equal("S00001", (string)SignIn("smslogin", new { userPhone = "13500000002", smsCode = "x", elabUser = 1 })["statusCode"]);
-            Assert.Equal("M00001", (string)server.Post(Login + "casuallogin", new { CasualUserName = "13500000009", CasualMeetRoomNo = 1, CasualMeetPwd = 1, CasualLocalIs = 1 })["statusCode"]);
-        }
-
-        [Fact]
-        public void Members_join_at_the_end_of_the_speaking_order_and_move_to_the_top()
-        {
-            var owner = Register("13500000003");
-            server.Post("test/authorize", new { userPhone = "13500000003" });
-            var meet = Create(owner)["data"];
-            var meetId = (string)meet["MeetId"];
-            var host = server.Post(Meeting + "MeetingMembersInfo/" + meetId, "", owner)["data"];
-            Assert.Equal(6, (int)host["meetRole"]);
-            var guests = new[] { "13500000004", "13500000005" }.Select(phone =>
-            {
-                var join = server.Post(Login + "casuallogin", new { CasualUserName = phone, CasualNickName = "n" + phone, CasualMeetRoomNo = (int)meet["MeetRoomNo"], CasualMeetPwd = 2468, CasualLocalIs = 1 })["data"];
-                var member = server.Post(Meeting + "MeetingMembersInfo/" + meetId, "", (string)join["Token"])["data"];
-                Assert.Equal((string)join["CasualUserGuId"], (string)member["MeetMembersId"]);
-                return (string)member["MeetMembersId"];
-            }).ToArray();
-            string[] Order() => server.Get(Meeting + "MeetSelectSecretary/" + meetId)["data"].Select(m => (string)m["MeetMembersId"]).ToArray();
-            var hostId = (string)host["MeetMembersId"];
-            Assert.Equal(new[] { hostId, guests[0], guests[1] }, Order());
-
-            server.Post(Meeting + "GuestsIstop", new { MeetId = meetId, MembersUserId_Old = hostId, MembersUserId_NewBefore = hostId, MembersUserId_New = guests[0], MembersUserId_NewNext = guests[1] }, owner);
-            Assert.Equal(new[] { guests[0], hostId, guests[1] }, Order());
         }
     }
 }
