@@ -1,0 +1,259 @@
+using System;
+using System.Collections;
+using System.Configuration;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
+using Autofac;
+using Caliburn.Micro;
+using LiteDB;
+using MeldaVex.DapperFramework.Entity;
+using MeldaVex.DapperFramework.IMEntity;
+using MeldaVex.DapperFramework.Users;
+using MeldaVex.DapperFramework.VersionInfo;
+using TalviRix.Client;
+using TalviRix.Client.Accessors;
+using TalviRix.Client.Common;
+using TalviRix.Client.Models;
+using TalviRix.Client.Views.Director;
+using TalviRix.Elder;
+using TalviRix.Tests.Server;
+using Xunit;
+
+namespace TalviRix.Tests.Jobs
+{
+    /// <summary>
+    /// J26-J40, the director centre, on the paths that run under Mono. Most of it cannot load here:
+    /// - Bag holds a WPF Brush, so Bag, DataAccessor (its connection string reads Bag) and
+    ///   SettingInfo (Default reads Bag.ImportFolder) fail their type initializers. With them go
+    ///   every view model that takes a DataAccessor: DirectorCenterViewModel (J26-J28, J40; it also
+    ///   resolves LiveStreamExpansionViewModel and LiveChatBoxExpansionViewModel, whose ViewLoaded
+    ///   event is a WPF type), RealtimeViewModel (J31), MaterialManageViewModel (J30 list, J32) and
+    ///   DirectorSettingViewModel's TryLoad/Submit (J29).
+    /// - Every material view model (J33-J39) holds an ImageSource, MediaElement or D3DImageSource
+    ///   field, and MaterialExtension.ToViewModel scans the whole client assembly; neither loads.
+    /// - WindowAccessor.ConfirmAsync names MessageBoxImage, so DirectorCenterViewModel.CanClose and
+    ///   the template delete confirmations cannot even be compiled here.
+    /// Hence the slip mends 1 (MaterialViewModel.DisplayName), 3 (NewTemplate shows the saved
+    /// template), 4 (AddResource copies into the saved import folder), 5 (guest cache key) and 12
+    /// (CanClose honours CloseWithoutHint) have no test here: each path runs through one of the above.
+    /// What runs is tested below them: the server side the settings and template dialogs use, the
+    /// LiteDB storage of templates (with the shipped data.db and DataAccessor's password), the group
+    /// table of the library and the material clones. J27/J28's commands to the push helper are in
+    /// Obs/ObsDirectorAccessorTests.
+    /// </summary>
+    public class DirectorJobsTests : IClassFixture<ServerFixture>
+    {
+        private readonly ServerFixture server;
+
+        public DirectorJobsTests(ServerFixture server) => this.server = server;
+
+        private static readonly object settingsLock = new object();
+
+        /// <summary>
+        /// A client HttpAccessor pointed at the server stand-in (private until the shared
+        /// ServerFixture helper lands on main). The settings are read once, in the constructor.
+        /// </summary>
+        internal static HttpAccessor ClientOf(ServerFixture server)
+        {
+            lock (settingsLock)
+            {
+                var settings = (ApplicationSettingsBase)typeof(HttpAccessor).Assembly
+                    .GetType("TalviRix.Client.Properties.Settings").GetProperty("Default").GetValue(null);
+                settings["TalviRixApi_Address"] = server.BaseAddress;
+                settings["TalviRixWs_Address"] = server.WsAddress;
+                return new HttpAccessor();
+            }
+        }
+
+        /// <summary>An authorized administrator, logged in, in a meeting of their own (as J01, J09, J11 leave it).</summary>
+        private async Task<HttpAccessor> DirectorInMeeting(string phone)
+        {
+            var http = ClientOf(server);
+            await http.LoginSendAsync(new SmsSendInputDto { userPhone = phone });
+            await http.Register(new UserRegisterDto { userPhone = phone, pwd = "abc123", userType = 1, smsCode = (string)server.Get("test/sms/" + phone)["data"] });
+            server.Post("test/authorize", new { userPhone = phone, days = 30 });
+            http.Login(new UserLoginInput { UserName = phone, Password = "abc123", LoginType = UserLoginType.Password, ELabUserType = ELabUserType.LiveMaster });
+            var meet = await http.UserNewMeetingAsync(new TalviRix_CreateMeeting
+            {
+                MeetTitle = "导播", MeetOrigin = "o", Title = "t", MeetPwd = "2468",
+                StartTime = DateTime.Now.AddHours(1), EndTime = DateTime.Now.AddHours(2),
+            });
+            await (Task)typeof(HttpAccessor).GetMethod("JoinMeetingAsync", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(http, new object[] { meet });
+            return http;
+        }
+
+        private static async Task Until(Func<bool> done)
+        {
+            for (var until = DateTime.Now.AddSeconds(10); !done(); await Task.Delay(50))
+                Assert.True(DateTime.Now < until, "timed out");
+        }
+
+        [Fact]
+        public async Task J29_the_saved_push_address_and_countdown_are_what_the_settings_and_push_read_back()
+        {
+            var http = await DirectorInMeeting("13600000029");
+            // DirectorSettingViewModel.Submit sends these two; StartPush (J27) pushes to the address.
+            Assert.True(await http.UpdateSertamAddressAsync(new TalviRix_StreamAddress { StreamAddress = "rtmp://127.0.0.1/live/j29" }));
+            Assert.True(await http.UpdateCountDownAsync(new TalviRix_CountDown { CountDown = false, CountDownTime = 30 }));
+            Assert.Equal("rtmp://127.0.0.1/live/j29", (await http.SelectSertamAddressAsync()).StreamAddress);
+
+            var settings = new DirectorSettingViewModel(null, new WindowAccessor(), null, http, new ConfigIniHelper());
+            settings.Time();
+            await Until(() => settings.TimeCountDown == 30);
+            Assert.False(settings.IsTimeCountDownEnabled);
+        }
+
+        [Fact]
+        public async Task J30_a_custom_template_gets_its_new_background_and_the_select_dialog_lists_it_whole()
+        {
+            var http = await DirectorInMeeting("13600000030");
+            // What NewDirectorTemplateViewModel.Submit saves: a text and an image placeholder.
+            var template = new TemplateInfo
+            {
+                Id = ObjectId.NewObjectId(), Name = "访谈", MeetId = http.Meeting.MeetId,
+                Materials =
+                {
+                    new TextMaterialInfo { Id = Guid.NewGuid(), Name = "标题", FontSize = 36, X = 20, Y = 20, Width = 1880, Height = 120 },
+                    new ImageMaterialInfo { Id = Guid.NewGuid(), Name = "画面", X = 20, Y = 150, Width = 640, Height = 480 },
+                },
+            };
+            await http.InsertTemplateElement(template);
+
+            var picture = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".png");
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Vimx_BQ_Image", "blank.png"), picture);
+            var windows = new WindowAccessor();
+            var setting = new DirectorTemplateSettingViewModel(windows, http) { Template = new TemplateInfoViewModel(template), PictureFile = picture };
+            await setting.Submit();
+            File.Delete(picture);
+            Assert.Equal(picture, setting.Template.BackgroundPictureFile);
+
+            var builder = new ContainerBuilder();
+            builder.RegisterInstance(http);
+            builder.RegisterInstance(windows);
+            var select = new SelectDirectorTemplateViewModel(builder.Build());
+            ((IScreen)select).Activate();
+            await Until(() => select.Templates.Count > 0);
+            var listed = select.Templates.Single(t => t.Template.Id == template.Id);
+            Assert.True(listed.IsCustom);
+            Assert.StartsWith(server.BaseAddress + "uploads/", listed.BackgroundPictureFile);
+            Assert.Equal(template.Materials.Select(m => (m.GetType(), m.Id, m.Name, m.X, m.Y, m.Width, m.Height)),
+                listed.Template.Materials.Select(m => (m.GetType(), m.Id, m.Name, m.X, m.Y, m.Width, m.Height)));
+            Assert.Equal(36, ((TextMaterialInfo)listed.Template.Materials[0]).FontSize);
+        }
+
+        [Fact]
+        public void J31_the_shipped_data_db_keeps_a_template_with_its_materials_as_their_kinds()
+        {
+            // DataAccessor's file and password (Bag.AppId); the canvas AutoSave and the template list
+            // Upsert and FindAll TemplateInfo, the text library queries TextMaterialInfo by meeting.
+            var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".db");
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Vimx_BQ", "data.db"), file);
+            try
+            {
+                using (var db = new LiteDatabase($"Filename={file}; Password=obvodex.yuntong"))
+                {
+                    var template = new TemplateInfo
+                    {
+                        Id = ObjectId.NewObjectId(), Name = "t", MeetId = "m1",
+                        Materials = { new TextMaterialInfo { Name = "x", FontSize = 30, R = 1 }, new ImageMaterialInfo { Name = "i", File = "f.png" }, new TrtcMaterialInfo { Name = "g", UserId = "u1" } },
+                    };
+                    db.GetCollection<TemplateInfo>().Upsert(template);
+                    db.GetCollection<TextMaterialInfo>().Upsert(new[] { new TextMaterialInfo { Id = Guid.NewGuid(), Name = "a", MeetId = "m1" }, new TextMaterialInfo { Id = Guid.NewGuid(), Name = "b", MeetId = "m2" } });
+
+                    var back = db.GetCollection<TemplateInfo>().FindAll().Single();
+                    Assert.Equal(new[] { typeof(TextMaterialInfo), typeof(ImageMaterialInfo), typeof(TrtcMaterialInfo) }, back.Materials.Select(m => m.GetType()));
+                    Assert.Equal((30.0, (byte)1), (((TextMaterialInfo)back.Materials[0]).FontSize, ((TextMaterialInfo)back.Materials[0]).R));
+                    Assert.Equal("f.png", ((ImageMaterialInfo)back.Materials[1]).File);
+                    Assert.Equal("u1", ((TrtcMaterialInfo)back.Materials[2]).UserId);
+                    string meetId = "m1";
+                    Assert.Equal("a", db.GetCollection<TextMaterialInfo>().Query().Where(dd => meetId == dd.MeetId).ToArray().Single().Name);
+                }
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void J32_the_library_groups_come_in_order_and_each_file_group_makes_its_own_kind()
+        {
+            var groups = ((IEnumerable)typeof(MaterialManageViewModel).GetMethod("EachResourceGroup", BindingFlags.NonPublic | BindingFlags.Static)
+                .Invoke(null, null)).Cast<ImportResourcesGroup>().ToArray();
+            Assert.Equal(new[] { "文本", "标签", "图片", "视频", "音频", "嘉宾", "组合" }, groups.Select(g => g.DisplayName));
+            Assert.IsType<TextResourceGroup>(groups[0]);
+            Assert.IsType<HotspotGroup>(groups[1]);
+            Assert.IsType<CameraResourceGroup>(groups[5]);
+            Assert.IsType<MultiCameraReourceGroup>(groups[6]);
+            Assert.Equal(new[] { true, true, true, true, true, false, false }, groups.Select(g => g.CanAddResource));
+
+            var file = new FileInfo(Path.Combine(Path.GetTempPath(), "clip.mp4"));
+            var made = groups.Skip(1).Take(4).Cast<FileReourceGroup>().Select(g => g.CreateMaterialFunc(null, file)).ToArray();
+            Assert.Equal(new[] { typeof(HotspotMaterialInfo), typeof(ImageMaterialInfo), typeof(VideoMaterialInfo), typeof(Mp3MaterialInfo) }, made.Select(m => m.GetType()));
+            Assert.All(made, m => Assert.Equal("clip.mp4", m.Name));
+            Assert.Equal(file.FullName, ((Mp3MaterialInfo)made[3]).File);
+        }
+
+        [Fact]
+        public void J33_J39_a_cloned_material_keeps_its_id_and_fields_and_a_label_gets_its_own_texts()
+        {
+            // CloneTemplateSetting (J30) and MaterialViewModel.Clone copy materials this way.
+            var text = new TextMaterialInfo { Id = Guid.NewGuid(), Name = "t", X = 1, Y = 2, Width = 3, Height = 4, MeetId = "m", FontSize = 40, FontFamily = "宋体", R = 1, G = 2, B = 3 };
+            var copy = (TextMaterialInfo)text.Clone();
+            Assert.Equal((text.Id, "t", 1.0, 2.0, 3.0, 4.0, "m", 40.0, "宋体", (byte)1, (byte)2, (byte)3),
+                (copy.Id, copy.Name, copy.X, copy.Y, copy.Width, copy.Height, copy.MeetId, copy.FontSize, copy.FontFamily, copy.R, copy.G, copy.B));
+            Assert.Equal("v.mp4", ((VideoMaterialInfo)new VideoMaterialInfo { File = "v.mp4" }.Clone()).File);
+            Assert.Equal("a.mp3", ((Mp3MaterialInfo)new Mp3MaterialInfo { File = "a.mp3" }.Clone()).File);
+            Assert.Equal("u", ((TrtcMaterialInfo)new TrtcMaterialInfo { UserId = "u" }.Clone()).UserId);
+            Assert.IsType<MultiCameraMaterialInfo>(new MultiCameraMaterialInfo().Clone());
+
+            var label = new HotspotMaterialInfo
+            {
+                File = "标签\\a.png",
+                TextCollection = new System.Collections.Generic.List<TextMaterialInfo> { text },
+                Sections = new System.Collections.Generic.List<HotspotSectionInfo> { new HotspotSectionInfo { TextItems = new System.Collections.Generic.List<HotspotSectionTextInfo> { new HotspotSectionTextInfo { HotspotId = text.Id, Text = "一" } } } },
+            };
+            var labelCopy = (HotspotMaterialInfo)label.Clone();
+            labelCopy.TextCollection[0].Name = "changed";
+            labelCopy.Sections[0].TextItems[0].Text = "changed";
+            Assert.Equal("标签\\a.png", labelCopy.File);
+            Assert.Equal(text.Id, labelCopy.TextCollection[0].Id);
+            Assert.Equal(("t", "一"), (text.Name, label.Sections[0].TextItems[0].Text));
+            Assert.Empty(((HotspotMaterialInfo)new HotspotMaterialInfo().Clone()).Sections);
+        }
+    }
+
+    /// <summary>
+    /// J41: UpdateChecker.CheckUpdateAsync keeps a MessageBoxButton in its state machine, so it
+    /// cannot load under Mono; the part below it is the release the server offers.
+    /// </summary>
+    public class UpdateCheckTests : IDisposable
+    {
+        private static readonly object environmentLock = new object();
+        private readonly ServerFixture server;
+
+        public UpdateCheckTests()
+        {
+            // The server stand-in reads its current release from its settings (environment here).
+            lock (environmentLock)
+            {
+                var release = new[] { ("Version__Version", "V9.8.7"), ("Version__Url", "http://127.0.0.1/update.zip"), ("Version__ForceUpdate", "1") };
+                foreach (var (k, v) in release) Environment.SetEnvironmentVariable(k, v);
+                try { server = new ServerFixture(); }
+                finally { foreach (var (k, _) in release) Environment.SetEnvironmentVariable(k, null); }
+            }
+        }
+
+        public void Dispose() => server.Dispose();
+
+        [Fact]
+        public async Task J41_the_check_gets_the_release_for_this_platform_with_its_url_and_force_flag()
+        {
+            var release = await DirectorJobsTests.ClientOf(server).VersionUpdate();
+            Assert.Equal(("V9.8.7", "http://127.0.0.1/update.zip", 1, PlatformType.WindowsWpf64),
+                (release.Version, release.Url, release.ForceUpdate, release.Platform));
+        }
+    }
+}
