@@ -65,7 +65,17 @@ namespace TalviRix.Elder
                 var token = TalviRixUser?.Token;
                 if (!string.IsNullOrEmpty(token))
                     request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", token);
-                using (var response = await httpClient.SendAsync(request).ConfigureAwait(false))
+                HttpResponseMessage sent;
+                try
+                {
+                    sent = await httpClient.SendAsync(request).ConfigureAwait(false);
+                }
+                catch (HttpRequestException ex)
+                {
+                    // Callers tell an unreachable server by WebException.
+                    throw new System.Net.WebException(ex.Message, ex);
+                }
+                using (var response = sent)
                 {
                     var json = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
                     return JsonConvert.DeserializeObject<T>(json);

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Threading.Tasks;
 using Caliburn.Micro;
@@ -54,10 +56,10 @@ namespace TalviRix.Tests.Jobs
         }
 
         // Private until the shared ServerFixture helper (branch jobsA) lands on main.
-        private HttpAccessor Client()
+        private HttpAccessor Client(string address = null)
         {
             var settings = (ApplicationSettingsBase)typeof(HttpAccessor).Assembly.GetType("TalviRix.Client.Properties.Settings").GetProperty("Default").GetValue(null);
-            settings["TalviRixApi_Address"] = server.BaseAddress;
+            settings["TalviRixApi_Address"] = address ?? server.BaseAddress;
             settings["TalviRixWs_Address"] = server.WsAddress;
             return new HttpAccessor();
         }
@@ -183,6 +185,24 @@ namespace TalviRix.Tests.Jobs
             };
             await form.CreateMeeting();
             Assert.Equal(message, form.ErrorMessage);
+        }
+
+        [Fact]
+        public async Task J09_J10_forms_name_an_unreachable_server()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var closed = Client($"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}/");
+            listener.Stop();
+            var create = new CreateMeetingViewModel(closed) { MeetTitle = "t", MeetPwd = "1", Title = "p", MeetOrigin = "o", StartTime = DateTime.Today.AddDays(1), EndTime = DateTime.Today.AddDays(1) };
+            await create.CreateMeeting();
+            Assert.Equal("无法连接远程服务器，请检查连接或稍后再试。", create.ErrorMessage);
+
+            var http = SignIn();
+            http.ApiAddress = closed.ApiAddress;
+            var join = new JoinMeetingViewModel(http, new Windows()) { MeetRoomNo = "1", MeetPwd = "1" };
+            await join.JoinMeeting();
+            Assert.Equal(create.ErrorMessage, join.ErrorMessage);
         }
 
         [Fact]
