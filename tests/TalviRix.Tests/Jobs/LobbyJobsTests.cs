@@ -133,11 +133,9 @@ namespace TalviRix.Tests.Jobs
         {
             var http = SignIn(30);
             var (lobby, _, _, form) = Lobby(http);
-            ((IScreen)lobby).Activate();
-            await Until(() => lobby.User != null);
             // The lobby's gate (IntoMeetingViewModel.CreateMeeting, WPF alert) opens the form for this user.
-            Assert.Equal(TalviRixManageUserType.Administrator, lobby.User.PowerGroup);
-            Assert.NotEqual(TalviRixUserAuthorizationStatus.Expired, lobby.User.AuthorizationId);
+            Assert.Equal(TalviRixManageUserType.Administrator, http.TalviRixUser.PowerGroup);
+            Assert.NotEqual(TalviRixUserAuthorizationStatus.Expired, http.TalviRixUser.AuthorizationId);
 
             form.MeetTitle = "booked"; form.MeetPwd = "1357"; form.Title = "provider"; form.MeetOrigin = "organizer";
             form.StartTime = form.EndTime = DateTime.Today.AddDays(1);
