@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Configuration;
 using System.IO;
 using System.Linq;
@@ -23,6 +24,9 @@ using Xunit;
 
 namespace TalviRix.Tests.Jobs
 {
+    [CollectionDefinition(nameof(DirectorJobsTests), DisableParallelization = true)]
+    public class DirectorJobsCollection { }
+
     /// <summary>
     /// J26-J40, the director centre, on the paths that run under Mono. Most of it cannot load here:
     /// - Bag holds a WPF Brush, so Bag, DataAccessor (its connection string reads Bag) and
@@ -41,15 +45,14 @@ namespace TalviRix.Tests.Jobs
     /// What runs is tested below them: the server side the settings and template dialogs use, the
     /// LiteDB storage of templates (with the shipped data.db and DataAccessor's password), the group
     /// table of the library and the material clones. J27/J28's commands to the push helper are in
-    /// Obs/ObsDirectorAccessorTests.
+    /// Obs/ObsDirectorAccessorTests. The class runs alone: it sets the client's (global) settings.
     /// </summary>
+    [Collection(nameof(DirectorJobsTests))]
     public class DirectorJobsTests : IClassFixture<ServerFixture>
     {
         private readonly ServerFixture server;
 
         public DirectorJobsTests(ServerFixture server) => this.server = server;
-
-        private static readonly object settingsLock = new object();
 
         /// <summary>
         /// A client HttpAccessor pointed at the server stand-in (private until the shared
@@ -57,14 +60,11 @@ namespace TalviRix.Tests.Jobs
         /// </summary>
         internal static HttpAccessor ClientOf(ServerFixture server)
         {
-            lock (settingsLock)
-            {
-                var settings = (ApplicationSettingsBase)typeof(HttpAccessor).Assembly
-                    .GetType("TalviRix.Client.Properties.Settings").GetProperty("Default").GetValue(null);
-                settings["TalviRixApi_Address"] = server.BaseAddress;
-                settings["TalviRixWs_Address"] = server.WsAddress;
-                return new HttpAccessor();
-            }
+            var settings = (ApplicationSettingsBase)typeof(HttpAccessor).Assembly
+                .GetType("TalviRix.Client.Properties.Settings").GetProperty("Default").GetValue(null);
+            settings["TalviRixApi_Address"] = server.BaseAddress;
+            settings["TalviRixWs_Address"] = server.WsAddress;
+            return new HttpAccessor();
         }
 
         /// <summary>An authorized administrator, logged in, in a meeting of their own (as J01, J09, J11 leave it).</summary>
@@ -212,8 +212,8 @@ namespace TalviRix.Tests.Jobs
             var label = new HotspotMaterialInfo
             {
                 File = "标签\\a.png",
-                TextCollection = new System.Collections.Generic.List<TextMaterialInfo> { text },
-                Sections = new System.Collections.Generic.List<HotspotSectionInfo> { new HotspotSectionInfo { TextItems = new System.Collections.Generic.List<HotspotSectionTextInfo> { new HotspotSectionTextInfo { HotspotId = text.Id, Text = "一" } } } },
+                TextCollection = new List<TextMaterialInfo> { text },
+                Sections = new List<HotspotSectionInfo> { new HotspotSectionInfo { TextItems = new List<HotspotSectionTextInfo> { new HotspotSectionTextInfo { HotspotId = text.Id, Text = "一" } } } },
             };
             var labelCopy = (HotspotMaterialInfo)label.Clone();
             labelCopy.TextCollection[0].Name = "changed";
@@ -227,23 +227,21 @@ namespace TalviRix.Tests.Jobs
 
     /// <summary>
     /// J41: UpdateChecker.CheckUpdateAsync keeps a MessageBoxButton in its state machine, so it
-    /// cannot load under Mono; the part below it is the release the server offers.
+    /// cannot load under Mono; the part below it is the release the server offers. Runs alone with
+    /// the director jobs: it sets the environment the server stand-in starts with.
     /// </summary>
+    [Collection(nameof(DirectorJobsTests))]
     public class UpdateCheckTests : IDisposable
     {
-        private static readonly object environmentLock = new object();
         private readonly ServerFixture server;
 
         public UpdateCheckTests()
         {
             // The server stand-in reads its current release from its settings (environment here).
-            lock (environmentLock)
-            {
-                var release = new[] { ("Version__Version", "V9.8.7"), ("Version__Url", "http://127.0.0.1/update.zip"), ("Version__ForceUpdate", "1") };
-                foreach (var (k, v) in release) Environment.SetEnvironmentVariable(k, v);
-                try { server = new ServerFixture(); }
-                finally { foreach (var (k, _) in release) Environment.SetEnvironmentVariable(k, null); }
-            }
+            var release = new[] { ("Version__Version", "V9.8.7"), ("Version__Url", "http://127.0.0.1/update.zip"), ("Version__ForceUpdate", "1") };
+            foreach (var (k, v) in release) Environment.SetEnvironmentVariable(k, v);
+            try { server = new ServerFixture(); }
+            finally { foreach (var (k, _) in release) Environment.SetEnvironmentVariable(k, null); }
         }
 
         public void Dispose() => server.Dispose();
