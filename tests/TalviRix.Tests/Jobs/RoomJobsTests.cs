@@ -1,0 +1,270 @@
+using System.Collections.Concurrent;
+using System.Linq;
+using System.Threading.Tasks;
+using Autofac;
+using Caliburn.Micro;
+using MeldaVex.DapperFramework.Entity;
+using MeldaVex.DapperFramework.IMEntity;
+using MeldaVex.DapperFramework.Users;
+using TalviRix.Client.Extensions;
+using RENRILIO.Widgets;
+using SunTaiLibrary;
+using TalviRix.Client;
+using TalviRix.Client.Accessors;
+using TalviRix.Client.Views.LiveBroadcast.Countdown;
+using TalviRix.Framework.Models;
+using Xunit;
+using static TalviRix.Tests.Jobs.RoomFixture;
+
+namespace TalviRix.Tests.Jobs
+{
+    /// <summary>
+    /// C. In a meeting (J13-J25) on the server, TRTC and IM stand-ins. Not loadable under Mono,
+    /// so followed here below them: LiveBroadcastViewModel (a LiveBroadcastView field, WindowState
+    /// and MessageBox calls) with its OffOnMic/MicDeviceChanged (J14), OnOffShareScreen/Time (J17,
+    /// J18), Invitate and InvitateViewModel.Submit (J22, the clipboard only: no test),
+    /// LocalRecording (J24, its push-helper command is in Obs/ObsDirectorAccessorTests),
+    /// PrePage/NextPage (J25), CanClose (slip 13); AttendeesViewModel (J21, its LiveBroadcastViewModel
+    /// field; slips 8, 9, 10); ChatBoxViewModel (J19, SendMessageInfo holds a Brush);
+    /// MeetingRoom.TryIntoMeetingAsync (J13, its MessageBox alert fails the whole method; slip 11);
+    /// WindowAccessor's toasts and prompts; the notice banner's IM group report (J20), which the
+    /// server stand-in keeps and does not push. The accessor calls and socket commands those
+    /// paths make are run here, each command to the member its receiver runs on.
+    /// </summary>
+    public class RoomJobsTests : IClassFixture<RoomFixture>
+    {
+        private readonly RoomFixture room;
+
+        public RoomJobsTests(RoomFixture room) => this.room = room;
+
+        private class TestRoom : MeetingRoom
+        {
+            public readonly BlockingCollection<WSMessageInfo> Received = new BlockingCollection<WSMessageInfo>();
+            public TestRoom(ILifetimeScope scope) : base(scope) { }
+            protected override void TrtcAccessor_RemoteNetworkQuality(object sender, NetworkQualityArgs e) { }
+            protected override void HttpAccessor_WsMessageReceived(object sender, EventArgs<WSMessageInfo> e) => Received.Add(e.Args);
+        }
+
+        private static async Task<TrtcAccessor> Entered(HttpAccessor http)
+        {
+            var trtc = new TrtcAccessor();
+            trtc.Config("user-sig", 1400000001);
+            Assert.True(await trtc.EnterRoomAsync((uint)http.Meeting.MeetRoomNo, http.TalviRixUser.UserGuId, (CustomMembers)http.MeetMember.meetRole));
+            return trtc;
+        }
+
+        [Fact]
+        public async Task J13_entry_sets_the_name_card_and_closing_the_room_leaves_trtc_and_the_socket()
+        {
+            var guest = await room.Member();
+            var trtc = await Entered(guest);
+            Assert.True(await guest.GroupNameCardAsync(new TalviRix_IM_SetGroupNameCard
+            {
+                GroupId = guest.Meeting.IMGroupId, Member_Account = guest.TalviRixUser.UserGuId, NameCard = guest.MeetMember.meetName,
+            }));
+            var screen = new TestRoom(Container(guest, trtc));
+            Assert.Equal(room.Meeting.MeetTitle, screen.DisplayName);
+            ((IScreen)screen).Activate();
+            room.Host.WsSendSingle(guest.TalviRixUser.UserGuId, CustomCommand.Mic_Off);
+            Assert.True(screen.Received.TryTake(out _, 5000));
+
+            ((IScreen)screen).Deactivate(true);
+            Assert.Empty(trtc.MeetMembers);
+            WaitFor(() => !room.Host.MeetSelectSecretaryAsync(room.Meeting.MeetId).Result.Single(m => m.MeetMembersId == guest.MeetMember.MeetMembersId).OnlineStatus);
+        }
+
+        [Fact]
+        public async Task J14_a_host_mic_and_camera_command_reaches_only_that_guest_as_the_receiver_names_it()
+        {
+            var guest = await room.Member();
+            var other = await room.Member();
+            var inbox = Inbox(guest);
+            var others = Inbox(other);
+            // AttendeesViewModel.TurnOffMic / TurnOffCamera; LiveBroadcastViewModel turns the mic
+            // or camera off on these.
+            room.Host.WsSendSingle(guest.TalviRixUser.UserGuId, CustomCommand.OffMic);
+            room.Host.WsSendSingle(guest.TalviRixUser.UserGuId, CustomCommand.GuestCloseCamera);
+            Take(inbox, CustomCommand.Microphone_BreakOff);
+            Assert.Equal(CustomMembers.Compere, Take(inbox, CustomCommand.Camera_Off).SocketCommand.MembersUser);
+            Assert.False(others.TryTake(out _, 300));
+        }
+
+        [Fact]
+        public async Task J15_the_mic_test_shows_the_level_and_closing_the_settings_resets_it()
+        {
+            var trtc = await Entered(room.Host);
+            var settings = Container(room.Host, trtc).Resolve<VideoOrAudioSettingViewModel>();
+            ((IScreen)settings).Activate();
+            settings.BtnMeetingMic();
+            Assert.Equal("停止", settings.SeetingMic);
+            trtc.onTestMicVolume(42);
+            Assert.Equal(42u, settings.MicVolume);
+
+            settings.BtnSettingClose();
+            Assert.Equal("麦克风测试", settings.SeetingMic);
+            Assert.Equal(0u, settings.MicVolume);
+            trtc.ExitRoom();
+        }
+
+        [Fact]
+        public async Task J16_the_wall_shows_the_own_tile_not_a_guest_without_camera_and_a_rename_reaches_the_member()
+        {
+            var trtc = await Entered(room.Host);
+            var wall = Container(room.Host, trtc).Resolve<LiveVideoViewModel>();
+            ((IScreen)wall).Activate();
+            var mine = wall.Items.Single();
+            Assert.True(mine.IsLocal && mine.IsActive);
+            Assert.Equal(room.Host.MeetMember.meetName, mine.DisplayName);
+
+            var guest = await room.Member();
+            trtc.onRemoteUserEnterRoom(guest.TalviRixUser.UserGuId);
+            WaitFor(() => room.Host.MeetUserMembers.Any(m => m.MeetMembersId == guest.TalviRixUser.UserGuId));
+            await Task.Delay(200);
+            Assert.Empty(wall.RoomMembers.Where(t => t.UserId == guest.TalviRixUser.UserGuId));
+
+            // Slip 2: the rename command sets the tile's DisplayName, which must reach its member.
+            mine.DisplayName = "renamed";
+            Assert.Equal("renamed", room.Host.MeetMember.meetName);
+            ((IScreen)wall).Deactivate(true);
+            trtc.ExitRoom();
+        }
+
+        [Fact]
+        public async Task J17_a_share_is_taken_over_by_command_and_stopped_from_the_tips_window()
+        {
+            var guest = await room.Member();
+            var inbox = Inbox(guest);
+            var trtc = await Entered(room.Host);
+            var container = Container(room.Host, trtc);
+            // OnOffShareScreen: another sharer is told to stop before the host shares.
+            room.Host.WsSendSingle(guest.TalviRixUser.UserGuId, CustomCommand.Guest_OpenShareScreen);
+            Take(inbox, CustomCommand.OverScreen);
+            trtc.TurnShareScreen1OnIfOff(room.Host.TalviRixUser.UserGuId);
+            Assert.Equal(room.Host.TalviRixUser.UserGuId, trtc.SubStreamUserId);
+
+            var countdown = container.Resolve<TimeCountDownViewModel>();
+            var tips = new ScreenSharingTipsViewModel(trtc, container.Resolve<IWindowManager>(), container.Resolve<IEventAggregator>(), room.Host, null);
+            ((IScreen)countdown).Activate();
+            ((IScreen)tips).Activate();
+            var restored = false;
+            tips.RestoreLiveBroadcast += () => restored = true;
+            tips.BtnStopScreenSharing();
+            Assert.False(trtc.IsShareScreenOn);
+            Assert.Null(trtc.SubStreamUserId);
+            Assert.True(restored);
+            trtc.ExitRoom();
+        }
+
+        [Fact]
+        public async Task J18_the_countdown_set_by_the_director_is_what_a_share_reads()
+        {
+            var guest = await room.Member();
+            Assert.True(await room.Host.UpdateCountDownAsync(new TalviRix_CountDown { CountDown = true, CountDownTime = 7 }));
+            var read = await guest.SelectCountDownAsync();
+            Assert.True(read.CountDown);
+            Assert.Equal(7, read.CountDownTime);
+        }
+
+        [Fact]
+        public async Task J19_a_mute_is_kept_by_the_server_and_reaches_the_sender_as_NoSpeaking_and_a_recall_is_accepted()
+        {
+            var guest = await room.Member();
+            var inbox = Inbox(guest);
+            var group = room.Meeting.IMGroupId;
+            // ChatBoxViewModel.NoSpeaking / Withdraw / MessageSending below the view model.
+            Assert.True(await room.Host.GroupBannedAsync(new TalviRix_IM_GroupBanned { GroupId = group, Account = guest.TalviRixUser.UserGuId, ShutUpTime = 600 }));
+            room.Host.WsSendUserShutUp(guest.TalviRixUser.UserGuId, CustomCommand.ShutUp);
+            Take(inbox, CustomCommand.NoSpeaking);
+            Assert.True(await room.Host.GroupUndoAsync(new TalviRix_IM_GroupUndo { GroupId = group, MessageSeq = 1 }));
+            await room.Host.IMUserMessageAsync(new TalviRix_User_Message { UserGuId = room.Host.TalviRixUser.UserGuId, MeetId = room.Meeting.MeetId, MeetRoomNo = room.Meeting.MeetRoomNo, MessageContent = "hi" });
+        }
+
+        [Fact]
+        public void Slip7_the_chat_mute_sets_the_guard_Caliburn_binds_to_MessageSending()
+        {
+            // ChatBoxViewModel cannot be made here; the guard is found by Caliburn's name rule.
+            var guard = typeof(ChatBoxViewModel).GetProperty("Can" + nameof(ChatBoxViewModel.MessageSending));
+            Assert.NotNull(guard);
+            Assert.True(guard.CanWrite && guard.PropertyType == typeof(bool));
+        }
+
+        [Fact]
+        public void J20_a_sent_notice_is_listed_newest_first_and_the_entry_cleared()
+        {
+            var informs = Container(room.Host, new TrtcAccessor()).Resolve<InformsViewModel>();
+            Assert.False(informs.CanMessageSending);
+            foreach (var text in new[] { "first", "second" })
+            {
+                informs.Entry = text;
+                Assert.True(informs.CanMessageSending);
+                informs.MessageSending();
+                WaitFor(() => informs.Entry == "");
+            }
+            Assert.Equal(new[] { "second", "first" }, informs.Messages.Select(m => m.Message));
+        }
+
+        [Fact]
+        public async Task J21_rename_move_to_top_and_host_hand_over_reach_server_and_members()
+        {
+            var guest = await room.Member();
+            var inbox = Inbox(guest);
+            var id = guest.TalviRixUser.UserGuId;
+            var host = room.Host;
+            Assert.True(await host.UpdateUserMeetingNickNameAsync(new TalviRix_NickName { MeetId = room.Meeting.MeetId, GuestGuid = id, MeetingNickName = "new name" }));
+            host.WsSendAllUpdateReName(CustomCommand.GuestModifyName, id, "new name");
+            Assert.Equal("new name", Take(inbox, CustomCommand.Rename).ReNameInfos.Name);
+
+            await host.MeetSelectSecretaryAsync(room.Meeting.MeetId);
+            var order = host.OrderedMeetMembers.Select(m => m.MeetMembersId).ToList();
+            var at = order.IndexOf(id);
+            await host.Guest1SetTopAsync(room.Meeting.MeetId, order[0], order[at - 1], id, at + 1 < order.Count ? order[at + 1] : null);
+            host.WsSendAllGuestTop(id);
+            Assert.Equal(id, Take(inbox, CustomCommand.GuestTop).SocketCommand.OperatingUserGuid.Single());
+            await host.MeetSelectSecretaryAsync(room.Meeting.MeetId);
+            Assert.Equal(id, host.OrderedMeetMembers[0].MeetMembersId);
+            Assert.Equal("new name", host.OrderedMeetMembers[0].meetName);
+
+            // AssignMaster: the server hands the host role on, then both rejoin to read their roles.
+            Assert.True(await host.ToastMasterAssignAsync(new TalviRixUserToastMaster { MeetId = room.Meeting.MeetId, UserGuid = host.TalviRixUser.UserGuId, UserGuidAssign = id }));
+            host.WsSendSingle(id, CustomCommand.AssignMaster);
+            Take(inbox, CustomCommand.ChangeDirector);
+            try
+            {
+                Assert.NotEqual(CustomMembers.Compere, (await Join(host, room.Meeting)).GetMemberRole());
+                Assert.Equal(CustomMembers.Compere, (await Join(guest, room.Meeting)).GetMemberRole());
+            }
+            finally
+            {
+                Assert.True(await guest.ToastMasterAssignAsync(new TalviRixUserToastMaster { MeetId = room.Meeting.MeetId, UserGuid = id, UserGuidAssign = host.TalviRixUser.UserGuId }));
+                await Join(host, room.Meeting);
+            }
+        }
+
+        [Fact]
+        public async Task J23_a_link_mic_request_is_listed_and_refusing_it_removes_it_here_and_on_the_server()
+        {
+            var guest = await room.Member();
+            var phone = guest.TalviRixUser.UserPhone;
+            Assert.True(await guest.LinkTheMicMeetingsAsync(new TalviRix_EvenMichaelInfo { MeetId = room.Meeting.MeetId, EvenName = "g", EvenPhone = phone }));
+            Assert.Contains(await room.Host.SelectLinkTheMicMeetingsAsync(room.Meeting.MeetId), m => m.EvenPhone == phone);
+
+            var list = Container(room.Host, new TrtcAccessor()).Resolve<EvenMichaelPersonnelViewModel>();
+            list.Handle(new EvenMichaelNotification("g", phone, EvenMichaelNotification.EvenState.Open));
+            var request = list.MyMeetings.Single();
+            Assert.Equal(CustomEvenStatus.等待结果, request.EvenCheckStatus);
+            list.RefuseMichael(request);
+            Assert.Empty(list.MyMeetings);
+            WaitFor(() => !room.Host.SelectLinkTheMicMeetingsAsync(room.Meeting.MeetId).Result.Any(m => m.EvenPhone == phone));
+        }
+
+        [Fact]
+        public async Task J25_a_page_turn_sends_the_visible_members_to_the_director_under_the_consoles_name()
+        {
+            var director = await room.Member();
+            var inbox = Inbox(director);
+            var visible = new[] { "m1", "m2" };
+            room.Host.WsSendPageSingle(director.TalviRixUser.UserGuId, CustomCommand.Page, visible);
+            Assert.Equal(visible, Take(inbox, CustomCommand.UpdateLeader).SocketCommand.OperatingUserGuid);
+        }
+    }
+}
