@@ -18,6 +18,9 @@ using static TalviRix.Tests.Jobs.RoomFixture;
 
 namespace TalviRix.Tests.Jobs
 {
+    [CollectionDefinition(nameof(RoomJobsTests), DisableParallelization = true)]
+    public class RoomJobsCollection { }
+
     /// <summary>
     /// C. In a meeting (J13-J25) on the server, TRTC and IM stand-ins. Not loadable under Mono,
     /// so followed here below them: LiveBroadcastViewModel (a LiveBroadcastView field, WindowState
@@ -29,8 +32,10 @@ namespace TalviRix.Tests.Jobs
     /// MeetingRoom.TryIntoMeetingAsync (J13, its MessageBox alert fails the whole method; slip 11);
     /// WindowAccessor's toasts and prompts; the notice banner's IM group report (J20), which the
     /// server stand-in keeps and does not push. The accessor calls and socket commands those
-    /// paths make are run here, each command to the member its receiver runs on.
+    /// paths make are run here, each command to the member its receiver runs on. The class runs
+    /// alone: it sets the client's (global) settings and IoC.
     /// </summary>
+    [Collection(nameof(RoomJobsTests))]
     public class RoomJobsTests : IClassFixture<RoomFixture>
     {
         private readonly RoomFixture room;
