@@ -130,7 +130,7 @@ namespace TalviRix.Tests.Server
     /// Tests that point the client's settings at one shared server, or log the IM singleton in,
     /// run one at a time in this collection.
     /// </summary>
-    [CollectionDefinition(Name)]
+    [CollectionDefinition(Name, DisableParallelization = true)]
     public class ClientCollection : ICollectionFixture<ServerFixture>
     {
         public const string Name = "Client";
