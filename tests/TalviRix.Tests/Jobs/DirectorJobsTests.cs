@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -55,15 +54,11 @@ namespace TalviRix.Tests.Jobs
         public DirectorJobsTests(ServerFixture server) => this.server = server;
 
         /// <summary>
-        /// A client HttpAccessor pointed at the server stand-in (private until the shared
-        /// ServerFixture helper lands on main). The settings are read once, in the constructor.
+        /// A client HttpAccessor pointed at the server stand-in. The settings are read once, in the constructor.
         /// </summary>
         internal static HttpAccessor ClientOf(ServerFixture server)
         {
-            var settings = (ApplicationSettingsBase)typeof(HttpAccessor).Assembly
-                .GetType("TalviRix.Client.Properties.Settings").GetProperty("Default").GetValue(null);
-            settings["TalviRixApi_Address"] = server.BaseAddress;
-            settings["TalviRixWs_Address"] = server.WsAddress;
+            server.PointClientAtMe();
             return new HttpAccessor();
         }
 

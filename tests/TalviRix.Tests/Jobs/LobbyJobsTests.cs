@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Configuration;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -55,12 +54,9 @@ namespace TalviRix.Tests.Jobs
             public override bool? ShowDialog(object rootModel, object context = null, IDictionary<string, object> settings = null) { Shown.Add(rootModel); return true; }
         }
 
-        // Private until the shared ServerFixture helper (branch jobsA) lands on main.
         private HttpAccessor Client(string address = null)
         {
-            var settings = (ApplicationSettingsBase)typeof(HttpAccessor).Assembly.GetType("TalviRix.Client.Properties.Settings").GetProperty("Default").GetValue(null);
-            settings["TalviRixApi_Address"] = address ?? server.BaseAddress;
-            settings["TalviRixWs_Address"] = server.WsAddress;
+            server.PointClientAtMe(address);
             return new HttpAccessor();
         }
 

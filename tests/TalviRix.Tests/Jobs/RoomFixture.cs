@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Concurrent;
-using System.Configuration;
 using System.Threading;
 using System.Threading.Tasks;
 using Autofac;
@@ -40,11 +39,7 @@ namespace TalviRix.Tests.Jobs
             Server.Post(login + "send", new { userPhone = phone, smsType = 0 });
             var code = (string)Server.Get("test/sms/" + phone)["data"];
             Server.Post(login + "register", new { userPhone = phone, pwd = MD5Helper.MakeSign("abc123"), userType = 1, smsCode = code });
-            // Private until the shared helper on ServerFixture lands on main: points the client's
-            // (global) settings at the stand-in.
-            var settings = (ApplicationSettingsBase)typeof(HttpAccessor).Assembly.GetType("TalviRix.Client.Properties.Settings").GetProperty("Default").GetValue(null);
-            settings["TalviRixApi_Address"] = Server.BaseAddress;
-            settings["TalviRixWs_Address"] = Server.WsAddress;
+            Server.PointClientAtMe();
             var http = new HttpAccessor();
             http.Login(new UserLoginInput { UserName = phone, Password = MD5Helper.MakeSign("abc123"), LoginType = UserLoginType.Password, ELabUserType = ELabUserType.LiveMaster });
             var meeting = host ? null : Meeting;

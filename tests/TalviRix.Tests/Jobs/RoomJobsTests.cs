@@ -87,9 +87,11 @@ namespace TalviRix.Tests.Jobs
             var others = Inbox(other);
             // AttendeesViewModel.TurnOffMic / TurnOffCamera; LiveBroadcastViewModel turns the mic
             // or camera off on these.
+            // One command at a time: under Mono the socket client may drop a frame that arrives
+            // in the same read as the one before it.
             room.Host.WsSendSingle(guest.TalviRixUser.UserGuId, CustomCommand.OffMic);
-            room.Host.WsSendSingle(guest.TalviRixUser.UserGuId, CustomCommand.GuestCloseCamera);
             Take(inbox, CustomCommand.Microphone_BreakOff);
+            room.Host.WsSendSingle(guest.TalviRixUser.UserGuId, CustomCommand.GuestCloseCamera);
             Assert.Equal(CustomMembers.Compere, Take(inbox, CustomCommand.Camera_Off).SocketCommand.MembersUser);
             Assert.False(others.TryTake(out _, 300));
         }

@@ -91,10 +91,10 @@ namespace TalviRix.Tests.Server
         /// Points the client's settings at this server; an HttpAccessor made after this call talks
         /// to it.
         /// </summary>
-        public void PointClientAtMe()
+        public void PointClientAtMe(string apiAddress = null)
         {
             var settings = (ApplicationSettingsBase)typeof(HttpAccessor).Assembly.GetType("TalviRix.Client.Properties.Settings").GetProperty("Default").GetValue(null);
-            settings["TalviRixApi_Address"] = BaseAddress;
+            settings["TalviRixApi_Address"] = apiAddress ?? BaseAddress;
             settings["TalviRixWs_Address"] = WsAddress;
         }
 
