@@ -306,6 +306,7 @@ namespace TalviRix.Client
                         Member_Account = attendee.MemberId,
                         NameCard = screen.Text
                     };
+                    await httpAccessor.GroupNameCardAsync(NameCard);
                 }
                 return true;
             };

@@ -313,7 +313,7 @@ namespace TalviRix.Client
         /// Closing the room, opening login and closing this screen only run if the user confirms
         /// the kicked-offline dialog.
         /// </summary>
-        private void EventServer_kickedOfflineEvent()
+        private void EventServer_kickedOfflineEvent() => Execute.OnUIThread(() =>
         {
             KickedOfflineViewModel kickedOfflineScreen = IoC.Get<KickedOfflineViewModel>();
             kickedOfflineScreen.SubmitContinue += () =>
@@ -330,7 +330,7 @@ namespace TalviRix.Client
                 TryClose();
             };
             windowManager.ShowDialog(kickedOfflineScreen);
-        }
+        });
 
         protected override void OnDeactivate(bool close)
         {

@@ -884,7 +884,7 @@ namespace TalviRix.Client
             StartObsPush();
         }
 
-        private void EventServer_kickedOfflineEvent()
+        private void EventServer_kickedOfflineEvent() => Execute.OnUIThread(() =>
         {
             // Being kicked offline is handled only for casual joins. Otherwise the event is
             // ignored here.
@@ -901,7 +901,7 @@ namespace TalviRix.Client
                 TryClose();
             };
             windowManager.ShowDialog(vm);
-        }
+        });
 
         public async Task LoadMeetingsAsync()
 

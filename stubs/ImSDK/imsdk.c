@@ -1,31 +1,32 @@
-/* Stand-in for the native IM SDK (ImSDK.dll / libImSDK.so): the C functions the client's NativeTIm
- * imports, doing the IM's work in this process. One user is logged in at a time; every message sent
- * is stored in its conversation, answered to the send callback as the stored message, and delivered
- * to the receive callback when the logged-in user is in that group (a group counts as joined until
- * the user quits it; TIMGroupJoin rejoins) or is the C2C peer. Message and conversation lists,
- * profiles and friends come from that store. Callbacks run after the call returns, on one worker
- * thread, in call order. All strings are UTF-8 JSON. JSON arguments may arrive without a closing
- * NUL (the client passes bare byte arrays), so they are read up to the end of their first value. */
+/* Stand-in for the native IM SDK (ImSDK.dll / libImSDK.so): the C functions of NativeTIm that the
+ * client calls (config, init, the listeners, login and logout, sending a message, quitting a
+ * group). Logins, groups and messages are kept by the backend stand-in (stubs/TalviRixServer,
+ * ImApi.cs), which this library reaches over loopback with plain HTTP/1.0 at the address in the
+ * environment variable IMSDK_SERVER, read by TIMInit (default http://127.0.0.1:5000, the README's
+ * server address). While a user is logged in, a poll thread waits on the server for what reaches
+ * that user (other members' messages and notices, recalls, group tips, being kicked offline by a
+ * login of the same user elsewhere) and hands it to the listener the client set. Callbacks run
+ * after the call returns, on one worker thread, in order. All strings are UTF-8 JSON. JSON
+ * arguments may arrive without a closing NUL (the client passes bare byte arrays), so they are
+ * read up to the end of their first value. */
+#include <netdb.h>
 #include <pthread.h>
-#include <stdarg.h>
 #include <stdint.h>
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
-#include <strings.h>
-#include <time.h>
+#include <sys/socket.h>
+#include <unistd.h>
 
 typedef void (*TIMCommCallback)(int32_t code, const char *desc, const char *json_params, const void *user_data);
 typedef void (*TIMJsonCallback)(const char *json, const void *user_data);
-typedef void (*TIMConvEventCallback)(int conv_event, const char *json_conv_array, const void *user_data);
 typedef void (*TIMNetworkStatusCallback)(int status, int32_t code, const char *desc, const void *user_data);
+typedef void (*TIMKickedOfflineCallback)(const void *user_data);
 typedef void (*AnyCallback)(void);
 
 enum { TIM_SUCC = 0, TIM_ERR_SDKUNINIT = -1, TIM_ERR_NOTLOGIN = -2, TIM_ERR_JSON = -3, TIM_ERR_PARAM = -4, TIM_ERR_CONV = -5 };
-enum { CONV_C2C = 1, CONV_GROUP = 2, CONV_SYSTEM = 3 };
-enum { CONV_EVENT_ADD = 0, CONV_EVENT_DEL = 1, CONV_EVENT_UPDATE = 2 };
-enum { ELEM_IMAGE = 1 };
-#define ERR_REFUSED 10007 /* callback code: not a group member, no such friend or request */
+enum { CONV_GROUP = 2 };
+#define ERR_NETWORK 6002 /* callback code: the server could not be reached */
 
 /* ---- text buffer ---- */
 typedef struct { char *p; size_t n, cap; } buf;
@@ -43,24 +44,15 @@ static void put(buf *b, const char *s, size_t n)
 
 static void puts_(buf *b, const char *s) { put(b, s, strlen(s)); }
 
-static void putf(buf *b, const char *fmt, ...)
-{
-    char tmp[64];
-    va_list ap;
-    va_start(ap, fmt);
-    vsnprintf(tmp, sizeof tmp, fmt, ap);
-    va_end(ap);
-    puts_(b, tmp);
-}
-
 /* s as a JSON string */
 static void putq(buf *b, const char *s)
 {
+    char esc[8];
     put(b, "\"", 1);
     for (; *s; s++) {
         unsigned char c = (unsigned char)*s;
         if (c == '"' || c == '\\') { put(b, "\\", 1); put(b, s, 1); }
-        else if (c < 0x20) putf(b, "\\u%04x", c);
+        else if (c < 0x20) { snprintf(esc, sizeof esc, "\\u%04x", c); puts_(b, esc); }
         else put(b, s, 1);
     }
     put(b, "\"", 1);
@@ -101,68 +93,64 @@ static const char *skip(const char *p)
     return p > s ? p : NULL;
 }
 
-/* walks the members of an object (k..ke is the quoted key) or the items of an array (v..ve) */
-typedef struct { const char *p, *k, *ke, *v, *ve; int obj; } iter;
+/* ---- the server ---- */
+static char host[256] = "127.0.0.1", port[16] = "5000";
 
-static int iter_begin(iter *t, const char *s, char open)
+/* host and port from IMSDK_SERVER ("http://host:port/..." or "host:port") */
+static void read_address(void)
 {
-    s = ws(s);
-    t->obj = open == '{';
-    t->p = s + 1;
-    return *s == open;
+    const char *a = getenv("IMSDK_SERVER"), *colon, *end;
+    if (!a || !*a) return;
+    if (strstr(a, "://")) a = strstr(a, "://") + 3;
+    end = a + strcspn(a, "/");
+    colon = memchr(a, ':', end - a);
+    snprintf(host, sizeof host, "%.*s", (int)((colon ? colon : end) - a), a);
+    snprintf(port, sizeof port, "%.*s", colon ? (int)(end - colon - 1) : 2, colon ? colon + 1 : "80");
 }
 
-static int iter_next(iter *t)
+/* POSTs the JSON body to /im/<op>; the reply's code, its data (malloc'd) in *data. A server that
+ * can't be reached gives ERR_NETWORK. */
+static int call(const char *op, const char *body, char **data)
 {
-    const char *p = ws(t->p);
-    if (*p == ',') p = ws(p + 1);
-    if (t->obj ? *p != '"' : (*p == ']' || !*p)) return 0;
-    if (t->obj) {
-        t->k = p;
-        if (!(t->ke = skip(p))) return 0;
-        p = ws(t->ke);
-        if (*p++ != ':') return 0;
+    struct addrinfo hints = { .ai_family = AF_UNSPEC, .ai_socktype = SOCK_STREAM }, *ai;
+    int fd = -1, code = ERR_NETWORK;
+    *data = NULL;
+    if (getaddrinfo(host, port, &hints, &ai)) return code;
+    if ((fd = socket(ai->ai_family, ai->ai_socktype, ai->ai_protocol)) >= 0 && connect(fd, ai->ai_addr, ai->ai_addrlen)) {
+        close(fd);
+        fd = -1;
     }
-    t->v = ws(p);
-    if (!(t->ve = skip(t->v))) return 0;
-    t->p = t->ve;
-    return 1;
+    freeaddrinfo(ai);
+    if (fd < 0) return code;
+    char head[512];
+    int n = snprintf(head, sizeof head, "POST /im/%s HTTP/1.0\r\nHost: %s:%s\r\nContent-Type: application/json\r\nContent-Length: %zu\r\n\r\n",
+        op, host, port, strlen(body));
+    buf rq = {0}, rs = {0};
+    put(&rq, head, n);
+    puts_(&rq, body);
+    for (size_t sent = 0; sent < rq.n;) {
+        ssize_t k = send(fd, rq.p + sent, rq.n - sent, MSG_NOSIGNAL);
+        if (k <= 0) break;
+        sent += k;
+    }
+    char chunk[4096];
+    for (ssize_t k; (k = recv(fd, chunk, sizeof chunk, 0)) > 0;) put(&rs, chunk, k);
+    close(fd);
+    /* "HTTP/1.x 200 ...", then the body: "<code>\n<data>" */
+    char *text = rs.p ? strstr(rs.p, "\r\n\r\n") : NULL;
+    if (text && !strncmp(rs.p + 8, " 200", 4)) {
+        text += 4;
+        code = atoi(text);
+        char *nl = strchr(text, '\n');
+        *data = strdup(nl ? nl + 1 : "");
+    }
+    free(rq.p);
+    free(rs.p);
+    return code;
 }
-
-static int key_is(iter *t, const char *key)
-{
-    size_t n = strlen(key);
-    return (size_t)(t->ke - t->k) == n + 2 && !strncasecmp(t->k + 1, key, n);
-}
-
-static char *dup_n(const char *s, size_t n) { char *r = malloc(n + 1); memcpy(r, s, n); r[n] = 0; return r; }
-
-/* the raw value of member key of the object at obj, or NULL */
-static char *member(const char *obj, const char *key)
-{
-    iter t;
-    if (!iter_begin(&t, obj, '{')) return NULL;
-    while (iter_next(&t))
-        if (key_is(&t, key)) return dup_n(t.v, t.ve - t.v);
-    return NULL;
-}
-
-/* the first member of the object whose value starts with c ('"' a string, '[' an array): the
- * client names these parameters freely ("a", "b", ...), so they are found by kind, not by key */
-static char *first_of_kind(const char *obj, char c)
-{
-    iter t;
-    if (!iter_begin(&t, obj, '{')) return NULL;
-    while (iter_next(&t))
-        if (*t.v == c) return dup_n(t.v, t.ve - t.v);
-    return NULL;
-}
-
-/* a quoted JSON string value without its quotes (escapes kept as they are) */
-static char *unquote(const char *q) { return q && *q == '"' ? dup_n(q + 1, strlen(q) - 2) : NULL; }
 
 /* ---- callback queue and worker ---- */
-enum { JOB_COMM, JOB_JSON, JOB_CONV, JOB_NET };
+enum { JOB_COMM, JOB_JSON, JOB_NET, JOB_KICKED };
 typedef struct job {
     int kind, arg;
     int32_t code;
@@ -192,8 +180,8 @@ static void *work(void *unused)
         switch (j->kind) {
         case JOB_COMM: ((TIMCommCallback)j->cb)(j->code, j->desc, j->json, j->ud); break;
         case JOB_JSON: ((TIMJsonCallback)j->cb)(j->json, j->ud); break;
-        case JOB_CONV: ((TIMConvEventCallback)j->cb)(j->arg, j->json, j->ud); break;
         case JOB_NET: ((TIMNetworkStatusCallback)j->cb)(j->arg, j->code, j->desc, j->ud); break;
+        case JOB_KICKED: ((TIMKickedOfflineCallback)j->cb)(j->ud); break;
         }
         free(j->json);
         free(j);
@@ -220,103 +208,77 @@ static void comm(void *cb, int32_t code, char *json, const void *ud)
 }
 
 /* ---- state ---- */
-typedef struct msg { char *json; struct msg *next; } msg;
-typedef struct conv { char *id; int type; uint64_t seq; int unread; msg *msgs; struct conv *next; } conv;
-/* (a, b) pairs: a user and a group left, a user and a friend, a user and a nick name (JSON) */
-typedef struct pair { char *a, *b; struct pair *next; } pair;
-
 static pthread_mutex_t mu = PTHREAD_MUTEX_INITIALIZER;
 static int inited;
-static char *self, *config;
-static conv *convs;
-static pair *left_groups, *friends, *nicks;
+static char *config, *session;
 
 /* the listeners set by the TIMSet...Callback functions */
 enum { L_RECV, L_CONV, L_NET, L_READED, L_REVOKE, L_PROGRESS, L_TIPS, L_KICKED, L_SIG, L_ADD_FRIEND, L_DEL_FRIEND,
     L_FRIEND_PROFILE, L_FRIEND_REQ, L_MSG_UPDATE, L_COUNT };
 static struct { AnyCallback cb; const void *ud; } listeners[L_COUNT];
-#define recv_cb listeners[L_RECV]
-#define conv_cb listeners[L_CONV]
-#define net_cb listeners[L_NET]
-
-static pair *pair_find(pair *l, const char *a, const char *b)
-{
-    for (; l; l = l->next)
-        if (!strcmp(l->a, a) && (!b || !strcmp(l->b, b))) return l;
-    return NULL;
-}
-
-static void pair_del(pair **l, const char *a, const char *b)
-{
-    for (pair **pp = l; *pp; pp = &(*pp)->next)
-        if (!strcmp((*pp)->a, a) && !strcmp((*pp)->b, b)) {
-            pair *x = *pp;
-            *pp = x->next;
-            free(x->a); free(x->b); free(x);
-            return;
-        }
-}
-
-static void pair_add(pair **l, const char *a, const char *b)
-{
-    pair_del(l, a, b);
-    pair *x = malloc(sizeof *x);
-    *x = (pair){ strdup(a), strdup(b), *l };
-    *l = x;
-}
-
-static conv *conv_find(const char *id, int type)
-{
-    for (conv *c = convs; c; c = c->next)
-        if (c->type == type && !strcmp(c->id, id)) return c;
-    return NULL;
-}
-
-static conv *conv_get(const char *id, int type, int *added)
-{
-    conv *c = conv_find(id, type);
-    if ((*added = !c)) {
-        c = calloc(1, sizeof *c);
-        c->id = strdup(id);
-        c->type = type;
-        c->next = convs;
-        convs = c;
-    }
-    return c;
-}
-
-static void put_conv(buf *b, conv *c)
-{
-    puts_(b, "{\"conv_id\":");
-    putq(b, c->id);
-    putf(b, ",\"conv_type\":%d,\"conv_unread_num\":%d", c->type, c->unread);
-    if (c->msgs) { puts_(b, ",\"conv_last_msg\":"); puts_(b, c->msgs->json); }
-    puts_(b, "}");
-}
-
-static void conv_event(int ev, conv *c)
-{
-    buf b = {0};
-    puts_(&b, "[");
-    put_conv(&b, c);
-    puts_(&b, "]");
-    post(JOB_CONV, conv_cb.cb, ev, 0, NULL, done(&b), conv_cb.ud);
-}
-
-static void put_nick(buf *b, const char *user)
-{
-    pair *n = pair_find(nicks, user, NULL);
-    if (n) puts_(b, n->b); else putq(b, user);
-}
+#define listener(slot) listeners[slot].cb, 0, 0, NULL
+#define ud_of(slot) listeners[slot].ud
 
 static int check(int need_login)
 {
     if (!inited) return TIM_ERR_SDKUNINIT;
-    if (need_login && !self) return TIM_ERR_NOTLOGIN;
+    if (need_login && !session) return TIM_ERR_NOTLOGIN;
     return TIM_SUCC;
 }
 
-static int conv_ok(const char *id, int type) { return id && *id && type >= CONV_C2C && type <= CONV_SYSTEM; }
+/* {"session":"<s>"<rest>} */
+static char *with_session(const char *s, const char *rest)
+{
+    buf b = {0};
+    puts_(&b, "{\"session\":");
+    putq(&b, s);
+    puts_(&b, rest);
+    puts_(&b, "}");
+    return done(&b);
+}
+
+/* ends the session on the server; its poll thread then stops */
+static void end_session(char *s)
+{
+    char *body = with_session(s, ""), *data;
+    call("logout", body, &data);
+    free(body);
+    free(data);
+    free(s);
+}
+
+/* the poll thread of one session: hands each event to its listener until the session ends */
+static void *poll_loop(void *arg)
+{
+    char *mine = arg, *body = with_session(mine, ""), *data;
+    for (int live = 1; live;) {
+        int code = call("poll", body, &data);
+        pthread_mutex_lock(&mu);
+        live = session && !strcmp(session, mine) && code != 6014;
+        for (char *line = data, *next; live && line && *line; line = next) {
+            next = strchr(line, '\n');
+            if (next) *next++ = 0;
+            char *json = strchr(line, ' ');
+            json = strdup(json ? json + 1 : "");
+            if (!strncmp(line, "recv ", 5)) post(JOB_JSON, listener(L_RECV), json, ud_of(L_RECV));
+            else if (!strncmp(line, "revoke ", 7)) post(JOB_JSON, listener(L_REVOKE), json, ud_of(L_REVOKE));
+            else if (!strncmp(line, "tips ", 5)) post(JOB_JSON, listener(L_TIPS), json, ud_of(L_TIPS));
+            else if (!strncmp(line, "kicked ", 7)) {
+                free(json);
+                post(JOB_KICKED, listener(L_KICKED), NULL, ud_of(L_KICKED));
+                free(session);
+                session = NULL;
+                live = 0;
+            } else free(json);
+        }
+        pthread_mutex_unlock(&mu);
+        free(data);
+        if (live && code == ERR_NETWORK) usleep(500 * 1000);
+    }
+    free(body);
+    free(mine);
+    return NULL;
+}
 
 /* ---- init, config, login ---- */
 int TIMInit(uint64_t sdk_app_id, const char *json_sdk_config)
@@ -324,6 +286,7 @@ int TIMInit(uint64_t sdk_app_id, const char *json_sdk_config)
     (void)json_sdk_config;
     if (!sdk_app_id) return TIM_ERR_PARAM;
     pthread_mutex_lock(&mu);
+    read_address();
     inited = 1;
     pthread_mutex_unlock(&mu);
     return TIM_SUCC;
@@ -333,11 +296,12 @@ int TIMUninit(void)
 {
     pthread_mutex_lock(&mu);
     int was = inited;
+    char *s = session;
     inited = 0;
-    free(self);
-    self = NULL;
+    session = NULL;
     memset(listeners, 0, sizeof listeners);
     pthread_mutex_unlock(&mu);
+    if (s) end_session(s);
     /* the worker answers what is queued, then stops */
     pthread_mutex_lock(&qmu);
     int join = running;
@@ -352,417 +316,106 @@ int TIMUninit(void)
     return was ? TIM_SUCC : TIM_ERR_SDKUNINIT;
 }
 
-const char *TIMGetSDKVersion(void) { return "1.0.0-stand-in"; }
-
 int TIMSetConfig(const char *json_config, TIMCommCallback cb, const void *user_data)
 {
     if (!json_config || !skip(json_config)) return TIM_ERR_JSON;
     pthread_mutex_lock(&mu);
     free(config);
-    config = dup_n(json_config, skip(json_config) - json_config);
+    config = strndup(json_config, skip(json_config) - json_config);
     comm(cb, 0, strdup(config), user_data);
     pthread_mutex_unlock(&mu);
     return TIM_SUCC;
 }
 
+/* A login of a user who is logged in elsewhere kicks that login offline (the server does so). */
 int TIMLogin(const char *user_id, const char *user_sig, TIMCommCallback cb, const void *user_data)
 {
     pthread_mutex_lock(&mu);
     int r = check(0);
+    char *old = session;
     if (!r && (!user_id || !*user_id || !user_sig || !*user_sig)) r = TIM_ERR_PARAM;
-    if (!r) {
-        free(self);
-        self = strdup(user_id);
-        comm(cb, 0, NULL, user_data);
-        post(JOB_NET, net_cb.cb, 0 /* connected */, 0, "OK", NULL, net_cb.ud);
-    }
+    if (!r) session = NULL;
     pthread_mutex_unlock(&mu);
-    return r;
+    if (r) return r;
+    if (old) end_session(old);
+    buf b = {0};
+    puts_(&b, "{\"user\":");
+    putq(&b, user_id);
+    puts_(&b, ",\"sig\":");
+    putq(&b, user_sig);
+    puts_(&b, "}");
+    char *data;
+    int code = call("login", done(&b), &data);
+    free(b.p);
+    pthread_mutex_lock(&mu);
+    if (!code) {
+        pthread_t t;
+        session = strdup(data);
+        pthread_create(&t, NULL, poll_loop, strdup(session));
+        pthread_detach(t);
+        post(JOB_NET, listener(L_NET), NULL, ud_of(L_NET)); /* connected */
+    }
+    comm(cb, code, NULL, user_data);
+    pthread_mutex_unlock(&mu);
+    free(data);
+    return TIM_SUCC;
 }
 
 int TIMLogout(TIMCommCallback cb, const void *user_data)
 {
     pthread_mutex_lock(&mu);
     int r = check(1);
+    char *s = session;
     if (!r) {
-        free(self);
-        self = NULL;
+        session = NULL;
         comm(cb, 0, NULL, user_data);
     }
     pthread_mutex_unlock(&mu);
+    if (!r) end_session(s);
     return r;
 }
 
-/* ---- conversations ---- */
-int TIMConvCreate(const char *conv_id, int conv_type, TIMCommCallback cb, const void *user_data)
-{
-    pthread_mutex_lock(&mu);
-    int r = check(1), added;
-    if (!r && !conv_ok(conv_id, conv_type)) r = TIM_ERR_CONV;
-    if (!r) {
-        conv *c = conv_get(conv_id, conv_type, &added);
-        if (added) conv_event(CONV_EVENT_ADD, c);
-        buf b = {0};
-        put_conv(&b, c);
-        comm(cb, 0, done(&b), user_data);
-    }
-    pthread_mutex_unlock(&mu);
-    return r;
-}
+/* ---- messages and groups: the server checks membership and mutes ---- */
 
-int TIMConvDelete(const char *conv_id, int conv_type, TIMCommCallback cb, const void *user_data)
+/* calls op with the session and rest, then answers cb with the code and, on success, the data */
+static int session_call(const char *op, const char *rest, TIMCommCallback cb, const void *user_data)
 {
     pthread_mutex_lock(&mu);
     int r = check(1);
-    conv *c = NULL;
-    if (!r && !(c = conv_ok(conv_id, conv_type) ? conv_find(conv_id, conv_type) : NULL)) r = TIM_ERR_CONV;
-    if (!r) {
-        conv_event(CONV_EVENT_DEL, c);
-        for (conv **pp = &convs; *pp; pp = &(*pp)->next)
-            if (*pp == c) { *pp = c->next; break; }
-        for (msg *m = c->msgs, *n; m; m = n) { n = m->next; free(m->json); free(m); }
-        free(c->id);
-        free(c);
-        comm(cb, 0, NULL, user_data);
-    }
+    char *body = r ? NULL : with_session(session, rest);
     pthread_mutex_unlock(&mu);
-    return r;
-}
-
-int TIMConvGetConvList(TIMCommCallback cb, const void *user_data)
-{
-    pthread_mutex_lock(&mu);
-    int r = check(1);
-    if (!r) {
-        buf b = {0};
-        puts_(&b, "[");
-        for (conv *c = convs; c; c = c->next) {
-            if (c != convs) puts_(&b, ",");
-            put_conv(&b, c);
-        }
-        puts_(&b, "]");
-        comm(cb, 0, done(&b), user_data);
-    }
-    pthread_mutex_unlock(&mu);
-    return r;
-}
-
-/* ---- messages ---- */
-int TIMMsgReportReaded(const char *conv_id, int conv_type, const char *json_msg_param, TIMCommCallback cb, const void *user_data)
-{
-    (void)json_msg_param;
-    pthread_mutex_lock(&mu);
-    int r = check(1);
-    conv *c = NULL;
-    if (!r && !(c = conv_ok(conv_id, conv_type) ? conv_find(conv_id, conv_type) : NULL)) r = TIM_ERR_CONV;
-    if (!r) {
-        c->unread = 0;
-        conv_event(CONV_EVENT_UPDATE, c);
-        comm(cb, 0, NULL, user_data);
-    }
-    pthread_mutex_unlock(&mu);
-    return r;
-}
-
-/* the conversation's messages, newest first */
-int TIMMsgGetMsgList(const char *conv_id, int conv_type, const char *json_get_msg_param, TIMCommCallback cb, const void *user_data)
-{
-    pthread_mutex_lock(&mu);
-    int r = check(1);
-    if (!r && !conv_ok(conv_id, conv_type)) r = TIM_ERR_CONV;
-    if (!r && (!json_get_msg_param || !skip(json_get_msg_param))) r = TIM_ERR_JSON;
-    if (!r) {
-        conv *c = conv_find(conv_id, conv_type);
-        buf b = {0};
-        puts_(&b, "[");
-        for (msg *m = c ? c->msgs : NULL; m; m = m->next) {
-            if (m != c->msgs) puts_(&b, ",");
-            puts_(&b, m->json);
-        }
-        puts_(&b, "]");
-        comm(cb, 0, done(&b), user_data);
-    }
-    pthread_mutex_unlock(&mu);
-    return r;
-}
-
-static const char *url_keys[] = { "image_elem_thumb_url", "image_elem_large_url", "image_elem_orig_url" };
-
-static int is_url_key(iter *t)
-{
-    for (int i = 0; i < 3; i++)
-        if (key_is(t, url_keys[i])) return 1;
-    return 0;
-}
-
-/* an element as sent, without its null members; an image stays where it is, so its URLs are its path */
-static void put_elem(buf *b, const char *e, const char *ee)
-{
-    char *type = member(e, "elem_type");
-    char *path = type && atoi(type) == ELEM_IMAGE ? member(e, "image_elem_orig_path") : NULL;
-    iter t;
-    int first = 1;
-    puts_(b, "{");
-    if (iter_begin(&t, e, '{'))
-        while (iter_next(&t) && t.ve <= ee) {
-            if (!strncmp(t.v, "null", 4) || (path && is_url_key(&t))) continue;
-            if (!first) puts_(b, ",");
-            first = 0;
-            put(b, t.k, t.ke - t.k);
-            puts_(b, ":");
-            put(b, t.v, t.ve - t.v);
-        }
-    if (path && *path == '"')
-        for (int i = 0; i < 3; i++) {
-            if (!first) puts_(b, ",");
-            first = 0;
-            putf(b, "\"%s\":", url_keys[i]);
-            puts_(b, path);
-        }
-    puts_(b, "}");
-    free(type);
-    free(path);
+    if (r) return r;
+    char *data;
+    int code = call(op, body, &data);
+    free(body);
+    if (code) { free(data); data = NULL; }
+    comm(cb, code, data, user_data);
+    return TIM_SUCC;
 }
 
 int TIMMsgSendNewMsg(const char *conv_id, int conv_type, const char *json_msg_param, TIMCommCallback cb, const void *user_data)
 {
-    pthread_mutex_lock(&mu);
-    int r = check(1), added;
-    char *elems = NULL;
-    if (!r && !conv_ok(conv_id, conv_type)) r = TIM_ERR_CONV;
-    if (!r && (!json_msg_param || !skip(json_msg_param) || !(elems = member(json_msg_param, "message_elem_array")) || *elems != '['))
-        r = TIM_ERR_JSON;
-    if (!r && conv_type == CONV_GROUP && pair_find(left_groups, self, conv_id)) {
-        comm(cb, ERR_REFUSED, NULL, user_data);
-    } else if (!r) {
-        conv *c = conv_get(conv_id, conv_type, &added);
-        time_t now = time(NULL);
-        buf b = {0};
-        puts_(&b, "{\"message_conv_id\":");
-        putq(&b, conv_id);
-        putf(&b, ",\"message_conv_type\":%d,\"message_sender\":", conv_type);
-        putq(&b, self);
-        puts_(&b, ",\"message_sender_profile\":{\"user_profile_identifier\":");
-        putq(&b, self);
-        puts_(&b, ",\"user_profile_nick_name\":");
-        put_nick(&b, self);
-        putf(&b, "},\"message_seq\":%llu", (unsigned long long)++c->seq);
-        putf(&b, ",\"message_server_time\":%lld,\"message_status\":2", (long long)now);
-        puts_(&b, ",\"message_elem_array\":[");
-        iter t;
-        iter_begin(&t, elems, '[');
-        for (int i = 0; iter_next(&t); i++) {
-            if (i) puts_(&b, ",");
-            put_elem(&b, t.v, t.ve);
-        }
-        puts_(&b, "]}");
-        msg *m = malloc(sizeof *m);
-        *m = (msg){ done(&b), c->msgs };
-        c->msgs = m;
-
-        comm(cb, 0, strdup(m->json), user_data);
-        if ((conv_type == CONV_GROUP) || (conv_type == CONV_C2C && !strcmp(conv_id, self))) {
-            buf a = {0};
-            puts_(&a, "[");
-            puts_(&a, m->json);
-            puts_(&a, "]");
-            post(JOB_JSON, recv_cb.cb, 0, 0, NULL, done(&a), recv_cb.ud);
-        }
-        conv_event(added ? CONV_EVENT_ADD : CONV_EVENT_UPDATE, c);
-    }
-    free(elems);
-    pthread_mutex_unlock(&mu);
-    return r;
-}
-
-/* files stay at their local paths (see the image URLs), so there is nothing to download */
-int TIMMsgDownloadElemToPath(const char *json_download_elem_param, const char *path, TIMCommCallback cb, const void *user_data)
-{
-    (void)json_download_elem_param; (void)path; (void)cb; (void)user_data;
-    return inited ? TIM_ERR_PARAM : TIM_ERR_SDKUNINIT;
-}
-
-/* ---- groups ---- */
-int TIMGroupJoin(const char *group_id, const char *hello_msg, TIMCommCallback cb, const void *user_data)
-{
-    (void)hello_msg;
-    pthread_mutex_lock(&mu);
-    int r = check(1);
-    if (!r && (!group_id || !*group_id)) r = TIM_ERR_PARAM;
-    if (!r) {
-        pair_del(&left_groups, self, group_id);
-        comm(cb, 0, NULL, user_data);
-    }
-    pthread_mutex_unlock(&mu);
+    const char *end;
+    if (!conv_id || !*conv_id || conv_type != CONV_GROUP) return inited ? TIM_ERR_CONV : TIM_ERR_SDKUNINIT;
+    if (!json_msg_param || !(end = skip(json_msg_param))) return inited ? TIM_ERR_JSON : TIM_ERR_SDKUNINIT;
+    buf b = {0};
+    puts_(&b, ",\"conv_id\":");
+    putq(&b, conv_id);
+    puts_(&b, ",\"conv_type\":2,\"message\":");
+    put(&b, json_msg_param, end - json_msg_param);
+    int r = session_call("send", done(&b), cb, user_data);
+    free(b.p);
     return r;
 }
 
 int TIMGroupQuit(const char *group_id, TIMCommCallback cb, const void *user_data)
 {
-    pthread_mutex_lock(&mu);
-    int r = check(1);
-    if (!r && (!group_id || !*group_id)) r = TIM_ERR_PARAM;
-    if (!r && pair_find(left_groups, self, group_id)) {
-        comm(cb, ERR_REFUSED, NULL, user_data);
-    } else if (!r) {
-        pair_add(&left_groups, self, group_id);
-        comm(cb, 0, NULL, user_data);
-    }
-    pthread_mutex_unlock(&mu);
-    return r;
-}
-
-/* ---- profiles ---- */
-int TIMProfileGetUserProfileList(const char *json_param, TIMCommCallback cb, const void *user_data)
-{
-    pthread_mutex_lock(&mu);
-    int r = check(1);
-    char *ids = NULL;
-    if (!r && (!json_param || !skip(json_param) || !(ids = first_of_kind(json_param, '[')))) r = TIM_ERR_JSON;
-    if (!r) {
-        buf b = {0};
-        iter t;
-        puts_(&b, "[");
-        iter_begin(&t, ids, '[');
-        for (int i = 0; iter_next(&t); i++) {
-            char *q = dup_n(t.v, t.ve - t.v), *id = unquote(q);
-            free(q);
-            if (!id) continue;
-            if (i) puts_(&b, ",");
-            puts_(&b, "{\"user_profile_identifier\":\"");
-            puts_(&b, id);
-            puts_(&b, "\",\"user_profile_nick_name\":");
-            put_nick(&b, id);
-            puts_(&b, "}");
-            free(id);
-        }
-        puts_(&b, "]");
-        comm(cb, 0, done(&b), user_data);
-    }
-    free(ids);
-    pthread_mutex_unlock(&mu);
-    return r;
-}
-
-int TIMProfileModifySelfUserProfile(const char *json_param, TIMCommCallback cb, const void *user_data)
-{
-    pthread_mutex_lock(&mu);
-    int r = check(1);
-    if (!r && (!json_param || !skip(json_param))) r = TIM_ERR_JSON;
-    if (!r) {
-        char *nick = member(json_param, "user_profile_item_nick_name");
-        if (nick && *nick == '"') pair_add(&nicks, self, nick);
-        free(nick);
-        comm(cb, 0, NULL, user_data);
-    }
-    pthread_mutex_unlock(&mu);
-    return r;
-}
-
-/* ---- friends: only this process's users exist, so no one else sends requests ---- */
-int TIMFriendshipGetFriendProfileList(TIMCommCallback cb, const void *user_data)
-{
-    pthread_mutex_lock(&mu);
-    int r = check(1);
-    if (!r) {
-        buf b = {0};
-        int n = 0;
-        puts_(&b, "[");
-        for (pair *f = friends; f; f = f->next)
-            if (!strcmp(f->a, self)) {
-                puts_(&b, n++ ? ",{\"friend_profile_identifier\":\"" : "{\"friend_profile_identifier\":\"");
-                puts_(&b, f->b);
-                puts_(&b, "\"}");
-            }
-        puts_(&b, "]");
-        comm(cb, 0, done(&b), user_data);
-    }
-    pthread_mutex_unlock(&mu);
-    return r;
-}
-
-/* the friend a parameter names: its first string member */
-static int friend_request(const char *json, char **id)
-{
-    *id = NULL;
-    if (!json || !skip(json)) return TIM_ERR_JSON;
-    char *q = first_of_kind(json, '"');
-    *id = unquote(q);
-    free(q);
-    return *id && **id ? TIM_SUCC : TIM_ERR_PARAM;
-}
-
-int TIMFriendshipAddFriend(const char *json_param, TIMCommCallback cb, const void *user_data)
-{
-    pthread_mutex_lock(&mu);
-    char *id = NULL;
-    int r = check(1);
-    if (!r) r = friend_request(json_param, &id);
-    if (!r) {
-        pair_add(&friends, self, id);
-        buf b = {0};
-        puts_(&b, "{\"friend_result_code\":0,\"friend_result_identifier\":\"");
-        puts_(&b, id);
-        puts_(&b, "\"}");
-        comm(cb, 0, done(&b), user_data);
-    }
-    free(id);
-    pthread_mutex_unlock(&mu);
-    return r;
-}
-
-int TIMFriendshipModifyFriendProfile(const char *json_param, TIMCommCallback cb, const void *user_data)
-{
-    pthread_mutex_lock(&mu);
-    char *id = NULL;
-    int r = check(1);
-    if (!r) r = friend_request(json_param, &id);
-    if (!r) comm(cb, pair_find(friends, self, id) ? 0 : ERR_REFUSED, NULL, user_data);
-    free(id);
-    pthread_mutex_unlock(&mu);
-    return r;
-}
-
-int TIMFriendshipDeleteFriend(const char *json_param, TIMCommCallback cb, const void *user_data)
-{
-    pthread_mutex_lock(&mu);
-    int r = check(1);
-    char *ids = NULL;
-    if (!r && (!json_param || !skip(json_param) || !(ids = first_of_kind(json_param, '[')))) r = TIM_ERR_JSON;
-    if (!r) {
-        iter t;
-        iter_begin(&t, ids, '[');
-        while (iter_next(&t)) {
-            char *q = dup_n(t.v, t.ve - t.v), *id = unquote(q);
-            if (id) pair_del(&friends, self, id);
-            free(q);
-            free(id);
-        }
-        comm(cb, 0, NULL, user_data);
-    }
-    free(ids);
-    pthread_mutex_unlock(&mu);
-    return r;
-}
-
-int TIMFriendshipGetPendencyList(const char *json_param, TIMCommCallback cb, const void *user_data)
-{
-    pthread_mutex_lock(&mu);
-    int r = check(1);
-    if (!r && (!json_param || !skip(json_param))) r = TIM_ERR_JSON;
-    if (!r)
-        comm(cb, 0, strdup("{\"pendency_page_start_time\":0,\"pendency_page_current_seq\":0,\"pendency_page_pendency_info_array\":[]}"), user_data);
-    pthread_mutex_unlock(&mu);
-    return r;
-}
-
-int TIMFriendshipHandleFriendAddRequest(const char *json_param, TIMCommCallback cb, const void *user_data)
-{
-    pthread_mutex_lock(&mu);
-    int r = check(1);
-    if (!r && (!json_param || !skip(json_param))) r = TIM_ERR_JSON;
-    if (!r) comm(cb, ERR_REFUSED, NULL, user_data);
-    pthread_mutex_unlock(&mu);
+    if (!group_id || !*group_id) return inited ? TIM_ERR_PARAM : TIM_ERR_SDKUNINIT;
+    buf b = {0};
+    puts_(&b, ",\"group\":");
+    putq(&b, group_id);
+    int r = session_call("quit", done(&b), cb, user_data);
+    free(b.p);
     return r;
 }
 

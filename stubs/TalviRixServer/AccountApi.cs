@@ -122,6 +122,7 @@ namespace TalviRixServer
                 }
                 var user = store.UserByPhone(rq.CasualUserName) ?? store.NewUser(rq.CasualUserName, TalviRixUserType.Catheter);
                 store.SignIn(user);
+                store.ImMembers.Add((meet.IMGroupId, user.UserGuId));
                 if (!string.IsNullOrEmpty(rq.CasualNickName))
                     store.JoinNames[(meet.MeetId, user.UserGuId)] = rq.CasualNickName;
                 return Api.Ok(new TalviRix_Casualuser_Subclass

@@ -49,6 +49,7 @@ namespace TalviRixServer
                     IMGroupId = "@TGS#" + no,
                 };
                 store.Meetings.Add(meet);
+                store.ImMembers.Add((meet.IMGroupId, c.User.UserGuId));
                 return withData ? Api.Ok(store.Show(meet)) : Api.Ok();
             };
             Api.Post(app, store, Base + "CreateMeeting", c => create(c, false));
@@ -96,7 +97,11 @@ namespace TalviRixServer
                     return Api.Fail(ErrorCode.VIDEO_MEETING_NULL);
                 var member = store.Member(meet.MeetId, c.User.UserGuId);
                 if (member != null)
+                {
+                    // Entering again puts a member who quit the IM group back in it.
+                    store.ImMembers.Add((meet.IMGroupId, member.MeetMembersId));
                     return Api.Ok(member);
+                }
                 if (meet.MeetStatus == CustomStatus.MeetHasEnded)
                     return Api.Fail(ErrorCode.VIDEO_MEETING_NULL);
                 if (!Store.Authorized(store.UserByGuid(meet.UserGuid), DateTime.Now))
@@ -212,6 +217,7 @@ namespace TalviRixServer
                 foreach (var m in store.Members.Where(m => m.MeetId == member.MeetId && m.meetOrder == member.MeetMembersId))
                     m.meetOrder = member.meetOrder;
                 store.Members.Remove(member);
+                store.ImMembers.Remove((store.Meeting(member.MeetId)?.IMGroupId, member.MeetMembersId));
                 store.Assigned.Remove((member.MeetId, member.MeetMembersId));
                 return Api.Ok();
             });

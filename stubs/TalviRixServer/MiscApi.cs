@@ -1,4 +1,5 @@
-// Stand-in for the TalviRix backend: IM group administration (TalviRixIM), director templates
+// Stand-in for the TalviRix backend: IM group administration (TalviRixIM: recall, mute, name
+// card and notice, pushed to the group's members through ImApi), director templates
 // and their images (TalviRixTemplate, /uploads), stream address and countdown
 // (TalviRixSertamAddress), link-mic requests (RenriLioWeb).
 using MeldaVex.DapperFramework.Entity;
@@ -6,6 +7,7 @@ using MeldaVex.DapperFramework.Helper;
 using MeldaVex.DapperFramework.IMEntity;
 using MeldaVex.DapperFramework.Models.Template;
 using LiteDB;
+using Newtonsoft.Json.Linq;
 
 namespace TalviRixServer
 {
@@ -15,7 +17,7 @@ namespace TalviRixServer
 
         public static void Map(WebApplication app, Store store)
         {
-            // ---- IM groups: the group is a meeting's IMGroupId; the state is kept here ----
+            // ---- IM groups: the group is a meeting's IMGroupId; what changes reaches its members' IM (ImApi) ----
             const string im = "api/TalviRix/TalviRixIM/";
             Func<string, Root> noGroup = g => string.IsNullOrEmpty(g) ? Api.Fail(ErrorCode.PARAMS_ERROR, "群组ID不能为空")
                 : store.Meetings.Any(m => m.IMGroupId == g) ? null : Api.Fail(ErrorCode.VIDEO_MEETING_NULL);
@@ -23,8 +25,15 @@ namespace TalviRixServer
             {
                 var rq = c.Get<TalviRix_IM_GroupUndo>();
                 var bad = noGroup(rq.GroupId);
-                if (bad == null) store.Recalled.Add((rq.GroupId, rq.MessageSeq));
-                return bad ?? Api.Ok();
+                if (bad != null) return bad;
+                var sent = store.ImMessages.TryGetValue(rq.GroupId, out var list) ? list.Count : 0;
+                if (rq.MessageSeq < 1 || rq.MessageSeq > sent || !store.Recalled.Add((rq.GroupId, rq.MessageSeq)))
+                    return Api.Fail(ErrorCode.PARAMS_ERROR);
+                store.ImPush(store.ImGroupMembers(rq.GroupId), "revoke", new JArray(new JObject
+                {
+                    ["message_locator_conv_id"] = rq.GroupId, ["message_locator_conv_type"] = 2, ["message_locator_seq"] = rq.MessageSeq, ["message_locator_is_revoked"] = true,
+                }));
+                return Api.Ok();
             });
             Api.Post(app, store, im + "GroupBanned", c =>
             {
@@ -34,22 +43,29 @@ namespace TalviRixServer
                 // A time of 0 lifts the mute.
                 if (rq.ShutUpTime > 0) store.Mutes[(rq.GroupId, rq.Account)] = DateTime.Now.AddSeconds(rq.ShutUpTime);
                 else store.Mutes.Remove((rq.GroupId, rq.Account));
+                GroupTip(store, rq.GroupId, rq.Account, "group_tips_elem_shut_up_seconds", Math.Max(rq.ShutUpTime, 0));
                 return Api.Ok();
             });
             Api.Post(app, store, im + "SetGroupNameCard", c =>
             {
                 var rq = c.Get<TalviRix_IM_SetGroupNameCard>();
                 var bad = noGroup(rq.GroupId) ?? (string.IsNullOrEmpty(rq.Member_Account) ? Api.Fail(ErrorCode.PARAMS_ERROR, "要操作的群成员不能为空") : null);
-                if (bad == null) store.NameCards[(rq.GroupId, rq.Member_Account)] = rq.NameCard;
-                return bad ?? Api.Ok();
+                if (bad != null) return bad;
+                store.NameCards[(rq.GroupId, rq.Member_Account)] = rq.NameCard;
+                GroupTip(store, rq.GroupId, rq.Member_Account, "group_tips_elem_name_card", rq.NameCard);
+                return Api.Ok();
             });
             Api.Post(app, store, im + "GroupSystemNotification", c =>
             {
                 var rq = c.Get<TalviRix_IM_GroupSystemMessage>();
                 var bad = noGroup(rq.GroupId) ?? (string.IsNullOrEmpty(rq.Content) ? Api.Fail(ErrorCode.PARAMS_ERROR, "通知内容不能为空") : null);
                 if (bad != null) return bad;
-                if (!store.Notices.TryGetValue(rq.GroupId, out var list)) store.Notices[rq.GroupId] = list = new List<string>();
-                list.Add(rq.Content);
+                // A group report message: TImSdkService hands it to the notice banner.
+                store.ImPush(store.ImGroupMembers(rq.GroupId), "recv", new JArray(new JObject
+                {
+                    ["message_conv_id"] = rq.GroupId, ["message_conv_type"] = 2, ["message_sender"] = c.User?.UserGuId,
+                    ["message_elem_array"] = new JArray(new JObject { ["elem_type"] = 8, ["group_report_elem_user_data"] = rq.Content }),
+                }));
                 return Api.Ok();
             });
 
@@ -155,5 +171,12 @@ namespace TalviRixServer
                 return Api.Ok();
             });
         }
+
+        /// <summary>A group tip to every member: one member's setting in the group changed.</summary>
+        private static void GroupTip(Store store, string groupId, string user, string key, JToken value) =>
+            store.ImPush(store.ImGroupMembers(groupId), "tips", new JArray(new JObject
+            {
+                ["group_tips_elem_group_id"] = groupId, ["group_tips_elem_changed_user"] = user, [key] = value,
+            }));
     }
 }

@@ -39,6 +39,7 @@ namespace TalviRixServer
             MeetingApi.Map(app, store);
             MiscApi.Map(app, store);
             Relay.Map(app, store);
+            ImApi.Map(app, store);
             if (string.Equals(app.Configuration["TestEndpoints"], "true", StringComparison.OrdinalIgnoreCase))
                 TestOnly.Map(app, store);
 

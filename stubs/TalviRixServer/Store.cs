@@ -1,12 +1,14 @@
 // Stand-in for the TalviRix backend: its in-memory state and the rules shared by several
 // endpoints (accounts and their authorization, SMS codes, sessions, meetings, members and the
-// speaking-order chain). Callers hold Gate while they use it.
+// speaking-order chain, the meetings' IM groups). Callers hold Gate while they use it.
 using System.Security.Cryptography;
 using MeldaVex.DapperFramework.Entity;
 using MeldaVex.DapperFramework.Helper;
 using MeldaVex.DapperFramework.Models.Template;
 using MeldaVex.DapperFramework.Users;
 using LiteDB;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace TalviRixServer
 {
@@ -32,8 +34,13 @@ namespace TalviRixServer
         public readonly List<TalviRix_EvenMichaelInfo> LinkMics = new();
         public readonly Dictionary<(string GroupId, string Account), string> NameCards = new();
         public readonly Dictionary<(string GroupId, string Account), DateTime> Mutes = new();
+        /// <summary>Each meeting's IM group (its IMGroupId) holds whom the server lets into the meeting, until they quit it.</summary>
+        public readonly HashSet<(string GroupId, string User)> ImMembers = new();
+        /// <summary>The messages sent to each IM group; a message's seq is its place in the list, from 1.</summary>
+        public readonly Dictionary<string, List<JObject>> ImMessages = new();
         public readonly HashSet<(string GroupId, int Seq)> Recalled = new();
-        public readonly Dictionary<string, List<string>> Notices = new();
+        /// <summary>The IM SDK stand-in's logins (ImApi).</summary>
+        public readonly List<ImSession> ImSessions = new();
         public TalviRix_StreamAddress StreamAddress;
         public TalviRix_CountDown CountDown = new() { Id = 1, CountDownTime = 15, CountDown = false };
         /// <summary>Whether a user has a WebSocket open in the meeting (set by Relay).</summary>
@@ -188,6 +195,7 @@ namespace TalviRixServer
                 meetOrder = tail == null ? "" : tail.MeetMembersId,
             };
             Members.Add(m);
+            ImMembers.Add((meet.IMGroupId, u.UserGuId));
             return m;
         }
 
@@ -198,6 +206,22 @@ namespace TalviRixServer
             foreach (var m in Members.Where(m => m.MeetId == meetId && m.meetRole == role && m.MeetMembersId != except))
                 m.meetRole = (int)CustomMembers.Guests1;
         }
+
+        // ---- IM ----
+
+        public IEnumerable<string> ImGroupMembers(string groupId) => ImMembers.Where(m => m.GroupId == groupId).Select(m => m.User);
+
+        /// <summary>Queues an event for the logged-in IM sessions of these users and wakes their polls.</summary>
+        public void ImPush(IEnumerable<string> users, string kind, JToken data)
+        {
+            var to = users.ToHashSet();
+            foreach (var s in ImSessions.Where(s => !s.Closed && to.Contains(s.User)))
+                s.Add(kind + " " + data.ToString(Formatting.None));
+        }
+
+        /// <summary>The sender's name in an IM group: its name card there, else its nickname.</summary>
+        public string ImNick(string groupId, string user) =>
+            NameCards.TryGetValue((groupId, user), out var card) && !string.IsNullOrEmpty(card) ? card : FirstText(UserByGuid(user)?.NickName, user);
 
         public static string FirstText(params string[] values) => values.FirstOrDefault(v => !string.IsNullOrEmpty(v));
     }

@@ -31,8 +31,8 @@ namespace TalviRix.Tests.Jobs
     /// HttpAccessor.LoginSendAsync below them is run), every alert and confirm (WindowAccessor shows
     /// a MessageBox; J06's Logout confirms first, so J06 is tested as the switch of account on the
     /// one HttpAccessor that Logout leaves signed in) and the room windows J05 opens are not run.
-    /// The native IM stand-in never kicks a user, so J07 starts at the EventServer event that the
-    /// SDK's kicked-offline callback raises.
+    /// J07's second login is made by another client of the same user, speaking to the IM stand-in
+    /// directly.
     /// </summary>
     [Collection(ClientCollection.Name)]
     public class AccountJobsTests
@@ -279,12 +279,15 @@ namespace TalviRix.Tests.Jobs
         }
 
         [Fact]
-        public async Task J07_kicked_offline_asks_then_shows_login_and_closes_the_lobby()
+        public async Task J07_a_login_of_the_same_user_elsewhere_kicks_this_one_which_asks_then_shows_login_and_closes_the_lobby()
         {
             var scope = Scope();
+            var http = await HttpAccessorJobsTests.SignedIn(server, "13600000007");
+            await server.ImLogin(http);
             var lobby = scope.Resolve<Lobby>();
             ((IScreen)lobby).Activate();
-            new EventServer().KickedOffline();
+            server.ImPeer(http);
+            RoomFixture.WaitFor(() => windows.Shown.Count == 1);
             var kicked = Assert.IsType<KickedOfflineViewModel>(windows.Shown.Single());
             Assert.False(lobby.Closed);
             kicked.Submit();

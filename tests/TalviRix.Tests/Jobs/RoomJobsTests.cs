@@ -1,4 +1,5 @@
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Autofac;
@@ -12,7 +13,12 @@ using SunTaiLibrary;
 using TalviRix.Client;
 using TalviRix.Client.Accessors;
 using TalviRix.Client.Views.LiveBroadcast.Countdown;
+using TalviRix.Framework.Interface;
 using TalviRix.Framework.Models;
+using TImSdk;
+using Message = TImSdk.Message;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using Xunit;
 using static TalviRix.Tests.Jobs.RoomFixture;
 
@@ -30,8 +36,8 @@ namespace TalviRix.Tests.Jobs
     /// PrePage/NextPage (J25), CanClose (slip 13); AttendeesViewModel (J21, its LiveBroadcastViewModel
     /// field; slips 8, 9, 10); ChatBoxViewModel (J19, SendMessageInfo holds a Brush);
     /// MeetingRoom.TryIntoMeetingAsync (J13, its MessageBox alert fails the whole method; slip 11);
-    /// WindowAccessor's toasts and prompts; the notice banner's IM group report (J20), which the
-    /// server stand-in keeps and does not push. The accessor calls and socket commands those
+    /// WindowAccessor's toasts and prompts; the notice banner (J20), whose IM group report is
+    /// checked as it reaches the member. The accessor calls and socket commands those
     /// paths make are run here, each command to the member its receiver runs on. The class runs
     /// alone: it sets the client's (global) settings and IoC.
     /// </summary>
@@ -173,17 +179,77 @@ namespace TalviRix.Tests.Jobs
         }
 
         [Fact]
-        public async Task J19_a_mute_is_kept_by_the_server_and_reaches_the_sender_as_NoSpeaking_and_a_recall_is_accepted()
+        public async Task J19_chat_crosses_between_members_once_and_recall_rejoin_mute_and_name_card_reach_them()
         {
+            // This process is the guest's client (ChatBoxViewModel reads EventServer's events); the
+            // host's client is another one, speaking to the IM stand-in directly.
             var guest = await room.Member();
-            var inbox = Inbox(guest);
             var group = room.Meeting.IMGroupId;
-            // ChatBoxViewModel.NoSpeaking / Withdraw / MessageSending below the view model.
-            Assert.True(await room.Host.GroupBannedAsync(new TalviRix_IM_GroupBanned { GroupId = group, Account = guest.TalviRixUser.UserGuId, ShutUpTime = 600 }));
-            room.Host.WsSendUserShutUp(guest.TalviRixUser.UserGuId, CustomCommand.ShutUp);
-            Take(inbox, CustomCommand.NoSpeaking);
-            Assert.True(await room.Host.GroupUndoAsync(new TalviRix_IM_GroupUndo { GroupId = group, MessageSeq = 1 }));
-            await room.Host.IMUserMessageAsync(new TalviRix_User_Message { UserGuId = room.Host.TalviRixUser.UserGuId, MeetId = room.Meeting.MeetId, MeetRoomNo = room.Meeting.MeetRoomNo, MessageContent = "hi" });
+            var tim = await room.Server.ImLogin(guest);
+            var host = room.Server.ImPeer(room.Host);
+            var received = new BlockingCollection<string>();
+            var sent = new BlockingCollection<string>();
+            var recalled = new BlockingCollection<string>();
+            EventServer.sendMsgEvent += received.Add;
+            EventServer.sendIM_MessageSendMsgEvent += sent.Add;
+            EventServer.sendIMSeqMsgEvent += recalled.Add;
+            try
+            {
+                // MeetingRoom sets each member's name card on entry; others see it as the sender's name.
+                Assert.True(await room.Host.GroupNameCardAsync(new TalviRix_IM_SetGroupNameCard { GroupId = group, Member_Account = room.Host.TalviRixUser.UserGuId, NameCard = "Host card" }));
+                tim.TIMMsgSendTextMsg(group, TIMConvType.TIM_CONV_TYPE_GROUP, "hello", 0);
+                var hello = JsonConvert.DeserializeObject<Message>(TakeEvent(sent));
+                tim.TIMMsgSendImageMsg(group, TIMConvType.TIM_CONV_TYPE_GROUP, "Vimx_BQ_Image/1.png", 0);
+                Assert.Equal(hello.Message_Seq + 1, JsonConvert.DeserializeObject<Message>(TakeEvent(sent)).Message_Seq);
+                var atHost = room.Server.ImPollUntil(host, "recv", 2).Where(l => l.StartsWith("recv ")).Select(l => JsonConvert.DeserializeObject<List<Message>>(l.Substring(5))[0]).ToList();
+                Assert.Equal(new[] { hello.Message_Seq, hello.Message_Seq + 1 }, atHost.Select(m => m.Message_Seq));
+                Assert.Equal("hello", ((TextElem)atHost[0].Message_Elem_Array[0]).Text_Elem_Content);
+                Assert.Equal("Vimx_BQ_Image/1.png", ((ImageElem)atHost[1].Message_Elem_Array[0]).Image_Elem_Thumb_Url);
+
+                Assert.Equal(0, HostSays(host, group, "hi"));
+                var hi = JsonConvert.DeserializeObject<List<Message>>(TakeEvent(received))[0];
+                Assert.Equal("hi", ((TextElem)hi.Message_Elem_Array[0]).Text_Elem_Content);
+                Assert.Equal("Host card", hi.Message_Sender_Profile.User_Profile_Nick_Name);
+                Assert.Empty(sent);
+
+                // ChatBoxViewModel.Withdraw: the recall reaches the member's chat.
+                Assert.True(await room.Host.GroupUndoAsync(new TalviRix_IM_GroupUndo { GroupId = group, MessageSeq = (int)hello.Message_Seq }));
+                Assert.Equal(hello.Message_Seq, (ulong)JArray.Parse(TakeEvent(recalled))[0]["message_locator_seq"]);
+
+                // Leaving quits the group (LiveBroadcastViewModel); entering again (JoinMeetingAsync) puts the member back.
+                Assert.Equal(0, tim.TIMGroupQuit(group).Code);
+                tim.TIMMsgSendTextMsg(group, TIMConvType.TIM_CONV_TYPE_GROUP, "gone", 0);
+                await Join(guest, room.Meeting);
+                tim.TIMMsgSendTextMsg(group, TIMConvType.TIM_CONV_TYPE_GROUP, "back", 0);
+                Assert.Contains("\"back\"", TakeEvent(sent));
+                var back = room.Server.ImPollUntil(host, "recv");
+                Assert.Contains("\"back\"", back.Single(l => l.StartsWith("recv ")));
+
+                // ChatBoxViewModel.NoSpeaking: a muted member's sends do not go out; the next tip shows nothing crossed.
+                Assert.True(await room.Host.GroupBannedAsync(new TalviRix_IM_GroupBanned { GroupId = group, Account = guest.TalviRixUser.UserGuId, ShutUpTime = 600 }));
+                tim.TIMMsgSendTextMsg(group, TIMConvType.TIM_CONV_TYPE_GROUP, "muted", 0);
+                Assert.True(await room.Host.GroupNameCardAsync(new TalviRix_IM_SetGroupNameCard { GroupId = group, Member_Account = guest.TalviRixUser.UserGuId, NameCard = "Guest card" }));
+                var after = new List<string>();
+                while (!after.Any(l => l.Contains("Guest card"))) after.AddRange(room.Server.ImPollUntil(host, "tips"));
+                Assert.DoesNotContain(after, l => l.StartsWith("recv "));
+                Assert.Empty(sent);
+            }
+            finally
+            {
+                EventServer.sendMsgEvent -= received.Add;
+                EventServer.sendIM_MessageSendMsgEvent -= sent.Add;
+                EventServer.sendIMSeqMsgEvent -= recalled.Add;
+            }
+        }
+
+        /// <summary>The host's client sends a text to the group; the result code.</summary>
+        private int HostSays(string host, string group, string text) =>
+            room.Server.Im("send", new { session = host, conv_id = group, conv_type = 2, message = new { message_elem_array = new[] { new { elem_type = 0, text_elem_content = text } } } }).Code;
+
+        private static string TakeEvent(BlockingCollection<string> events)
+        {
+            Assert.True(events.TryTake(out var json, 5000), "no event");
+            return json;
         }
 
         [Fact]
@@ -196,18 +262,31 @@ namespace TalviRix.Tests.Jobs
         }
 
         [Fact]
-        public void J20_a_sent_notice_is_listed_newest_first_and_the_entry_cleared()
+        public async Task J20_a_sent_notice_is_listed_newest_first_and_reaches_the_members_banner()
         {
-            var informs = Container(room.Host, new TrtcAccessor()).Resolve<InformsViewModel>();
-            Assert.False(informs.CanMessageSending);
-            foreach (var text in new[] { "first", "second" })
+            await room.Server.ImLogin(await room.Member());
+            var banner = new BlockingCollection<string>();
+            EventServer.sendIM_MessageGroupSystemMsgEvent += banner.Add;
+            try
             {
-                informs.Entry = text;
-                Assert.True(informs.CanMessageSending);
-                informs.MessageSending();
-                WaitFor(() => informs.Entry == "");
+                var informs = Container(room.Host, new TrtcAccessor()).Resolve<InformsViewModel>();
+                Assert.False(informs.CanMessageSending);
+                foreach (var text in new[] { "first", "second" })
+                {
+                    informs.Entry = text;
+                    Assert.True(informs.CanMessageSending);
+                    informs.MessageSending();
+                    WaitFor(() => informs.Entry == "");
+                    // What LiveBroadcastViewModel shows as InformsText.
+                    var report = JsonConvert.DeserializeObject<List<Message>>(TakeEvent(banner))[0].Message_Elem_Array[0];
+                    Assert.Equal(text, ((GroupReportElem)report).Group_Report_Elem_User_Data);
+                }
+                Assert.Equal(new[] { "second", "first" }, informs.Messages.Select(m => m.Message));
             }
-            Assert.Equal(new[] { "second", "first" }, informs.Messages.Select(m => m.Message));
+            finally
+            {
+                EventServer.sendIM_MessageGroupSystemMsgEvent -= banner.Add;
+            }
         }
 
         [Fact]

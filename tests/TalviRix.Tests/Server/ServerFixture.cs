@@ -1,15 +1,21 @@
 using System;
+using System.Collections.Generic;
 using System.Configuration;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 
 using Newtonsoft.Json.Linq;
 
+using MeldaVex.DapperFramework.Users;
 using TalviRix.Client.Accessors;
+using TalviRix.Client.Common;
+using TImSdk;
 
 using Xunit;
 
@@ -89,13 +95,29 @@ namespace TalviRix.Tests.Server
 
         /// <summary>
         /// Points the client's settings at this server; an HttpAccessor made after this call talks
-        /// to it.
+        /// to it, and so does the IM SDK stand-in from its next init (IMSDK_SERVER).
         /// </summary>
         public void PointClientAtMe(string apiAddress = null)
         {
             var settings = (ApplicationSettingsBase)typeof(HttpAccessor).Assembly.GetType("TalviRix.Client.Properties.Settings").GetProperty("Default").GetValue(null);
             settings["TalviRixApi_Address"] = apiAddress ?? BaseAddress;
             settings["TalviRixWs_Address"] = WsAddress;
+            Environment.SetEnvironmentVariable("IMSDK_SERVER", BaseAddress);
+        }
+
+        /// <summary>
+        /// One call of the IM SDK stand-in's loopback protocol (stubs/TalviRixServer/ImApi.cs), as
+        /// another member's client makes it: the reply's result code and its data.
+        /// </summary>
+        public (int Code, string Data) Im(string op, object body)
+        {
+            using (var web = new WebClient { Encoding = Encoding.UTF8 })
+            {
+                web.Headers[HttpRequestHeader.ContentType] = "application/json";
+                var reply = web.UploadString(BaseAddress + "im/" + op, JToken.FromObject(body).ToString());
+                var nl = reply.IndexOf('\n');
+                return (int.Parse(reply.Substring(0, nl)), reply.Substring(nl + 1));
+            }
         }
 
         /// <summary>A plain JSON POST; the reply envelope as parsed.</summary>
@@ -113,6 +135,35 @@ namespace TalviRix.Tests.Server
                 web.Headers[HttpRequestHeader.ContentType] = "application/json";
                 return JObject.Parse(web.UploadString(BaseAddress + path, json));
             }
+        }
+
+        /// <summary>Initializes the IM SDK and logs this member in, as LoginModuleAbstract does after sign-in.</summary>
+        public async Task<TImSdkService> ImLogin(HttpAccessor member)
+        {
+            PointClientAtMe();
+            var id = member.TalviRixUser.UserGuId;
+            var sdk = await member.PullInitialize(new TalviRixInitialize { UserGuid = id });
+            TimSdkExtension.Config(sdk.IMUserSign, sdk.SdkAppId);
+            TimSdkExtension.InitTim();
+            Assert.Equal(0, TImSdkService.GetInstance.Login(id, id).Code);
+            return TImSdkService.GetInstance;
+        }
+
+        /// <summary>This member's IM client in another process: its session on the IM stand-in.</summary>
+        public string ImPeer(HttpAccessor member) => Im("login", new { user = member.TalviRixUser.UserGuId, sig = "sig" }).Data;
+
+        /// <summary>What reaches that session ("kind JSON" lines) until that many lines of this kind have arrived.</summary>
+        public List<string> ImPollUntil(string session, string kind, int count = 1)
+        {
+            var lines = new List<string>();
+            for (var until = DateTime.Now.AddSeconds(30); lines.Count(l => l.StartsWith(kind + " ")) < count;)
+            {
+                Assert.True(DateTime.Now < until, "no " + kind);
+                var (code, data) = Im("poll", new { session });
+                Assert.Equal(0, code);
+                lines.AddRange(data.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries));
+            }
+            return lines;
         }
 
         public void Dispose()
