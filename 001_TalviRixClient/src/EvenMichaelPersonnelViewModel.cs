@@ -40,11 +40,11 @@ namespace TalviRix.Client
             // Subscribing in the constructor means notifications are received even while the
             // screen is not active.
             IoC.Get<IEventAggregator>().Subscribe(this);
+            MyMeetings.CollectionChanged += (s, e) => OnPropertyChanged(new PropertyChangedEventArgs(nameof(EvenMichaelCount)));
         }
 
         /// <summary>
-        /// Reads the live collection count, but change notice is raised only when MyMeetings is
-        /// replaced, not on Add or Remove.
+        /// Reads the live collection count; its change notice follows every change to MyMeetings.
         /// </summary>
         public int EvenMichaelCount => MyMeetings.Count;
 
@@ -56,6 +56,9 @@ namespace TalviRix.Client
                 if (Equals(mSC_EvenMichaelInfos, value)) return;
                 _mSC_EvenMichaelInfos = value;
                 OnPropertyChanged(new PropertyChangedEventArgs(nameof(mSC_EvenMichaelInfos)));
+                // The view lists MyMeetings, so the server's requests replace its rows.
+                MyMeetings.Clear();
+                MyMeetings.AddRange(value);
             }
         }
 

@@ -592,7 +592,7 @@ namespace TalviRix.Client
         /// <summary>
         /// 是否显示麦克风人员选择列表
         /// </summary>
-        public void EvenMichaelPersonnel()
+        public async void EvenMichaelPersonnel()
         {
             // The selection window can only be shown while mic management is on. Turning
             // management off always hides it.
@@ -606,6 +606,7 @@ namespace TalviRix.Client
                 else
                 {
                     MichaelPersonnelScreenVisibility = "Visible";
+                    await LoadMeetingsAsync();
                 }
             }
             else

@@ -12,6 +12,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using MeldaVex.DapperFramework.IMEntity;
 using TalviRix.Elder;
+using TalviRix.Framework.Models.Messenger;
 using TalviRix.Client.Models;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -22,7 +23,7 @@ namespace TalviRix.Client
     /// Base window for a meeting. All child screens stay active, and TRTC and socket events are
     /// hooked only while this screen is active.
     /// </summary>
-    public abstract class MeetingRoom : Conductor<IScreen>.Collection.AllActive
+    public abstract class MeetingRoom : Conductor<IScreen>.Collection.AllActive, IHandle<MessageShow>
     {
         protected readonly WindowAccessor windowAccessor;
         protected readonly HttpAccessor httpAccessor;
@@ -173,6 +174,7 @@ namespace TalviRix.Client
             trtcAccessor.UserEnterLeaveRoom += TrtcAccessor_UserEnterLeaveRoom;
             trtcAccessor.RemoteNetworkQuality += TrtcAccessor_RemoteNetworkQuality;
             httpAccessor.WsMessageReceived += HttpAccessor_WsMessageReceived;
+            eventAggregator.Subscribe(this);
             base.OnActivate();
         }
 
@@ -182,6 +184,7 @@ namespace TalviRix.Client
             trtcAccessor.UserEnterLeaveRoom -= TrtcAccessor_UserEnterLeaveRoom;
             trtcAccessor.RemoteNetworkQuality -= TrtcAccessor_RemoteNetworkQuality;
             httpAccessor.WsMessageReceived -= HttpAccessor_WsMessageReceived;
+            eventAggregator.Unsubscribe(this);
             // A plain deactivate keeps the room and socket; only a closing deactivate leaves the
             // meeting.
             if (close)
@@ -189,6 +192,16 @@ namespace TalviRix.Client
                 ExitMeeting();
             }
             base.OnDeactivate(close);
+        }
+
+        /// <summary>
+        /// A notice from the room's panels (e.g. the chat box's empty-input warning) is shown as a
+        /// toast; its ContinueWith, when given, runs once the toast is up.
+        /// </summary>
+        public void Handle(MessageShow message)
+        {
+            windowAccessor.Toast(message.Content, message.Caption);
+            message.ContinueWith?.Invoke();
         }
 
         public override void TryClose(bool? dialogResult = null)

@@ -12,11 +12,11 @@ namespace TalviRix.Client
         private string last_FolderBrowserDialog = null;
 
 
-        public void Toast(string message)
+        public void Toast(string message, string caption = "")
         {
             Execute.OnUIThread(() =>
             {
-                MessageWindow messageWindow = new MessageWindow();
+                MessageWindow messageWindow = new MessageWindow { Title = caption };
                 messageWindow.Show(message);
             });
         }

@@ -1,4 +1,5 @@
 using System.Collections.Concurrent;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Autofac;
@@ -13,6 +14,7 @@ using TalviRix.Client;
 using TalviRix.Client.Accessors;
 using TalviRix.Client.Views.LiveBroadcast.Countdown;
 using TalviRix.Framework.Models;
+using TalviRix.Framework.Models.Messenger;
 using Xunit;
 using static TalviRix.Tests.Jobs.RoomFixture;
 
@@ -187,6 +189,20 @@ namespace TalviRix.Tests.Jobs
         }
 
         [Fact]
+        public void J19_the_empty_message_warning_reaches_the_active_rooms_toast()
+        {
+            var container = Container(room.Host, new TrtcAccessor());
+            var events = container.Resolve<IEventAggregator>();
+            var screen = new TestRoom(container);
+            ((IScreen)screen).Activate();
+            // As ChatBoxViewModel.MessageSending publishes it. The toast's MessageWindow is WPF,
+            // which Mono cannot load: the throw shows the room's handler got as far as the toast.
+            Assert.Throws<FileNotFoundException>(() => events.PublishOnUIThread(new MessageShow("输入框不能为空")));
+            ((IScreen)screen).Deactivate(false);
+            events.PublishOnUIThread(new MessageShow("输入框不能为空"));
+        }
+
+        [Fact]
         public void Slip7_the_chat_mute_sets_the_guard_Caliburn_binds_to_MessageSending()
         {
             // ChatBoxViewModel cannot be made here; the guard is found by Caliburn's name rule.
@@ -262,6 +278,21 @@ namespace TalviRix.Tests.Jobs
             list.RefuseMichael(request);
             Assert.Empty(list.MyMeetings);
             WaitFor(() => !room.Host.SelectLinkTheMicMeetingsAsync(room.Meeting.MeetId).Result.Any(m => m.EvenPhone == phone));
+        }
+
+        [Fact]
+        public async Task J23_a_request_held_by_the_server_is_listed_for_the_host_and_counted()
+        {
+            var guest = await room.Member();
+            var phone = guest.TalviRixUser.UserPhone;
+            Assert.True(await guest.LinkTheMicMeetingsAsync(new TalviRix_EvenMichaelInfo { MeetId = room.Meeting.MeetId, EvenName = "g", EvenPhone = phone }));
+            var list = Container(room.Host, new TrtcAccessor()).Resolve<EvenMichaelPersonnelViewModel>();
+            var count = -1;
+            list.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(list.EvenMichaelCount)) count = list.EvenMichaelCount; };
+            // LiveBroadcastViewModel.LoadMeetingsAsync, run when the host opens the list.
+            list.mSC_EvenMichaelInfos = await room.Host.SelectLinkTheMicMeetingsAsync(room.Meeting.MeetId);
+            Assert.Contains(list.MyMeetings, m => m.EvenPhone == phone);
+            Assert.Equal(list.MyMeetings.Count, count);
         }
 
         [Fact]
