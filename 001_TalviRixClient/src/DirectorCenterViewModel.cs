@@ -398,6 +398,11 @@ namespace TalviRix.Client
         /// <returns></returns>
         protected override Task TrtcAccessor_UserEnterLeaveRoom(object sender, TrtcUserEnterLeaveRoomArgs e)
         {
+            // A member who leaves is dropped from the canvas's multi-camera material.
+            if (!e.State)
+            {
+                eventAggregator.PublishOnUIThread(new MultiCameraMaterialMsg(e.UserId));
+            }
             return base.TrtcAccessor_UserEnterLeaveRoom(sender, e);
         }
 
