@@ -282,7 +282,7 @@ namespace TalviRix.Tests.Jobs
         public async Task J07_a_login_of_the_same_user_elsewhere_kicks_this_one_which_asks_then_shows_login_and_closes_the_lobby()
         {
             var scope = Scope();
-            var http = await HttpAccessorJobsTests.SignedIn(server, "13600000007");
+            var http = await HttpAccessorJobsTests.SignedIn(server, "13600000010");
             await server.ImLogin(http);
             var lobby = scope.Resolve<Lobby>();
             ((IScreen)lobby).Activate();
