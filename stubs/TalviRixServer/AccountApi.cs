@@ -113,12 +113,15 @@ namespace TalviRixServer
                     return Api.Fail(ErrorCode.VIDEO_MEETING_NULL);
                 if (!Store.Authorized(store.UserByGuid(meet.UserGuid), DateTime.Now))
                     return Api.Fail(ErrorCode.MeetingAdminAccountAuthorizedOver);
-                // A phone this client knows (CasualLocalIs 1) skips the code; any other needs the code sent to it.
-                if (rq.CasualLocalIs != 1)
+                // No code is needed for the signed-in account's own phone (joining from the lobby) or
+                // for a phone that joined here before with a right code (the join page stores it and
+                // sends none); any other phone needs the code sent to it.
+                if (c.User?.UserPhone != rq.CasualUserName && !store.CasualPhones.Contains(rq.CasualUserName))
                 {
                     var bad = store.CheckCode(rq.CasualUserName, rq.CasualSmsCode);
                     if (bad != null)
                         return Api.Fail(bad);
+                    store.CasualPhones.Add(rq.CasualUserName);
                 }
                 var user = store.UserByPhone(rq.CasualUserName) ?? store.NewUser(rq.CasualUserName, TalviRixUserType.Catheter);
                 store.SignIn(user);

@@ -23,6 +23,8 @@ namespace TalviRixServer
         public readonly Dictionary<string, string> Passwords = new();
         public readonly Dictionary<string, string> Sessions = new();
         public readonly Dictionary<string, (string Code, DateTime Expires)> SmsCodes = new();
+        /// <summary>Phones that joined a meeting casually with a right SMS code.</summary>
+        public readonly HashSet<string> CasualPhones = new();
         public readonly List<TalviRix_Meeting> Meetings = new();
         public readonly List<TalviRix_MeetingMembersInfo> Members = new();
         /// <summary>Members added with a role through the meeting settings (SelectUserRegister).</summary>

@@ -16,6 +16,7 @@ using TalviRix.Framework.Interface;
 using TalviRix.Tests.Server;
 using TImSdk;
 using Xunit;
+using static TalviRix.Tests.Server.Steps;
 
 namespace TalviRix.Tests.Jobs
 {
@@ -112,7 +113,7 @@ namespace TalviRix.Tests.Jobs
         public async Task J01_password_login_remembers_the_user_and_readies_SDK_and_IM()
         {
             var scope = Scope();
-            await HttpAccessorJobsTests.SignedIn(server, "13600000001");
+            await SignedIn(server, "13600000001");
             var page = LoginPage(scope, new LoginWindow());
             page.LoginUserPhone = "13600000001";
             page.LoginUserPwd = "abc123";
@@ -137,7 +138,7 @@ namespace TalviRix.Tests.Jobs
         public async Task J01_a_refused_or_unreachable_login_shows_why_and_forgets_the_password()
         {
             var scope = Scope();
-            await HttpAccessorJobsTests.SignedIn(server, "13600000002");
+            await SignedIn(server, "13600000002");
             var parent = new LoginWindow();
             var page = LoginPage(scope, parent);
             page.LoginUserPhone = "13600000002";
@@ -160,7 +161,7 @@ namespace TalviRix.Tests.Jobs
         public async Task J02_sms_login_signs_in_and_a_wrong_code_is_cleared()
         {
             var scope = Scope();
-            await HttpAccessorJobsTests.SignedIn(server, "13600000003");
+            await SignedIn(server, "13600000003");
             var page = LoginPage(scope, new LoginWindow());
             page.IsLoginByPassword = false;
             page.LoginUserPhone = "13600000003";
@@ -172,7 +173,7 @@ namespace TalviRix.Tests.Jobs
             Assert.Equal("", page.LoginSmsCode);
             Assert.Empty(windows.Shown);
 
-            page.LoginSmsCode = HttpAccessorJobsTests.Code(server, "13600000003");
+            page.LoginSmsCode = SmsCode(server, "13600000003");
             Assert.True(SignIn(page));
             Assert.Equal("13600000003", http.TalviRixUser.UserPhone);
         }
@@ -186,7 +187,7 @@ namespace TalviRix.Tests.Jobs
             page.RegisterUserPhone = "13600000004";
             page.RegisterUserPwd = page.ConfirmRegisterPwd = "abc123";
             await scope.Resolve<HttpAccessor>().LoginSendAsync(new SmsSendInputDto { userPhone = "13600000004", smsType = (int)SmsType.Register });
-            page.RegisterSmsCode = HttpAccessorJobsTests.Code(server, "13600000004");
+            page.RegisterSmsCode = SmsCode(server, "13600000004");
             await page.Register();
             Assert.Equal("注册成功，即将转到登录界面", page.RegisterErrorMessage);
             Assert.True(page.IsLoginPageChecked);
@@ -204,14 +205,14 @@ namespace TalviRix.Tests.Jobs
         public async Task J04_a_reset_password_replaces_the_old_one_and_returns_to_login()
         {
             var scope = Scope();
-            await HttpAccessorJobsTests.SignedIn(server, "13600000005");
+            await SignedIn(server, "13600000005");
             var login = scope.Resolve<LoginViewModel>();
             var find = (FindPwdPageViewModel)login.GetType().GetField("findPwdPageViewModel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(login);
             login.NavigateToRetrieve();
             find.RetrieveUserPhone = "13600000005";
             find.RetrieveUserPwd = find.ConfirmRetrievePwd = "new456";
             await scope.Resolve<HttpAccessor>().LoginSendAsync(new SmsSendInputDto { userPhone = "13600000005", smsType = (int)SmsType.FindPwd });
-            find.RetrieveSmsCode = HttpAccessorJobsTests.Code(server, "13600000005");
+            find.RetrieveSmsCode = SmsCode(server, "13600000005");
             await find.Retrieve();
             Assert.Equal("设置密码成功，即将转到登录界面", find.RetrieveErrorMessage);
             Assert.IsType<LoginPageViewModel>(login.ActiveItem);
@@ -231,7 +232,7 @@ namespace TalviRix.Tests.Jobs
         public async Task J05_casual_join_signs_in_by_room_number_and_password_and_joins()
         {
             var scope = Scope();
-            var meet = await HttpAccessorJobsTests.NewMeeting(await HttpAccessorJobsTests.SignedIn(server, "13600000006", true));
+            var meet = await NewMeeting(await SignedIn(server, "13600000006", 30));
             var page = scope.Resolve<JoinMeetingPageViewModel>();
             var parent = new LoginWindow();
             page.ParentView = parent;
@@ -242,30 +243,42 @@ namespace TalviRix.Tests.Jobs
             page.CasualMeetRoomNo = meet.MeetRoomNo.ToString();
             page.CasualMeetPwd = "1357";
             await http.LoginSendAsync(new SmsSendInputDto { userPhone = "13600000007", smsType = (int)SmsType.Login });
-            page.CasualSmsCode = HttpAccessorJobsTests.Code(server, "13600000007");
+            page.CasualSmsCode = SmsCode(server, "13600000007");
             await page.JoinMeeting();
             Assert.Equal("房间号不正确或会议密码错误", page.ErrorMessage);
 
+            // A phone the server has not seen join needs the code sent to it.
             page.CasualMeetPwd = "2468";
+            page.CasualSmsCode = "000000";
+            await page.JoinMeeting();
+            Assert.Equal("验证码不正确", page.ErrorMessage);
+            Assert.Null(http.TalviRixUser);
+
+            page.CasualSmsCode = SmsCode(server, "13600000007");
             await page.JoinMeeting();
             Assert.Equal("13600000007", http.TalviRixUser.UserPhone);
             Assert.Equal(meet.MeetRoomNo.ToString(), page.CasualMeetRoomNo);
 
             // After the SDK and IM steps, JoinMeeting goes on with these calls, in this order.
             await http.MeetSelectSecretaryAsync(meet.MeetId);
-            var member = await HttpAccessorJobsTests.Join(http, await http.GetMeetingAsync(meet.MeetId));
+            var member = await Join(http, await http.GetMeetingAsync(meet.MeetId));
             Assert.Equal(meet.MeetId, http.Meeting.MeetId);
             Assert.Equal(http.TalviRixUser.UserGuId, member.MeetMembersId);
             Assert.Equal(CustomMembers.Guests1, member.GetMemberRole());
+
+            // Once in, the page stores the phone (past the SDK steps, not run here) and from then on
+            // sends "000000" as its code; the server lets a phone that joined with a right code in again.
+            var again = await ClientOf(server).TalviRixSmsSignInAsync(new TalviRix_Casualuser { CasualUserName = "13600000007", CasualNickName = "来宾", CasualMeetRoomNo = meet.MeetRoomNo, CasualMeetPwd = 2468, CasualSmsCode = "000000" });
+            Assert.Equal(meet.MeetId, again.CasualMeetId);
         }
 
         [Fact]
         public async Task J06_logging_in_again_switches_the_account_of_the_one_accessor()
         {
             var scope = Scope();
-            var owner = await HttpAccessorJobsTests.SignedIn(server, "13600000008", true);
-            await HttpAccessorJobsTests.NewMeeting(owner);
-            await HttpAccessorJobsTests.SignedIn(server, "13600000009");
+            var owner = await SignedIn(server, "13600000008", 30);
+            await NewMeeting(owner);
+            await SignedIn(server, "13600000009");
             var http = scope.Resolve<HttpAccessor>();
             foreach (var phone in new[] { "13600000008", "13600000009" })
             {
@@ -282,12 +295,12 @@ namespace TalviRix.Tests.Jobs
         public async Task J07_a_login_of_the_same_user_elsewhere_kicks_this_one_which_asks_then_shows_login_and_closes_the_lobby()
         {
             var scope = Scope();
-            var http = await HttpAccessorJobsTests.SignedIn(server, "13600000010");
+            var http = await SignedIn(server, "13600000010");
             await server.ImLogin(http);
             var lobby = scope.Resolve<Lobby>();
             ((IScreen)lobby).Activate();
             server.ImPeer(http);
-            RoomFixture.WaitFor(() => windows.Shown.Count == 1);
+            await Until(() => windows.Shown.Count == 1);
             var kicked = Assert.IsType<KickedOfflineViewModel>(windows.Shown.Single());
             Assert.False(lobby.Closed);
             kicked.Submit();

@@ -20,6 +20,7 @@ using TalviRix.Client.Views.Director;
 using TalviRix.Elder;
 using TalviRix.Tests.Server;
 using Xunit;
+using static TalviRix.Tests.Server.Steps;
 
 namespace TalviRix.Tests.Jobs
 {
@@ -38,9 +39,9 @@ namespace TalviRix.Tests.Jobs
     ///   field, and MaterialExtension.ToViewModel scans the whole client assembly; neither loads.
     /// - WindowAccessor.ConfirmAsync names MessageBoxImage, so DirectorCenterViewModel.CanClose and
     ///   the template delete confirmations cannot even be compiled here.
-    /// Hence the slip mends 1 (MaterialViewModel.DisplayName), 3 (NewTemplate shows the saved
-    /// template), 4 (AddResource copies into the saved import folder), 5 (guest cache key) and 12
-    /// (CanClose honours CloseWithoutHint) have no test here: each path runs through one of the above.
+    /// Hence MaterialViewModel.DisplayName, NewTemplate showing the saved template, AddResource
+    /// copying into the saved import folder, the guest cache key and CanClose honouring
+    /// CloseWithoutHint have no test here: each path runs through one of the above.
     /// What runs is tested below them: the server side the settings and template dialogs use, the
     /// LiteDB storage of templates (with the shipped data.db and DataAccessor's password), the group
     /// table of the library and the material clones. J27/J28's commands to the push helper are in
@@ -53,36 +54,12 @@ namespace TalviRix.Tests.Jobs
 
         public DirectorJobsTests(ServerFixture server) => this.server = server;
 
-        /// <summary>
-        /// A client HttpAccessor pointed at the server stand-in. The settings are read once, in the constructor.
-        /// </summary>
-        internal static HttpAccessor ClientOf(ServerFixture server)
-        {
-            server.PointClientAtMe();
-            return new HttpAccessor();
-        }
-
         /// <summary>An authorized administrator, logged in, in a meeting of their own (as J01, J09, J11 leave it).</summary>
         private async Task<HttpAccessor> DirectorInMeeting(string phone)
         {
-            var http = ClientOf(server);
-            await http.LoginSendAsync(new SmsSendInputDto { userPhone = phone });
-            await http.Register(new UserRegisterDto { userPhone = phone, pwd = "abc123", userType = 1, smsCode = (string)server.Get("test/sms/" + phone)["data"] });
-            server.Post("test/authorize", new { userPhone = phone, days = 30 });
-            http.Login(new UserLoginInput { UserName = phone, Password = "abc123", LoginType = UserLoginType.Password, ELabUserType = ELabUserType.LiveMaster });
-            var meet = await http.UserNewMeetingAsync(new TalviRix_CreateMeeting
-            {
-                MeetTitle = "导播", MeetOrigin = "o", Title = "t", MeetPwd = "2468",
-                StartTime = DateTime.Now.AddHours(1), EndTime = DateTime.Now.AddHours(2),
-            });
-            await (Task)typeof(HttpAccessor).GetMethod("JoinMeetingAsync", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(http, new object[] { meet });
+            var http = await SignedIn(server, phone, 30);
+            await Join(http, await NewMeeting(http, "导播"));
             return http;
-        }
-
-        private static async Task Until(Func<bool> done)
-        {
-            for (var until = DateTime.Now.AddSeconds(10); !done(); await Task.Delay(50))
-                Assert.True(DateTime.Now < until, "timed out");
         }
 
         [Fact]
@@ -136,6 +113,10 @@ namespace TalviRix.Tests.Jobs
             Assert.Equal(template.Materials.Select(m => (m.GetType(), m.Id, m.Name, m.X, m.Y, m.Width, m.Height)),
                 listed.Template.Materials.Select(m => (m.GetType(), m.Id, m.Name, m.X, m.Y, m.Width, m.Height)));
             Assert.Equal(36, ((TextMaterialInfo)listed.Template.Materials[0]).FontSize);
+
+            // The select dialog's delete, after its (WPF) confirm.
+            await http.DeleteTemplateElement(template);
+            Assert.Empty(await http.MettingTemplateAsync(http.Meeting.MeetId));
         }
 
         [Fact]
@@ -244,7 +225,7 @@ namespace TalviRix.Tests.Jobs
         [Fact]
         public async Task J41_the_check_gets_the_release_for_this_platform_with_its_url_and_force_flag()
         {
-            var release = await DirectorJobsTests.ClientOf(server).VersionUpdate();
+            var release = await ClientOf(server).VersionUpdate();
             Assert.Equal(("V9.8.7", "http://127.0.0.1/update.zip", 1, PlatformType.WindowsWpf64),
                 (release.Version, release.Url, release.ForceUpdate, release.Platform));
         }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Threading.Tasks;
 using Caliburn.Micro;
 using MeldaVex.DapperFramework.Entity;
@@ -14,6 +13,7 @@ using TalviRix.Client.Extensions;
 using TalviRix.Elder;
 using TalviRix.Tests.Server;
 using Xunit;
+using static TalviRix.Tests.Server.Steps;
 
 namespace TalviRix.Tests.Jobs
 {
@@ -43,7 +43,6 @@ namespace TalviRix.Tests.Jobs
     {
         private const string Meeting = "api/TalviRix/TalviRixMeeting/";
         private readonly ServerFixture server;
-        private static int phones;
 
         public LobbyJobsTests(ServerFixture server) => this.server = server;
 
@@ -54,35 +53,6 @@ namespace TalviRix.Tests.Jobs
             public override bool? ShowDialog(object rootModel, object context = null, IDictionary<string, object> settings = null) { Shown.Add(rootModel); return true; }
         }
 
-        private HttpAccessor Client(string address = null)
-        {
-            server.PointClientAtMe(address);
-            return new HttpAccessor();
-        }
-
-        /// <summary>A registered account signed in through HttpAccessor.Login; days authorizes it as administrator.</summary>
-        private HttpAccessor SignIn(out string phone, int? days = null)
-        {
-            phone = "137" + System.Threading.Interlocked.Increment(ref phones).ToString("D8");
-            server.Post("api/TalviRix/TalviRixLogin/send", new { userPhone = phone, smsType = 0 });
-            var code = (string)server.Get("test/sms/" + phone)["data"];
-            server.Post("api/TalviRix/TalviRixLogin/register", new { userPhone = phone, pwd = "SIGN", userType = 1, smsCode = code });
-            if (days != null)
-                server.Post("test/authorize", new { userPhone = phone, days });
-            var http = Client();
-            http.Login(new UserLoginInput { UserName = phone, Password = "SIGN" });
-            return http;
-        }
-
-        private HttpAccessor SignIn(int? days = null) => SignIn(out _, days);
-
-        private TalviRix_Meeting Book(HttpAccessor owner, string title) =>
-            server.Post(Meeting + "NewMeeting", new
-            {
-                MeetTitle = title, MeetOrigin = "o", Title = "p", MeetPwd = "2468", MeetStatus = 0,
-                StartTime = DateTime.Now.AddDays(1), EndTime = DateTime.Now.AddDays(1).AddHours(1),
-            }, owner.TalviRixUser.Token)["data"].ToObject<TalviRix_Meeting>();
-
         private static (IntoMeetingViewModel Lobby, Windows Windows, JoinMeetingViewModel Join, CreateMeetingViewModel Create) Lobby(HttpAccessor http)
         {
             var windows = new Windows();
@@ -92,22 +62,13 @@ namespace TalviRix.Tests.Jobs
             return (lobby, windows, join, create);
         }
 
-        private static async Task Until(Func<bool> done)
-        {
-            for (var until = DateTime.Now.AddSeconds(10); !done() && DateTime.Now < until;)
-                await Task.Delay(50);
-            Assert.True(done());
-        }
-
-        private static Task<TalviRix_MeetingMembersInfo> Join(HttpAccessor http, TalviRix_Meeting meeting) =>
-            (Task<TalviRix_MeetingMembersInfo>)typeof(HttpAccessor).GetMethod("JoinMeetingAsync", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(http, new object[] { meeting });
-
         [Fact]
         public async Task J08_lobby_lists_my_meetings_and_ended_ones_as_history()
         {
-            var http = SignIn(out var phone, 30);
-            var open = Book(http, "open");
-            var ended = Book(http, "ended");
+            var phone = NewPhone();
+            var http = await SignedIn(server, phone, 30);
+            var open = await NewMeeting(http, "open");
+            var ended = await NewMeeting(http, "ended");
             server.Post(Meeting + "UpdateMeeting", new { MeetId = ended.MeetId, IMGroupId = ended.IMGroupId, customMeeting = 1 }, http.TalviRixUser.Token);
 
             var lobby = Lobby(http).Lobby;
@@ -118,7 +79,7 @@ namespace TalviRix.Tests.Jobs
             Assert.Equal(ended.MeetId, lobby.MeetingHistory.Single().MeetId);
 
             // A failed fetch (no one signed in) is only logged: the lists are emptied, nothing throws.
-            var signedOut = Lobby(Client()).Lobby;
+            var signedOut = Lobby(ClientOf(server)).Lobby;
             signedOut.MyMeetings.Add(open);
             await signedOut.LoadMeetingsAsync();
             Assert.Empty(signedOut.MyMeetings);
@@ -127,11 +88,17 @@ namespace TalviRix.Tests.Jobs
         [Fact]
         public async Task J09_administrator_books_a_meeting_and_the_lobby_reloads()
         {
-            var http = SignIn(30);
-            var (lobby, _, _, form) = Lobby(http);
-            // The lobby's gate (IntoMeetingViewModel.CreateMeeting, WPF alert) opens the form for this user.
+            var phone = NewPhone();
+            var http = await SignedIn(server, phone);
+            // What the lobby's gate (IntoMeetingViewModel.CreateMeeting, WPF alert) reads comes from
+            // the server: an ordinary user first, an authorized administrator once granted.
+            Assert.Equal(TalviRixManageUserType.GeneralUser, http.TalviRixUser.PowerGroup);
+            Assert.Equal(TalviRixUserAuthorizationStatus.NoAuthorizationStatus, http.TalviRixUser.AuthorizationId);
+            server.Post("test/authorize", new { userPhone = phone, days = 30 });
+            http.Login(new UserLoginInput { UserName = phone, Password = MD5Helper.MakeSign("abc123") });
             Assert.Equal(TalviRixManageUserType.Administrator, http.TalviRixUser.PowerGroup);
-            Assert.NotEqual(TalviRixUserAuthorizationStatus.Expired, http.TalviRixUser.AuthorizationId);
+            Assert.Equal(TalviRixUserAuthorizationStatus.YesAuthorizationStatus, http.TalviRixUser.AuthorizationId);
+            var (lobby, _, _, form) = Lobby(http);
 
             form.MeetTitle = "booked"; form.MeetPwd = "1357"; form.Title = "provider"; form.MeetOrigin = "organizer";
             form.StartTime = form.EndTime = DateTime.Today.AddDays(1);
@@ -150,7 +117,7 @@ namespace TalviRix.Tests.Jobs
         [InlineData(true)]
         public async Task J09_accounts_without_a_running_authorization_cannot_book(bool expired)
         {
-            var http = SignIn(expired ? -1 : (int?)null);
+            var http = await SignedIn(server, NewPhone(), expired ? -1 : (int?)null);
             // What the lobby's gate reads: an ordinary user is no administrator, an expired one is Expired.
             var user = http.TalviRixUser;
             Assert.True(user.PowerGroup != TalviRixManageUserType.Administrator || user.AuthorizationId == TalviRixUserAuthorizationStatus.Expired);
@@ -172,7 +139,7 @@ namespace TalviRix.Tests.Jobs
         [InlineData("t", "1", "p", "o", 1, 11, 10, "结束时间不可早于开始时间")]
         public async Task J09_create_form_names_the_first_wrong_field(string title, string pwd, string provider, string origin, int day, int startHour, int endHour, string message)
         {
-            var form = new CreateMeetingViewModel(Client())
+            var form = new CreateMeetingViewModel(ClientOf(server))
             {
                 MeetTitle = title, MeetPwd = pwd, Title = provider, MeetOrigin = origin,
                 StartTime = DateTime.Today.AddDays(day), EndTime = DateTime.Today.AddDays(day), StartHour = startHour, EndHour = endHour,
@@ -186,13 +153,13 @@ namespace TalviRix.Tests.Jobs
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
-            var closed = Client($"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}/");
+            var closed = ClientOf(server, $"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}/");
             listener.Stop();
             var create = new CreateMeetingViewModel(closed) { MeetTitle = "t", MeetPwd = "1", Title = "p", MeetOrigin = "o", StartTime = DateTime.Today.AddDays(1), EndTime = DateTime.Today.AddDays(1) };
             await create.CreateMeeting();
             Assert.Equal("无法连接远程服务器，请检查连接或稍后再试。", create.ErrorMessage);
 
-            var http = SignIn();
+            var http = await SignedIn(server, NewPhone());
             http.ApiAddress = closed.ApiAddress;
             var join = new JoinMeetingViewModel(http, new Windows()) { MeetRoomNo = "1", MeetPwd = "1" };
             await join.JoinMeeting();
@@ -202,9 +169,10 @@ namespace TalviRix.Tests.Jobs
         [Fact]
         public async Task J10_signed_in_user_joins_by_number_and_the_role_picks_the_room()
         {
-            var owner = SignIn(30);
-            var meeting = Book(owner, "by number");
-            var director = SignIn(out var directorPhone);
+            var owner = await SignedIn(server, NewPhone(), 30);
+            var meeting = await NewMeeting(owner, "by number");
+            var directorPhone = NewPhone();
+            var director = await SignedIn(server, directorPhone);
             await owner.SelectUserRegisterAsync(new SelectUserPhoneInfo { UserName = directorPhone, MeetId = meeting.MeetId, meetRole = (int)CustomMembers.Director });
 
             var asked = new List<Type>();
@@ -244,7 +212,7 @@ namespace TalviRix.Tests.Jobs
         [InlineData("123", "1x", "会议密码应为数字类型")]
         public async Task J10_join_form_names_the_first_wrong_field(string roomNo, string pwd, string message)
         {
-            var join = new JoinMeetingViewModel(Client(), new Windows()) { MeetRoomNo = roomNo, MeetPwd = pwd };
+            var join = new JoinMeetingViewModel(ClientOf(server), new Windows()) { MeetRoomNo = roomNo, MeetPwd = pwd };
             await join.JoinMeeting();
             Assert.Equal(message, join.ErrorMessage);
         }
@@ -252,8 +220,9 @@ namespace TalviRix.Tests.Jobs
         [Fact]
         public async Task J11_a_listed_meeting_is_entered_in_the_owners_role_until_its_creator_expires()
         {
-            var http = SignIn(out var phone, 30);
-            var meeting = Book(http, "listed");
+            var phone = NewPhone();
+            var http = await SignedIn(server, phone, 30);
+            var meeting = await NewMeeting(http, "listed");
             var listed = (await http.MyMettingsAsync()).Single();
             Assert.NotEqual(TalviRixUserAuthorizationStatus.Expired, listed.AuthorizationId);
 
@@ -271,9 +240,10 @@ namespace TalviRix.Tests.Jobs
         [Fact]
         public async Task J12_owner_adds_toggles_and_removes_an_assistant_and_ends_the_meeting()
         {
-            var owner = SignIn(30);
-            var meeting = Book(owner, "settings");
-            SignIn(out var assistantPhone);
+            var owner = await SignedIn(server, NewPhone(), 30);
+            var meeting = await NewMeeting(owner, "settings");
+            var assistantPhone = NewPhone();
+            await SignedIn(server, assistantPhone);
             var settings = new AddMeetingMembersSetingViewModel(owner, new Windows()) { talviRix_Meeting = meeting };
 
             // Submit's part below the WPF controls: the phone check, then the add.

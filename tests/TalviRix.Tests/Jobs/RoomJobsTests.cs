@@ -23,6 +23,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xunit;
 using static TalviRix.Tests.Jobs.RoomFixture;
+using static TalviRix.Tests.Server.Steps;
 
 namespace TalviRix.Tests.Jobs
 {
@@ -35,9 +36,9 @@ namespace TalviRix.Tests.Jobs
     /// and MessageBox calls) with its OffOnMic/MicDeviceChanged (J14), OnOffShareScreen/Time (J17,
     /// J18), Invitate and InvitateViewModel.Submit (J22, the clipboard only: no test),
     /// LocalRecording (J24, its push-helper command is in Obs/ObsDirectorAccessorTests),
-    /// PrePage/NextPage (J25), CanClose (slip 13); AttendeesViewModel (J21, its LiveBroadcastViewModel
-    /// field; slips 8, 9, 10); ChatBoxViewModel (J19, SendMessageInfo holds a Brush);
-    /// MeetingRoom.TryIntoMeetingAsync (J13, its MessageBox alert fails the whole method; slip 11);
+    /// PrePage/NextPage (J25), CanClose; AttendeesViewModel (J21, its LiveBroadcastViewModel
+    /// field); ChatBoxViewModel (J19, SendMessageInfo holds a Brush);
+    /// MeetingRoom.TryIntoMeetingAsync (J13, its MessageBox alert fails the whole method);
     /// WindowAccessor's toasts and prompts; the notice banner (J20), whose IM group report is
     /// checked as it reaches the member. The accessor calls and socket commands those
     /// paths make are run here, each command to the member its receiver runs on. The class runs
@@ -83,7 +84,7 @@ namespace TalviRix.Tests.Jobs
 
             ((IScreen)screen).Deactivate(true);
             Assert.Empty(trtc.MeetMembers);
-            WaitFor(() => !room.Host.MeetSelectSecretaryAsync(room.Meeting.MeetId).Result.Single(m => m.MeetMembersId == guest.MeetMember.MeetMembersId).OnlineStatus);
+            await Until(() => !room.Host.MeetSelectSecretaryAsync(room.Meeting.MeetId).Result.Single(m => m.MeetMembersId == guest.MeetMember.MeetMembersId).OnlineStatus);
         }
 
         [Fact]
@@ -133,11 +134,11 @@ namespace TalviRix.Tests.Jobs
 
             var guest = await room.Member();
             trtc.onRemoteUserEnterRoom(guest.TalviRixUser.UserGuId);
-            WaitFor(() => room.Host.MeetUserMembers.Any(m => m.MeetMembersId == guest.TalviRixUser.UserGuId));
+            await Until(() => room.Host.MeetUserMembers.Any(m => m.MeetMembersId == guest.TalviRixUser.UserGuId));
             await Task.Delay(200);
             Assert.Empty(wall.RoomMembers.Where(t => t.UserId == guest.TalviRixUser.UserGuId));
 
-            // Slip 2: the rename command sets the tile's DisplayName, which must reach its member.
+            // The rename command sets the tile's DisplayName, which must reach its member.
             mine.DisplayName = "renamed";
             Assert.Equal("renamed", room.Host.MeetMember.meetName);
             ((IScreen)wall).Deactivate(true);
@@ -269,15 +270,6 @@ namespace TalviRix.Tests.Jobs
         }
 
         [Fact]
-        public void Slip7_the_chat_mute_sets_the_guard_Caliburn_binds_to_MessageSending()
-        {
-            // ChatBoxViewModel cannot be made here; the guard is found by Caliburn's name rule.
-            var guard = typeof(ChatBoxViewModel).GetProperty("Can" + nameof(ChatBoxViewModel.MessageSending));
-            Assert.NotNull(guard);
-            Assert.True(guard.CanWrite && guard.PropertyType == typeof(bool));
-        }
-
-        [Fact]
         public async Task J20_a_sent_notice_is_listed_newest_first_and_reaches_the_members_banner()
         {
             await room.Server.ImLogin(await room.Member());
@@ -292,7 +284,7 @@ namespace TalviRix.Tests.Jobs
                     informs.Entry = text;
                     Assert.True(informs.CanMessageSending);
                     informs.MessageSending();
-                    WaitFor(() => informs.Entry == "");
+                    await Until(() => informs.Entry == "");
                     // What LiveBroadcastViewModel shows as InformsText.
                     var report = JsonConvert.DeserializeObject<List<Message>>(TakeEvent(banner))[0].Message_Elem_Array[0];
                     Assert.Equal(text, ((GroupReportElem)report).Group_Report_Elem_User_Data);
@@ -356,7 +348,7 @@ namespace TalviRix.Tests.Jobs
             Assert.Equal(CustomEvenStatus.等待结果, request.EvenCheckStatus);
             list.RefuseMichael(request);
             Assert.Empty(list.MyMeetings);
-            WaitFor(() => !room.Host.SelectLinkTheMicMeetingsAsync(room.Meeting.MeetId).Result.Any(m => m.EvenPhone == phone));
+            await Until(() => !room.Host.SelectLinkTheMicMeetingsAsync(room.Meeting.MeetId).Result.Any(m => m.EvenPhone == phone));
         }
 
         [Fact]

@@ -6,7 +6,7 @@ using Xunit;
 namespace TalviRix.Tests.Jobs
 {
     /// <summary>
-    /// Issue 9, start-up. App derives from System.Windows.Application (PresentationFramework), so
+    /// Start-up. App derives from System.Windows.Application (PresentationFramework), so
     /// App.SetRecord and App.SetVimax cannot run under Mono (SetVimax also reads Bag, which holds a
     /// WPF Brush). AppBootstrapper's type cannot be set up under Mono either (its overrides name
     /// StartupEventArgs and DispatcherUnhandledExceptionEventArgs: "VTable setup ... failed"), so

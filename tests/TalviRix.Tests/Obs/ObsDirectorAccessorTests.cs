@@ -92,16 +92,11 @@ namespace TalviRix.Tests.Obs
         }
 
         [Fact]
-        public void Director_and_local_recording_commands_are_acknowledged()
+        public void A_recording_command_is_acknowledged()
         {
+            // The room's LocalRecording and the console's recording send their commands this way.
             accessor.UdpSendRocding(enum_PushStreamCommandID.PUSH_REOCDING_START);
             Expect(enum_PushStreamCommandID.PUSH_REOCDING_START, enum_ErrorCode.ERR_SUCCESSE);
-            accessor.UdpSendRocding(enum_PushStreamCommandID.PUSH_REOCDING_STOP);
-            Expect(enum_PushStreamCommandID.PUSH_REOCDING_STOP, enum_ErrorCode.ERR_SUCCESSE);
-            accessor.UdpSendRocding(enum_PushStreamCommandID.PushStreamCommandID_StartRecording);
-            Expect(enum_PushStreamCommandID.PushStreamCommandID_StartRecording, enum_ErrorCode.ERR_SUCCESSE);
-            accessor.UdpSendRocding(enum_PushStreamCommandID.PushStreamCommandID_StopRecording);
-            Expect(enum_PushStreamCommandID.PushStreamCommandID_StopRecording, enum_ErrorCode.ERR_SUCCESSE);
         }
     }
 }

@@ -9,8 +9,8 @@ namespace TalviRix.Client.Views.Logins
     public partial class LoginPageView : UserControl
     {
         /// <summary>
-        /// No code-behind logic; the view is bound by its element names. A PasswordBox does not
-        /// bind, so the three password boxes carry their values to and from the model here.
+        /// The view is bound by its element names. A PasswordBox does not bind, so this
+        /// code-behind carries the three password boxes' values to and from the model.
         /// </summary>
         public LoginPageView()
         {
