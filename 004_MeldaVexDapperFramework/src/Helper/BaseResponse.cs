@@ -73,7 +73,7 @@ namespace MeldaVex.DapperFramework.Helper
         /// <param name="data">数据对象</param>
         public BaseResponse(string statusCode, object data)
         {
-            StatusCode = "0";
+            StatusCode = statusCode;
             StatusMessage = ErrorCodeExtension.GetDescription<ErrorCode>(StatusCode);
             Data = data;
         }

@@ -14,9 +14,8 @@ namespace TalviRix.Framework.Models
             set
             {
                 showLoading = value;
-                // Raises the notice under the name "LoadingInfo", not "ShowLoading", and raises it
-                // even when the value does not change.
-                this.NotifyPropertyChanged("LoadingInfo");
+                // Raises the notice even when the value does not change.
+                this.NotifyPropertyChanged("ShowLoading");
             }
         }
 
