@@ -44,7 +44,17 @@ namespace TalviRix.Client
                 System.Diagnostics.Process.GetProcesses()
                      .Where(dd => dd.ProcessName.Contains("TalviRixObsPush"))
                      .ToList()
-                     .ForEach(dd => dd.Kill());
+                     .ForEach(dd =>
+                     {
+                         try
+                         {
+                             dd.Kill();
+                         }
+                         catch (Exception ex)
+                         {
+                             logger.Error(ex);
+                         }
+                     });
 
             }
             catch (Exception ex)
@@ -85,7 +95,7 @@ namespace TalviRix.Client
                     Directory.CreateDirectory(bq_file);
                 }
                 DirectoryInfo folder = new DirectoryInfo(Bag.MyFolder);
-                FileSystemInfo[] files = folder.GetFileSystemInfos();
+                FileSystemInfo[] files = folder.GetFiles();
 
                 // 遍历
                 foreach (FileSystemInfo file1 in files)

@@ -203,7 +203,8 @@ namespace TalviRix.Client
         int TickCount = 0;
         /// <summary>
         /// The timer is created on the dispatcher so the Tick handler can set CanMessageSending, which is
-        /// bound to the UI, without marshalling. A new timer is built on every activation.
+        /// bound to the UI, without marshalling. A new timer is built on every activation, and a mute
+        /// still running when the screen was left goes on counting.
         /// </summary>
         protected override void OnActivate()
         {
@@ -225,15 +226,24 @@ namespace TalviRix.Client
                     TimerRelease.Stop();
                 }
             };
-
+            if (!CanMessageSending)
+            {
+                TimerRelease.Start();
+            }
         }
         /// <summary>
-        /// The timer is stopped when the screen is left, so a mute still running while deactivated
-        /// stays in force until LocalNoSpeaking runs again.
+        /// The timer is stopped when the screen is left; OnActivate starts a running mute again.
+        /// Closing also drops the IM event handlers that Subscription added.
         /// </summary>
         protected override void OnDeactivate(bool close)
         {
             TimerRelease.Stop();
+            if (close)
+            {
+                EventServer.sendMsgEvent -= Server_sendMsgEvent;
+                EventServer.sendIMSeqMsgEvent -= EventServer_sendIMSeqMsgEvent;
+                EventServer.sendIM_MessageSendMsgEvent -= EventServer_sendIM_MessageSendMsgEvent;
+            }
             base.OnDeactivate(close);
         }
 
@@ -337,9 +347,8 @@ namespace TalviRix.Client
         /// </summary>
         public void Subscription()
         {
-            // These handlers are added to static events and never removed, so every
-            // ChatBoxViewModel instance created stays subscribed and adds its own copy of each
-            // message.
+            // These handlers are added to static events; OnDeactivate removes them when the
+            // screen closes.
             EventServer.sendMsgEvent += new DelSendMsg(Server_sendMsgEvent);//收到的信息
             EventServer.sendIMSeqMsgEvent += new IMSeqSendMsg(EventServer_sendIMSeqMsgEvent);
             EventServer.sendIM_MessageSendMsgEvent += new IM_MessageSendMsg(EventServer_sendIM_MessageSendMsgEvent);
@@ -352,6 +361,7 @@ namespace TalviRix.Client
         {
             // Callback for our own sent message. It is shown on the right under this member's
             // meeting name, and the input box is cleared only when the first element is text.
+            // An image shows the local file it was sent from.
             TImSdk.Message message = JsonConvert.DeserializeObject<TImSdk.Message>(json_msg_array);
             String m_message_seq = message.Message_Seq.ToString();
             String m_message_sender = message.Message_Sender.ToString();
@@ -362,8 +372,7 @@ namespace TalviRix.Client
                 GuId_Message_Sender = m_message_sender,
                 Location = CustomLocation.Right.ToString()
             };
-            // Only the first element is looked at. Image or other element types are not added
-            // here, because ImgSending already adds the image locally.
+            // Only the first element is looked at; other element types are not added.
             var a = message.Message_Elem_Array.FirstOrDefault();
             TextElem textElem = a as TextElem;
             if (textElem != null)
@@ -371,6 +380,11 @@ namespace TalviRix.Client
                 sendMessageInfo.SendTaskMessage = textElem.Text_Elem_Content;
                 Messages.Add(sendMessageInfo);
                 SendMessage = "";
+            }
+            else if (a is ImageElem imageElem)
+            {
+                sendMessageInfo.TaskImage = imageElem.Image_Elem_Orig_Path;
+                Messages.Add(sendMessageInfo);
             }
         }
         /// <summary>
@@ -396,55 +410,61 @@ namespace TalviRix.Client
         /// <param name="json_msg_array"></param>
         private void Server_sendMsgEvent(string json_msg_array)
         {
-            string messInfo = "";
             var message = JsonConvert.DeserializeObject<List<TImSdk.Message>>(json_msg_array);
-            // Message type is decided by the first element only. Every element is then cast to
-            // that type, and the last one wins.
-            var elem = message[0].Message_Elem_Array[0];
-            var userguid = message[0].Message_Sender.ToString();
-            string messInfoSeq = message[0].Message_Seq.ToString();
-            string image = "";
-            if (elem.Elem_Type == TIMElemType.TIM_ELEM_TYPE_TEXT)
+            // One push may carry several messages, e.g. after reconnecting; each gets its own row.
+            foreach (var msg in message)
             {
-                foreach (Elem item in message[0].Message_Elem_Array)
+                string messInfo = "";
+                // Message type is decided by the first element only. A text message joins its text
+                // elements; an image message shows its last image.
+                var elem = msg.Message_Elem_Array[0];
+                var userguid = msg.Message_Sender.ToString();
+                string messInfoSeq = msg.Message_Seq.ToString();
+                string image = "";
+                if (elem.Elem_Type == TIMElemType.TIM_ELEM_TYPE_TEXT)
                 {
-                    TextElem textElem = (TextElem)item;
-                    messInfo = textElem.Text_Elem_Content.ToString();
+                    foreach (TextElem textElem in msg.Message_Elem_Array.OfType<TextElem>())
+                    {
+                        messInfo += textElem.Text_Elem_Content.ToString();
+                    }
                 }
-            }
-            else if (elem.Elem_Type == TIMElemType.TIM_ELEM_TYPE_IMAGE)
-            {
-                foreach (Elem item in message[0].Message_Elem_Array)
+                else if (elem.Elem_Type == TIMElemType.TIM_ELEM_TYPE_IMAGE)
                 {
-                    ImageElem imageElem = (ImageElem)item;
-                    image = imageElem.Image_Elem_Thumb_Url.ToString();
+                    foreach (ImageElem imageElem in msg.Message_Elem_Array.OfType<ImageElem>())
+                    {
+                        image = imageElem.Image_Elem_Thumb_Url.ToString();
+                    }
                 }
+                else
+                {
+                    continue;
+                }
+                // The sender's nickname comes from the meeting member list when the sender is found
+                // there. Otherwise the IM profile nickname is used.
+                var crrr = (from n in MeetUserMembers
+                            where n.MeetMembersId == userguid.ToString()
+                            select new Models.ChatBoxImMeetingMember(n));
+                var cslll = crrr.FirstOrDefault();
+                string nickname;
+                if (cslll != null)
+                {
+                    nickname = cslll.NickName;
+                }
+                else
+                {
+                    nickname = msg.Message_Sender_Profile.User_Profile_Nick_Name.ToString();
+                }
+                SendMessageInfo sendMessageInfo = new SendMessageInfo
+                {
+                    ReceiveTaskMessage = messInfo,
+                    NickName = nickname,
+                    MessageSeqId = messInfoSeq,
+                    GuId_Message_Sender = userguid,
+                    Location = CustomLocation.Left.ToString(),
+                    TaskImage = image
+                };
+                Messages.Add(sendMessageInfo);
             }
-            // The sender's nickname comes from the meeting member list when the sender is found
-            // there. Otherwise the IM profile nickname is used.
-            var crrr = (from n in MeetUserMembers
-                        where n.MeetMembersId == userguid.ToString()
-                        select new Models.ChatBoxImMeetingMember(n));
-            var cslll = crrr.FirstOrDefault();
-            string nickname;
-            if (cslll != null)
-            {
-                nickname = cslll.NickName;
-            }
-            else
-            {
-                nickname = message[0].Message_Sender_Profile.User_Profile_Nick_Name.ToString();
-            }
-            SendMessageInfo sendMessageInfo = new SendMessageInfo
-            {
-                ReceiveTaskMessage = messInfo,
-                NickName = nickname,
-                MessageSeqId = messInfoSeq,
-                GuId_Message_Sender = userguid,
-                Location = CustomLocation.Left.ToString(),
-                TaskImage = image
-            };
-            Messages.Add(sendMessageInfo);
         }
         /// <summary>
         /// 图片发送
@@ -455,16 +475,9 @@ namespace TalviRix.Client
             try
             {
                 string meetingGuid = Meeting.IMGroupId;
-                // The image is added to the list locally whatever m_Result reports, and it has no
-                // MessageSeqId, so it cannot be recalled or removed by the failure callback.
+                // The image is listed by the send callback, with its MessageSeqId, once the SDK
+                // reports it sent.
                 TImSdk.DoTIMResult m_Result = TImSdk.TImSdkService.GetInstance.TIMMsgSendImageMsg(meetingGuid, TIMConvType.TIM_CONV_TYPE_GROUP, o.ExpressionPath, 0);
-                SendMessageInfo sendMessageInfo = new SendMessageInfo
-                {
-                    NickName = MeetMember.meetName,
-                    Location = CustomLocation.Right.ToString(),
-                    TaskImage = o.ExpressionPath,
-                };
-                Messages.Add(sendMessageInfo);
                 ExpressionSwitch = false;
             }
             catch (Exception e)

@@ -35,7 +35,8 @@ namespace TalviRix.Client
             }
         }
 
-        public bool Upsert<ILiteDbEntity>(ILiteDbEntity entity)
+        // A list or array is no ILiteDbMember, so it binds to the overload below.
+        public bool Upsert<ILiteDbEntity>(ILiteDbEntity entity) where ILiteDbEntity : Models.ILiteDbMember
         {
             using (var db = new LiteDatabase(connect_string))
             {

@@ -9,11 +9,12 @@ namespace TalviRix.Client
     {
         public static BitmapImage GetThumbnailByPath(string filePath)
         {
-            ShellFile shellFile = ShellFile.FromFilePath(filePath);
-            Bitmap bitmap = shellFile.Thumbnail.ExtraLargeBitmap;
-           
-            BitmapImage image = ImageHelper.FromBitmap(bitmap);
-            return image;
+            using (ShellFile shellFile = ShellFile.FromFilePath(filePath))
+            using (Bitmap bitmap = shellFile.Thumbnail.ExtraLargeBitmap)
+            {
+                BitmapImage image = ImageHelper.FromBitmap(bitmap);
+                return image;
+            }
         }
     }
 }

@@ -1,12 +1,12 @@
 // Stand-in for the Windows API Code Pack (Microsoft.WindowsAPICodePack.Shell), which no registry
-// serves: ShellFile.FromFilePath(path).Thumbnail.ExtraLargeBitmap, made with System.Drawing.
+// serves: ShellFile.FromFilePath(path).Thumbnail.ExtraLargeBitmap, made with System.Drawing, and Dispose.
 using System;
 using System.Drawing;
 using System.IO;
 
 namespace Microsoft.WindowsAPICodePack.Shell
 {
-    public class ShellFile
+    public class ShellFile : IDisposable
     {
         private ShellFile(string path)
         {
@@ -22,6 +22,11 @@ namespace Microsoft.WindowsAPICodePack.Shell
         }
 
         public ShellThumbnail Thumbnail { get; }
+
+        /// <summary>The shell item is released; here it holds nothing native.</summary>
+        public void Dispose()
+        {
+        }
     }
 
     public class ShellThumbnail

@@ -119,59 +119,62 @@ namespace TalviRix.Client.Views.Director
         /// <param name="json_msg_array"></param>
         private void EventServer_Director_sendMsgEvent(string json_msg_array)
         {
-            var message = "";
             string Location;
-            // Only the first message of the pushed array is shown; any further messages in the
-            // same push are dropped.
+            // One push may carry several messages, e.g. after reconnecting; each gets its own row.
             var Messages_Json = JsonConvert.DeserializeObject<List<TImSdk.Message>>(json_msg_array);
-            var sType = Messages_Json[0].Message_Elem_Array[0];
-            var userguid = Messages_Json[0].Message_Sender.ToString();
+            foreach (var Message_Json in Messages_Json)
+            {
+                var message = "";
+                var sType = Message_Json.Message_Elem_Array[0];
+                var userguid = Message_Json.Message_Sender.ToString();
 
-            var MessageSeqID = Messages_Json[0].Message_Seq.ToString();
+                var MessageSeqID = Message_Json.Message_Seq.ToString();
 
-            var taskImage = "";
-            // The first element decides the kind. Every element is then cast to that same kind, so
-            // a mixed array throws InvalidCastException, and the last element's text or thumbnail
-            // wins.
-            if (sType.Elem_Type == TIMElemType.Text)
-            {
-                foreach (var item in Messages_Json[0].Message_Elem_Array)
+                var taskImage = "";
+                // The first element decides the kind. A text message joins its text elements in
+                // order; an image message shows its last thumbnail.
+                if (sType.Elem_Type == TIMElemType.Text)
                 {
-                    var msg = (TextElem)item;
-                    message = msg.Text_Elem_Content.ToString();
+                    foreach (var msg in Message_Json.Message_Elem_Array.OfType<TextElem>())
+                    {
+                        message += msg.Text_Elem_Content.ToString();
+                    }
                 }
-            }
-            else if (sType.Elem_Type == TIMElemType.Image)
-            {
-                foreach (var item in Messages_Json[0].Message_Elem_Array)
+                else if (sType.Elem_Type == TIMElemType.Image)
                 {
-                    var msg = (ImageElem)item;
-                    taskImage = msg.Image_Elem_Thumb_Url.ToString();
+                    foreach (var msg in Message_Json.Message_Elem_Array.OfType<ImageElem>())
+                    {
+                        taskImage = msg.Image_Elem_Thumb_Url.ToString();
+                    }
                 }
+                else
+                {
+                    continue;
+                }
+                // A sender who is a known meeting member shows their member name; anyone else falls
+                // back to the nickname in the IM profile.
+                var MeetUserMemberQuery = MeetUserMembers.Where(n => n.MeetMembersId == userguid.ToString()).Select(n => new ChatBoxImMeetingMember(n));
+                var MeetMember_ = MeetUserMemberQuery.FirstOrDefault();
+                string NickName = null;
+                if (MeetMember_ != null)
+                {
+                    NickName = MeetMember_.NickName;
+                }
+                else
+                {
+                    NickName = Message_Json.Message_Sender_Profile.User_Profile_Nick_Name.ToString();
+                }
+                SendMessageInfo sendMessageInfo = new SendMessageInfo()
+                {
+                    ReceiveTaskMessage = message,
+                    NickName = NickName,
+                    MessageSeqId = MessageSeqID,
+                    GuId_Message_Sender = userguid,
+                    Location = CustomLocation.Left.ToString(),
+                    TaskImage = taskImage
+                };
+                Messages.Add(sendMessageInfo);
             }
-            // A sender who is a known meeting member shows their member name; anyone else falls
-            // back to the nickname in the IM profile.
-            var MeetUserMemberQuery = MeetUserMembers.Where(n => n.MeetMembersId == userguid.ToString()).Select(n => new ChatBoxImMeetingMember(n));
-            var MeetMember_ = MeetUserMemberQuery.FirstOrDefault();
-            string NickName = null;
-            if (MeetMember_ != null)
-            {
-                NickName = MeetMember_.NickName;
-            }
-            else
-            {
-                NickName = Messages_Json[0].Message_Sender_Profile.User_Profile_Nick_Name.ToString();
-            }
-            SendMessageInfo sendMessageInfo = new SendMessageInfo()
-            {
-                ReceiveTaskMessage = message,
-                NickName = NickName,
-                MessageSeqId = MessageSeqID,
-                GuId_Message_Sender = userguid,
-                Location = CustomLocation.Left.ToString(),
-                TaskImage = taskImage
-            };
-            Messages.Add(sendMessageInfo);
         }
 
         /// <summary>
