@@ -361,7 +361,6 @@ namespace TalviRix.Client
         {
             // Callback for our own sent message. It is shown on the right under this member's
             // meeting name, and the input box is cleared only when the first element is text.
-            // An image shows the local file it was sent from.
             TImSdk.Message message = JsonConvert.DeserializeObject<TImSdk.Message>(json_msg_array);
             String m_message_seq = message.Message_Seq.ToString();
             String m_message_sender = message.Message_Sender.ToString();
@@ -372,7 +371,8 @@ namespace TalviRix.Client
                 GuId_Message_Sender = m_message_sender,
                 Location = CustomLocation.Right.ToString()
             };
-            // Only the first element is looked at; other element types are not added.
+            // Only the first element is looked at. Image or other element types are not added
+            // here, because ImgSending already adds the image locally.
             var a = message.Message_Elem_Array.FirstOrDefault();
             TextElem textElem = a as TextElem;
             if (textElem != null)
@@ -380,11 +380,6 @@ namespace TalviRix.Client
                 sendMessageInfo.SendTaskMessage = textElem.Text_Elem_Content;
                 Messages.Add(sendMessageInfo);
                 SendMessage = "";
-            }
-            else if (a is ImageElem imageElem)
-            {
-                sendMessageInfo.TaskImage = imageElem.Image_Elem_Orig_Path;
-                Messages.Add(sendMessageInfo);
             }
         }
         /// <summary>
@@ -475,9 +470,16 @@ namespace TalviRix.Client
             try
             {
                 string meetingGuid = Meeting.IMGroupId;
-                // The image is listed by the send callback, with its MessageSeqId, once the SDK
-                // reports it sent.
+                // The image is added to the list locally whatever m_Result reports, and it has no
+                // MessageSeqId, so it cannot be recalled or removed by the failure callback.
                 TImSdk.DoTIMResult m_Result = TImSdk.TImSdkService.GetInstance.TIMMsgSendImageMsg(meetingGuid, TIMConvType.TIM_CONV_TYPE_GROUP, o.ExpressionPath, 0);
+                SendMessageInfo sendMessageInfo = new SendMessageInfo
+                {
+                    NickName = MeetMember.meetName,
+                    Location = CustomLocation.Right.ToString(),
+                    TaskImage = o.ExpressionPath,
+                };
+                Messages.Add(sendMessageInfo);
                 ExpressionSwitch = false;
             }
             catch (Exception e)
