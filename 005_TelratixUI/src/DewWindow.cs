@@ -125,12 +125,12 @@ namespace Telratix.UI
          
         private void DewWindow_Loaded(object sender, RoutedEventArgs e)
         {
-            // CanMinimize shows both the minimize and maximize buttons; CanResize and
-            // CanResizeWithGrip keep whatever values were set before load.
+            // CanMinimize shows only the minimize button; CanResize and CanResizeWithGrip keep
+            // whatever values were set before load.
             if (ResizeMode == ResizeMode.CanMinimize)
             {
                 ShowMinButton = true;
-                ShowMaxButton = true;
+                ShowMaxButton = false;
             }
             else if (ResizeMode == ResizeMode.NoResize)
             {
@@ -626,9 +626,10 @@ namespace Telratix.UI
                 String newFilepath = AppDomain.CurrentDomain.BaseDirectory + @"Image\" + newFileName;
                 if (!File.Exists(newFilepath))
                 {
-                    FileStream f = new FileStream(newFilepath, FileMode.Create, FileAccess.ReadWrite);
-                    j.Save(f);
-                    f.Close();
+                    using (FileStream f = new FileStream(newFilepath, FileMode.Create, FileAccess.ReadWrite))
+                    {
+                        j.Save(f);
+                    }
                     settingApp_write(newFileName);
                 }
                 settingApp_write(newFileName);
@@ -650,8 +651,9 @@ namespace Telratix.UI
                    
                 }
             }
-            catch (Exception )
+            catch (Exception ex)
             {
+                System.Windows.MessageBox.Show(ex.Message);
             }
              
         }
@@ -661,9 +663,9 @@ namespace Telratix.UI
             try
             {
                
-                // Resolved against the current working directory, which can differ from the
-                // executable's folder when launched by shortcut or another process.
-                string currentProcessDirectory = Environment.CurrentDirectory + "\\帮助文档.chm";
+                // Resolved against the executable's folder, not the current working directory,
+                // which differs when launched by shortcut or another process.
+                string currentProcessDirectory = AppDomain.CurrentDomain.BaseDirectory + "帮助文档.chm";
                 Process.Start(currentProcessDirectory);
             }
             catch (Exception ex)

@@ -6,8 +6,8 @@ using System.Windows.Input;
 namespace Telratix.UI
 {
     /// <summary>
-    /// A drag does not leave the button pressed. Only the first move after a press clears
-    /// IsPressed, so releasing after a move raises no Click.
+    /// A drag does not leave the button pressed. Every move until the release clears IsPressed
+    /// again after the base handler has set it, so releasing after a move raises no Click.
     /// </summary>
     public class DragableButton:ButtonBase
     {
@@ -31,7 +31,6 @@ namespace Telratix.UI
             if (needCancelPress)
             {
                 this.IsPressed = false;
-                needCancelPress = false;
             }
         }
 

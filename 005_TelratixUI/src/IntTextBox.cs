@@ -28,12 +28,15 @@ namespace Telratix.UI {
 			this.PreviewTextInput += TextBox_PreviewTextInput;
 
 			this.TextChanged += NumberOnlyTextBox_TextChanged;
+			this.LostFocus += (s, e) => NumberOnlyTextBox_TextChanged(s, null);
 		}
 
 		/// <summary>
-		/// Clamps to the limits after every change. For example, with MaxValue 500, "9999" becomes
+		/// Clamps to MaxValue after every change. For example, with MaxValue 500, "9999" becomes
 		/// "500". That assignment raises TextChanged again, but the new value is within range, so
-		/// nothing changes on the second pass.
+		/// nothing changes on the second pass. MinValue is applied only while the box is not focused
+		/// (and again when it loses focus), since the "1" of "15" is below a MinValue of 10 while
+		/// the user is still typing.
 		/// </summary>
 		private void NumberOnlyTextBox_TextChanged(object sender, TextChangedEventArgs e) {
 			if (!string.IsNullOrEmpty(Text)) {
@@ -42,7 +45,7 @@ namespace Telratix.UI {
 				if (Int32.TryParse(Text, out x)) {
 					if (x > MaxValue) {
 						Text = MaxValue.ToString();
-					} else if (x < MinValue) {
+					} else if (x < MinValue && !IsFocused) {
 						Text = MinValue.ToString();
 					}
 				} else {
@@ -51,7 +54,7 @@ namespace Telratix.UI {
 					if (Double.TryParse(Text, out y)) {
 						if (y > MaxValue) {
 							Text = MaxValue.ToString();
-						} else if (y < MinValue) {
+						} else if (y < MinValue && !IsFocused) {
 							Text = MinValue.ToString();
 						}
 					}
@@ -71,7 +74,7 @@ namespace Telratix.UI {
 				e.Handled = true;
 				e.Effects = DragDropEffects.None;
 			}
-			base.OnDragEnter(e);
+			base.OnDragOver(e);
 		}
 		[Description("Maximized allowed character in this control")]
 		public int MaxChar {
@@ -93,13 +96,14 @@ namespace Telratix.UI {
 		}
 
 		private void TextBox_PreviewTextInput(object sender, TextCompositionEventArgs e) {
-			// Tests the text as it would read with the input appended at the end, so a leading "0"
-			// or "-" is refused.
-			e.Handled = !IsNumber(Text + e.Text);
-			// MaxChar of 0 means no length limit. Otherwise, once the text holds MaxChar
-			// characters, any further input is refused.
+			// Tests the text as it would read with the input in place of the selection at the caret,
+			// so a "0" or "-" that would make the value zero or negative is refused.
+			string text = Text.Remove(SelectionStart, SelectionLength).Insert(SelectionStart, e.Text);
+			e.Handled = !IsNumber(text);
+			// MaxChar of 0 means no length limit. Otherwise input that would make the text longer
+			// than MaxChar characters is refused.
 			if (MaxChar != 0) {
-				if (Text.Length >= MaxChar) {
+				if (text.Length > MaxChar) {
 					e.Handled = true;
 				}
 			}

@@ -35,12 +35,15 @@ namespace Telratix.UI
             AddHandler(DataObject.PastingEvent, new DataObjectPastingEventHandler(TextBox_PastingEvent));
             PreviewTextInput += new TextCompositionEventHandler(TextBox_PreviewTextInput);
             TextChanged += new TextChangedEventHandler(NumberOnlyTextBox_TextChanged);
+            LostFocus += (s, e) => NumberOnlyTextBox_TextChanged(s, null);
         }
 
         /// <summary>
-        /// Clamps the text into [MinValue, MaxValue] after every change, e.g. with MaxValue 100,
-        /// "150" becomes "100". Setting Text raises TextChanged again, and the second pass finds
-        /// the value in range. Text that parses as neither int nor double is left alone.
+        /// Clamps the text to MaxValue after every change, e.g. with MaxValue 100, "150" becomes
+        /// "100". Setting Text raises TextChanged again, and the second pass finds the value in
+        /// range. MinValue is applied only while the box is not focused (and again when it loses
+        /// focus), since the "1" of "15" is below a MinValue of 10 while the user is still typing.
+        /// Text that parses as neither int nor double is left alone.
         /// </summary>
         private void NumberOnlyTextBox_TextChanged(object sender, TextChangedEventArgs e)
         {
@@ -55,7 +58,7 @@ namespace Telratix.UI
                     {
                         this.Text = MaxValue.ToString();
                     }
-                    else if (temp < MinValue)
+                    else if (temp < MinValue && !IsFocused)
                     {
                         this.Text = MinValue.ToString();
                     }
@@ -69,7 +72,7 @@ namespace Telratix.UI
                         {
                             this.Text = MaxValue.ToString();
                         }
-                        else if (d < MinValue)
+                        else if (d < MinValue && !IsFocused)
                         {
                             this.Text = MinValue.ToString();
                         }
@@ -97,7 +100,7 @@ namespace Telratix.UI
                 e.Effects = DragDropEffects.None;
             }
 
-            base.OnDragEnter(e);
+            base.OnDragOver(e);
         }
         /// <summary>
         /// 允许输入的最大字数
@@ -124,14 +127,15 @@ namespace Telratix.UI
 
         private void TextBox_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
-            // Checks the text as if the new characters were appended at the end, e.g. "12" + "."
-            // gives "12.", which parses as a double. A leading "-" never passes, so negative
-            // values cannot be typed.
-            e.Handled = !IsNumber(this.Text + e.Text);
+            // Checks the text as it would read with the new characters in place of the selection at
+            // the caret, e.g. "12" with "." typed at the end gives "12.", which parses as a double.
+            // A leading "-" never passes, so negative values cannot be typed.
+            string text = this.Text.Remove(SelectionStart, SelectionLength).Insert(SelectionStart, e.Text);
+            e.Handled = !IsNumber(text);
 
             if (MaxChar != 0)
             {
-                if (Text.Length > MaxChar)
+                if (text.Length > MaxChar)
                 {
                     e.Handled = true;
                 }

@@ -105,9 +105,9 @@ namespace Telratix.UI
 
         private void TransRightCommandCanExecute(object sender, CanExecuteRoutedEventArgs e)
         {
-            // ScrollableWidth is the total overflow of content past the viewport and does not
-            // depend on the current offset.
-            if (m_SV != null && m_SV.ScrollableWidth > 0 && m_SV.ScrollableWidth > (ItemWidth / 2))
+            // Enabled only when more than half an item is left to the right of the current offset,
+            // mirroring the left command.
+            if (m_SV != null && m_SV.ScrollableWidth - m_SV.HorizontalOffset > 0 && m_SV.ScrollableWidth - m_SV.HorizontalOffset > (ItemWidth / 2))
                 e.CanExecute = true;
             else
                 e.CanExecute = false;

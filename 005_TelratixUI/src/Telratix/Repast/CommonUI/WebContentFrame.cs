@@ -23,7 +23,7 @@ namespace Telratix.Repast.CommonUI
     [TemplatePart(Name="PART_WebStoryboard", Type=typeof(Storyboard))]
         [TemplatePart(Name="PART_BackgroundRectangle", Type=typeof(Rectangle))]
         [TemplatePart(Name="PART_SpinnerImage", Type=typeof(Image))]
-    public class WebContentFrame : Control
+    public class WebContentFrame : Control, IDisposable
     {
 
         #region Dependency Properties
@@ -235,8 +235,8 @@ namespace Telratix.Repast.CommonUI
 
 
         /// <summary>
-        /// Makes the next ResetContent choose OfflineContent. Cleared on a successful navigation or
-        /// when the content is hidden.
+        /// Makes the next ResetContent choose OfflineContent. Cleared on a successful navigation,
+        /// when OfflineContent fails as well, or when the content is hidden.
         /// </summary>
         private bool _NavigationFailed = false;
         private System.Windows.Forms.WebBrowser _WebBrowser;
@@ -386,7 +386,22 @@ namespace Telratix.Repast.CommonUI
             }
         }     
         ~WebContentFrame() {
-            if(WebBrowserFrame!=null)
+            Dispose(false);
+        }
+
+        /// <summary>
+        /// Disposes the browser; to be called on the UI thread. The finalizer runs on its own
+        /// thread, where the browser must not be touched, so it disposes nothing.
+        /// </summary>
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+        protected virtual void Dispose(bool disposing)
+        {
+            if(disposing && WebBrowserFrame!=null)
             WebBrowserFrame.Dispose();
         }
 
@@ -435,12 +450,20 @@ namespace Telratix.Repast.CommonUI
         private void WebBrowserFrame_Navigated(object sender, System.Windows.Forms.WebBrowserNavigatedEventArgs e)
         {
             // The navigation counts as failed when the host is ieframe.dll or the scheme is not
-            // http, https or file. For example, about:blank counts as a failure. Failure goes back
-            // through ResetContent, which then picks OfflineContent.
+            // http, https or file. For example, about:blank counts as a failure. A failed online
+            // navigation goes back through ResetContent, which then picks OfflineContent; when
+            // OfflineContent fails as well, loading ends there and the spinner is hidden.
             if (WebBrowserFrame.Document.Url.Host.Equals("ieframe.dll") || (!WebBrowserFrame.Document.Url.AbsoluteUri.StartsWith("http") && !WebBrowserFrame.Document.Url.AbsoluteUri.StartsWith("file")))
             {//Control Navigated to an error page. Happens when a webpage is not present.
-                _NavigationFailed = true;
-                ResetContent();
+                _NavigationFailed = !_NavigationFailed;
+                if (_NavigationFailed)
+                {
+                    ResetContent();
+                }
+                else
+                {
+                    ShowSpinner(false);
+                }
             }
             else
             {
@@ -448,7 +471,8 @@ namespace Telratix.Repast.CommonUI
                 ShowWebControl = true;
             }
 
-            // The spinner keeps running through a fallback and stops only on success.
+            // The spinner keeps running through a fallback and stops on success or when the
+            // fallback fails too.
             if (!_NavigationFailed)
             {
                 StopAnimation();
