@@ -155,6 +155,7 @@ namespace TalviRix.Client
             {
                 var enumerator = new MMDeviceEnumerator();
                 defaultOutputDevice = enumerator.GetDefaultAudioEndpoint(DataFlow.Render, Role.Multimedia);
+                enumerator.Dispose();
                 defaultOutputDevice.AudioEndpointVolume.OnVolumeNotification
                     += OutputDevice_OnVolumeChanged;
                 // Seeds the slider with the current level, because the notification only fires on
@@ -170,13 +171,15 @@ namespace TalviRix.Client
 
         /// <summary>
         /// Safe to call when loading failed or it already ran, because of the null check.
-        /// Unsubscribing keeps the device from calling back into a deactivated screen.
+        /// Unsubscribing keeps the device from calling back into a deactivated screen; the device
+        /// is released, and the next activation binds it again.
         /// </summary>
         private void DestoryNAudio()
         {
             if (defaultOutputDevice == null) { return; }
             defaultOutputDevice.AudioEndpointVolume.OnVolumeNotification
                 -= OutputDevice_OnVolumeChanged;
+            defaultOutputDevice.Dispose();
             defaultOutputDevice = null;
         }
 
@@ -236,7 +239,9 @@ namespace TalviRix.Client
         {
             // Sends the preview window's native handle and its on-screen pixel size to the helper
             // so it can draw into it. For example, Left 100 and Right 740 give a width of 640.
+            // Without an attached view there is no window to send yet.
             var handle = GetPushStreamPreviewHandle();
+            if (handle == null) return;
             RECT outRect = new RECT();
 
             IntPtr Hwnd = handle.Value;
@@ -265,8 +270,10 @@ namespace TalviRix.Client
         private void ConnectLiveStreamExpansionScreenView(DirectorCenterView dcv)
         {
             // The view of the expansion window exists only once it has loaded, so the inject is
-            // built inside ViewLoaded and not straight after ShowWindow.
-            LiveStreamExpansionScreen.ViewLoaded += (ss, ee) =>
+            // built inside ViewLoaded and not straight after ShowWindow. The handler of an earlier
+            // view load is replaced, so one inject is built per expansion load.
+            LiveStreamExpansionScreen.ViewLoaded -= liveStreamExpansionViewLoaded;
+            liveStreamExpansionViewLoaded = (ss, ee) =>
             {
 
                 liveStreamExpansionInject = new LiveStreamExpansionInject(dcv, ee.View);
@@ -274,6 +281,7 @@ namespace TalviRix.Client
 
 
             };
+            LiveStreamExpansionScreen.ViewLoaded += liveStreamExpansionViewLoaded;
             windowAccessor.ShowWindow(LiveStreamExpansionScreen);
         }
 
@@ -321,7 +329,7 @@ namespace TalviRix.Client
             base.OnViewLoaded(view);
             if (view is DirectorCenterView dcv)
             {
-                // Called on every view load, and each call adds another ViewLoaded handler.
+                // Called on every view load; each call replaces the ViewLoaded handler.
                 ConnectLiveStreamExpansionScreenView(dcv);
 
             }
@@ -330,14 +338,13 @@ namespace TalviRix.Client
         {
             base.OnInitialize();
 
-            // Started once, at initialization, so the helper can already be running when the
-            // screen is first activated.
-            StartObsPush();
-
         }
         protected override void OnActivate()
         {
             base.OnActivate();
+
+            // Started on every activation, because every deactivation kills it.
+            StartObsPush();
 
             TryLoadNAudio();
 
@@ -620,6 +627,7 @@ namespace TalviRix.Client
         #region  obs舞台位置
 
         private LiveStreamExpansionInject liveStreamExpansionInject;
+        private EventHandler<ViewLoadedEventArgs<LiveStreamExpansionView>> liveStreamExpansionViewLoaded;
 
         /// <summary>
         /// The preview's size is sent to the helper again on each resize.

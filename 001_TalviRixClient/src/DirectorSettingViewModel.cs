@@ -196,11 +196,18 @@ namespace TalviRix.Client
         /// </summary>
         public async void Time()
         {
-            // This runs as async void, so an exception from the request is not caught anywhere. A
-            // null response throws on the next line.
-            TalviRix_CountDown op = await httpAccessor.SelectCountDownAsync();
-            IsTimeCountDownEnabled = op.CountDown;
-            TimeCountDown = op.CountDownTime;
+            // This runs as async void, so a failed request or a null response is caught and
+            // logged here and the countdown keeps its current values.
+            try
+            {
+                TalviRix_CountDown op = await httpAccessor.SelectCountDownAsync();
+                IsTimeCountDownEnabled = op.CountDown;
+                TimeCountDown = op.CountDownTime;
+            }
+            catch (Exception ex)
+            {
+                logger.Error(ex);
+            }
         }
         /// <summary>
         /// 提交
@@ -252,6 +259,7 @@ namespace TalviRix.Client
             catch (Exception ex)
             {
                 logger.Error(ex);
+                windowAccessor.Toast(ex.Message);
             }
         }
         /// <summary>
@@ -269,11 +277,14 @@ namespace TalviRix.Client
         {
             try
             {
-                setting = dataAccessor.FindOne<SettingInfo>(null) ?? SettingInfo.Default;
-                ImportFolder = setting.ImportFolder;
+                // setting is kept only once everything has loaded, so Submit does nothing while
+                // the load runs or after it failed.
+                var loaded = dataAccessor.FindOne<SettingInfo>(null) ?? SettingInfo.Default;
+                ImportFolder = loaded.ImportFolder;
                 var address = await httpAccessor.SelectSertamAddressAsync();
                 SendAddressMessage = address.StreamAddress;
                 RocdingAddressMessage = configIniHelper.ReadIniData("BASIC", "VideoPath", "", _Path);
+                setting = loaded;
             }
             catch (Exception ex)
             {

@@ -220,11 +220,12 @@ namespace TalviRix.Client
             vm.Text = template.Name;
             vm.SubmitContinue = async () =>
             {
+                var oldName = template.Template.Name;
                 try
                 {
                     // tmp is the same object as template.Template, so the name is already changed
-                    // in memory before the server call. If the call fails, the new name stays on
-                    // the object even though it was not saved.
+                    // in memory before the server call. If the save fails, the old name is put
+                    // back.
                     var tmp = template.Template;
                     tmp.Name = vm.Text;
 
@@ -239,6 +240,7 @@ namespace TalviRix.Client
                 }
                 catch (Exception erren)
                 {
+                    template.Template.Name = oldName;
                     windowAccessor.Toast($"修改模板名称失败：{erren.Message}");
                     logger.Error(erren);
                     return false;
@@ -255,6 +257,7 @@ namespace TalviRix.Client
             // The picture dialog allows one file, and only the first path returned is used.
             windowAccessor.OpenPictureFilesDialog(false).ForFirst(async dd =>
             {
+                var oldImage = template.Template?.BackgroundImage;
                 try
                 {
                     if (template.IsCustom)
@@ -267,8 +270,9 @@ namespace TalviRix.Client
                             throw new Exception("文件太大，请限制在2M内。");
 
                         // Custom templates upload the image and store the returned URL on the
-                        // template, both on the server and in the local database. Other templates
-                        // only change the local preview file.
+                        // template, both on the server and in the local database; a failed save
+                        // puts the old URL back. Other templates only change the local preview
+                        // file.
                         var resp = await httpAccessor.AddTemplateImageAsync(dd);
 
                         tmp.BackgroundImage = resp.ImageUrl;
@@ -282,6 +286,7 @@ namespace TalviRix.Client
                 }
                 catch (Exception erren)
                 {
+                    if (template.IsCustom) template.Template.BackgroundImage = oldImage;
                     windowAccessor.Toast($"修改背景图失败：{erren.Message}");
                     logger.Error(erren);
                 }
@@ -485,30 +490,39 @@ namespace TalviRix.Client
                         var ff = windowAccessor.OpenFileDialog(hsg.FileExtensionFilter, false);
                         ff.ForFirst(async jfile =>
                         {
-                            // aimPath is the absolute copy target. targetFile is the same path
-                            // relative to the import folder, and that relative form is what the
-                            // label record stores.
-                            var aimPath = Path.Combine(Bag.ImportFolder, hsg.DisplayName, Path.GetFileName(jfile));
-                            var targetFile = Path.Combine(hsg.DisplayName, Path.GetFileName(jfile));
-                            var targetFolder = Path.Combine(Bag.ImportFolder, hsg.DisplayName);
-                            if (!Directory.Exists(targetFolder))
+                            // The lambda runs as async void, which the outer try cannot catch, so
+                            // a failed copy is caught and logged here.
+                            try
                             {
-                                Directory.CreateDirectory(targetFolder);
-                            }
-                            await LocalHelper.CopyToAsync(jfile, aimPath);
-                            var editVm = lifetimeScope.Resolve<HotspotEditViewModel>();
-                            editVm.Material = new HotspotMaterialInfo()
-                            {
-                                Id = Guid.NewGuid(),
-                                File = targetFile
-                            };
+                                // aimPath is the absolute copy target. targetFile is the same path
+                                // relative to the import folder, and that relative form is what the
+                                // label record stores.
+                                var aimPath = Path.Combine(Bag.ImportFolder, hsg.DisplayName, Path.GetFileName(jfile));
+                                var targetFile = Path.Combine(hsg.DisplayName, Path.GetFileName(jfile));
+                                var targetFolder = Path.Combine(Bag.ImportFolder, hsg.DisplayName);
+                                if (!Directory.Exists(targetFolder))
+                                {
+                                    Directory.CreateDirectory(targetFolder);
+                                }
+                                await LocalHelper.CopyToAsync(jfile, aimPath);
+                                var editVm = lifetimeScope.Resolve<HotspotEditViewModel>();
+                                editVm.Material = new HotspotMaterialInfo()
+                                {
+                                    Id = Guid.NewGuid(),
+                                    File = targetFile
+                                };
 
-                            // The list is reloaded only when the label edit dialog confirms; on
-                            // cancel the copied file stays on disk but no label record is created.
-                            var result = windowAccessor.ShowDialog(editVm);
-                            if (result == true)
+                                // The list is reloaded only when the label edit dialog confirms; on
+                                // cancel the copied file stays on disk but no label record is created.
+                                var result = windowAccessor.ShowDialog(editVm);
+                                if (result == true)
+                                {
+                                    GroupChanged();
+                                }
+                            }
+                            catch (Exception erren)
                             {
-                                GroupChanged();
+                                logger.Error(erren);
                             }
                         });
                         break;
@@ -820,9 +834,10 @@ namespace TalviRix.Client
         private void UpdateAttendeeModelSort(string topId)
         {
             if (topId == null) return;
-            // Cast assumes every bound material is a TrtcMaterialViewModel; the handler only
-            // reaches here while the guest group is selected.
-            var arrayUserItems = Materials.Cast<TrtcMaterialViewModel>().ToArray();
+            // Cast assumes every cached material is a TrtcMaterialViewModel; the handler only
+            // reaches here while the guest group is selected. The whole cache is taken in its
+            // shown order, not only the current page.
+            var arrayUserItems = materialsCache.Items.Cast<TrtcMaterialViewModel>().OrderBy(dd => dd.OrderIndex).ToArray();
             var toppingUserItem = arrayUserItems.FirstOrDefault(dd => dd.MemberInfo.MeetMembersId == topId);
             var firestUserItem = arrayUserItems.FirstOrDefault();
             if (firestUserItem == null || toppingUserItem == null) return;
@@ -849,9 +864,10 @@ namespace TalviRix.Client
                 nextUser.MemberInfo.meetOrder = prevUser.MemberInfo.MeetMembersId;
             }
 
-            // The result is not enumerated here, so OrderIndex is only updated when something
-            // enumerates the returned sequence.
+            // Every guest is renumbered, then the cache is refreshed so the sorted pages show the
+            // new order.
             SortAndSetIndexTrtcMaterial(arrayUserItems);
+            materialsCache.Refresh();
         }
 
         /// <summary>

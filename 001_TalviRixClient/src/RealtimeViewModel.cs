@@ -134,10 +134,12 @@ namespace TalviRix.Client
 				// Clear the view would render an empty canvas.
 				AutoSave();
 
-				Materials.Clear();
 				// Closes the old element view models so their resources are released before the
-				// new set is activated.
+				// new set is activated; closing takes them out of Materials, then the list is
+				// cleared, and the old selection goes with them.
 				this.DeactivateAll(true);
+				Materials.Clear();
+				SelectedMaterial = null;
 
 				CurrentTemplate = template;
 
@@ -297,9 +299,9 @@ namespace TalviRix.Client
 			{
 				var MultiCameraItem = MultiCamera.Items.Where(dd => dd.UserId == message.Material).FirstOrDefault();
 				MultiCamera.Items.Remove(MultiCameraItem);
-				// Deactivating with close and then reactivating rebuilds the element so the
-				// shortened member list is shown.
-				DeactivateItem(MultiCamera, true);
+				// Deactivating and then reactivating rebuilds the element so the shortened member
+				// list is shown; it is not closed, so it keeps its place in the layer order.
+				DeactivateItem(MultiCamera, false);
 				ActivateItem(MultiCamera);
 			}
 		}

@@ -158,8 +158,7 @@ namespace TalviRix.Client
         };
 
         /// <summary>
-        /// Runs on each activation; Brushes is appended to each time, so activating twice lists
-        /// colours twice.
+        /// Runs on each activation; Families and Brushes are filled afresh each time.
         /// </summary>
         private void TryLoadData()
         {
@@ -176,6 +175,7 @@ namespace TalviRix.Client
                 // Reflects over the static properties of the WPF Brushes class to list every named
                 // solid colour.
                 var brushes = typeof(Brushes).GetProperties().Select(p => p.GetValue(null)).OfType<SolidColorBrush>();
+                Brushes.Clear();
                 Brushes.AddRange(brushes);
                 // Picks the named brush whose colour equals Color; with the default white this
                 // selects the White brush.

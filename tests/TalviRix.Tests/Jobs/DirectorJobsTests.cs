@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Threading.Tasks;
 using Autofac;
 using Caliburn.Micro;
@@ -75,6 +76,29 @@ namespace TalviRix.Tests.Jobs
             settings.Time();
             await Until(() => settings.TimeCountDown == 30);
             Assert.False(settings.IsTimeCountDownEnabled);
+        }
+
+        /// <summary>Runs what an async void method posts at once and keeps what it throws.</summary>
+        private sealed class Catching : SynchronizationContext
+        {
+            public Exception Thrown;
+            public bool Done;
+            public override void Post(SendOrPostCallback d, object state) { try { d(state); } catch (Exception e) { Thrown = e; } }
+            public override void OperationCompleted() => Done = true;
+        }
+
+        [Fact]
+        public async Task J29_a_failed_countdown_request_is_caught_and_leaves_the_settings_as_they_were()
+        {
+            var settings = new DirectorSettingViewModel(null, new WindowAccessor(), null, ClientOf(server, "http://127.0.0.1:9/"), new ConfigIniHelper());
+            var context = new Catching();
+            var previous = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(context);
+            try { settings.Time(); }
+            finally { SynchronizationContext.SetSynchronizationContext(previous); }
+            await Until(() => context.Done);
+            Assert.Null(context.Thrown);
+            Assert.Equal((true, 15), (settings.IsTimeCountDownEnabled, settings.TimeCountDown));
         }
 
         [Fact]

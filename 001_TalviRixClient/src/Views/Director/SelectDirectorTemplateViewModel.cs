@@ -211,9 +211,6 @@ namespace TalviRix.Client.Views.Director
             if (template == null)
                 return;
             SelectTemplate = template.Template;
-            // Selecting stamps the current meeting id onto the shared TemplateInfo object itself,
-            // not onto a copy.
-            SelectTemplate.MeetId = httpAccessor.Meeting.MeetId;
         }
 
         /// <summary>
@@ -227,6 +224,9 @@ namespace TalviRix.Client.Views.Director
                 // ValidateException is thrown to stop the close when nothing is selected.
                 throw new ValidateException("必须要选择一个模板");
             }
+            // Only the submitted template gets the current meeting id, stamped onto the shared
+            // TemplateInfo object itself, not onto a copy; a template clicked before keeps its own.
+            SelectTemplate.MeetId = httpAccessor.Meeting.MeetId;
             await Task.CompletedTask;
             TryClose(true);
         }

@@ -10,6 +10,7 @@ namespace TalviRix.Client.Views.HotspotMaterial
     {
         public Manage()
         {
+            InitializeComponent();
         }
     }
 }
