@@ -52,9 +52,10 @@ namespace TImSdk
         /// <param name="path"></param>
         public void SetConfigJsonPath(string path)
         {
-            // Only changes the stored path. ConfigSetting has already been loaded in the
-            // constructor and is not re-read here.
+            // ConfigSetting was loaded in the constructor from the default path; it is read again
+            // from the new one, so a path set before InitTImSdk is the one init uses.
             configJsonPath = path;
+            this.ConfigSetting = Tools.GetConfigSetting<ConfigSetting>(configJsonPath);
         }
 
         /// <summary>
@@ -83,9 +84,9 @@ namespace TImSdk
 
 
         /// <summary>
-        /// configJsonPath is set by its field initializer before this constructor body runs. As a
-        /// result, the config is always loaded from the working-directory Config.json, and
-        /// SetConfigJsonPath called later does not reload ConfigSetting.
+        /// configJsonPath is set by its field initializer before this constructor body runs, so the
+        /// config is first loaded from the working-directory Config.json; SetConfigJsonPath loads
+        /// it again from another path.
         /// </summary>
         public TImSdkService()
         {
@@ -111,7 +112,7 @@ namespace TImSdk
         public DoTIMResult InitTImSdk()
         {
             // Init is refused without sdkInfo, a non-empty userSign and a non-zero sdkAppID. These
-            // come from Config.json, which is read in the constructor.
+            // come from Config.json, which is read in the constructor or by SetConfigJsonPath.
             if (this.ConfigSetting.sdkInfo == null || string.IsNullOrEmpty(this.ConfigSetting.sdkInfo.userSign) || this.ConfigSetting.sdkInfo.sdkAppID == 0)
                 return GetTIMResult(-1, "缺少sdkAppId或userSign");
 
@@ -224,9 +225,9 @@ namespace TImSdk
         /// <returns></returns>
         public int IMConvCreate(string conv_id, TIMConvType conv_type)
         {
-            // The delegate is kept in a static NativeTIm field so the GC does not collect it while
-            // native code still holds the function pointer. This shared field is reassigned by
-            // several methods, so it only keeps the most recently assigned target referenced.
+            // The delegate is kept by a static NativeTIm property so the GC does not collect it while
+            // native code still holds the function pointer. Several methods share the property; it
+            // keeps one delegate for each handler set, not only the latest.
             NativeTIm.tIMCommCallbackDelegate = OnIMConvCreateCallBack;
             int code = NativeTIm.TIMConvCreate(conv_id, conv_type, NativeTIm.tIMCommCallbackDelegate, IntPtr.Zero);
             return code;
@@ -638,13 +639,12 @@ namespace TImSdk
                     var Result = Newtonsoft.Json.JsonConvert.DeserializeObject<Message>(str);
                     if (Result != null)
                     {
-                        // Only the first element is inspected. A message with an empty element
-                        // array throws here, and the catch below swallows it, so no notification
-                        // is sent.
-                        var item = Result.Message_Elem_Array[0];
+                        // Only the first element is inspected. A message without elements has no
+                        // type to route by, so it skips the event server.
+                        var item = Result.Message_Elem_Array?.Count > 0 ? Result.Message_Elem_Array[0] : null;
                         // Only text and image sends are forwarded to the event server; every
                         // successfully parsed message still reaches the app callback below.
-                        if (item.Elem_Type == TIMElemType.kTIMElem_Text || item.Elem_Type == TIMElemType.kTIMElem_Image)
+                        if (item?.Elem_Type == TIMElemType.kTIMElem_Text || item?.Elem_Type == TIMElemType.kTIMElem_Image)
                         {
                             EventServer evt = new EventServer();
 
@@ -998,10 +998,16 @@ namespace TImSdk
         /// <returns></returns>
         public DoTIMResult TIMMsgDownloadElemToPath(long messgaeUniqueId, DownloadElemParam downloadElemParam, string savePath, string convId)
         {
-            // The user-data argument carries "uniqueId|downloadType|convId" as UTF-8 bytes, for
-            // example "12345|1|group01", so the completion callback can rebuild the context
-            // without keeping any per-download state here.
-            int code = NativeTIm.TIMMsgDownloadElemToPath(downloadElemParam.ToJsonString().ToUTF8Bytes(), savePath.ToUTF8Bytes(), NativeTIm.onTIMMsgDownloadElemToPathCallbackDelegate, $"{messgaeUniqueId}|{downloadElemParam.Msg_Download_Elem_Param_Type}|{convId}".ToUTF8Bytes());
+            // The user-data argument carries "uniqueId|downloadType|convId" as zero-terminated UTF-8
+            // bytes, for example "12345|1|group01", so the completion callback can rebuild the
+            // context. The SDK hands it back after this call returns, so it is copied to unmanaged
+            // memory, which the callback frees once the download has ended.
+            var userData = $"{messgaeUniqueId}|{downloadElemParam.Msg_Download_Elem_Param_Type}|{convId}\0".ToUTF8Bytes();
+            IntPtr userDataPtr = Marshal.AllocHGlobal(userData.Length);
+            Marshal.Copy(userData, 0, userDataPtr, userData.Length);
+            int code = NativeTIm.TIMMsgDownloadElemToPath(downloadElemParam.ToJsonString().ToUTF8Bytes(), savePath.ToUTF8Bytes(), NativeTIm.onTIMMsgDownloadElemToPathCallbackDelegate, userDataPtr);
+            if (code != 0)
+                Marshal.FreeHGlobal(userDataPtr);
             return GetTIMResult<TIMResult>(code);
 
         }
@@ -1025,6 +1031,7 @@ namespace TImSdk
                     // is the conversation id. A conversation id that itself contains '|' would
                     // shift these indices.
                     var convArr = MarshalNativeToManaged(userData).Split('|');
+                    Marshal.FreeHGlobal(userData);
                     //下载完成
 
                     timDownLoadCallBack?.DownloadComplate(long.Parse(convArr[0]), (TIMDownloadType)Enum.Parse(typeof(TIMDownloadType), convArr[1]), convArr[2]);
@@ -1033,6 +1040,8 @@ namespace TImSdk
                 }
 
             }
+            else if (code != 0)
+                Marshal.FreeHGlobal(userData);
         }
 
 
@@ -1230,18 +1239,18 @@ namespace TImSdk
                 {
                     var Result = Newtonsoft.Json.JsonConvert.DeserializeObject<List<Message>>(str);
                     // Only the first element of the first message decides how the whole batch is
-                    // routed. An empty array throws, and the catch drops the whole batch,
-                    // including the app callback.
-                    var item = Result[0].Message_Elem_Array[0];
+                    // routed. An empty batch or a first message without elements has no type to
+                    // route by, so it skips the event server but still reaches the app callback.
+                    var item = Result.Count > 0 && Result[0].Message_Elem_Array?.Count > 0 ? Result[0].Message_Elem_Array[0] : null;
                     // Text and image messages go to both event-server endpoints; group report
                     // messages go to the group-system endpoint only.
-                    if (item.Elem_Type == TIMElemType.kTIMElem_Text || item.Elem_Type == TIMElemType.kTIMElem_Image)
+                    if (item?.Elem_Type == TIMElemType.kTIMElem_Text || item?.Elem_Type == TIMElemType.kTIMElem_Image)
                     {
                         EventServer eventServer = new EventServer();
                         eventServer.SendMsg(str);
                         eventServer.Director_SendMsg(str);
                     }
-                    else if (item.Elem_Type == TIMElemType.kTIMElem_GroupReport)
+                    else if (item?.Elem_Type == TIMElemType.kTIMElem_GroupReport)
                     {
                         EventServer eventServer = new EventServer();
                         eventServer.SendIM_MessageGroupSystemMsg(str);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using TImSdk;
 
@@ -54,7 +55,28 @@ namespace TalviRix.Framework.Lib
     {
         private const string ImSDK = "ImSDK";
 
-        public static TIMCommCallback tIMCommCallbackDelegate;
+        private static readonly List<TIMCommCallback> commCallbacks = new List<TIMCommCallback>();
+        private static TIMCommCallback commCallback;
+
+        /// <summary>
+        /// The one-shot callback of the latest call that shares it. Every handler set here keeps one
+        /// delegate for good, so a call's answer that arrives after a later call has set another
+        /// handler still reaches a live delegate.
+        /// </summary>
+        public static TIMCommCallback tIMCommCallbackDelegate
+        {
+            get { return commCallback; }
+            set
+            {
+                lock (commCallbacks)
+                {
+                    commCallback = commCallbacks.Find(kept => kept.Equals(value));
+                    if (commCallback == null)
+                        commCallbacks.Add(commCallback = value);
+                }
+            }
+        }
+
         public static TIMCommCallback onTIMLoginCallbackDelegate;
         public static TIMCommCallback onTIMFriendshipModifyFriendProfileCallBackDelegate;
 
@@ -129,7 +151,7 @@ namespace TalviRix.Framework.Lib
         public static extern int TIMMsgSendNewMsg([MarshalAs(UnmanagedType.LPUTF8Str)] string conv_id, TIMConvType conv_type, byte[] json_msg_param, TIMModuleValueCallback cb, int user_data);
 
         [DllImport(ImSDK, CallingConvention = CallingConvention.Cdecl)]
-        public static extern int TIMMsgDownloadElemToPath(byte[] json_download_elem_param, byte[] path, TIMValueCallback cb, byte[] user_data);
+        public static extern int TIMMsgDownloadElemToPath(byte[] json_download_elem_param, byte[] path, TIMValueCallback cb, IntPtr user_data);
 
         // 群组
         [DllImport(ImSDK, CallingConvention = CallingConvention.Cdecl)]
