@@ -1332,6 +1332,9 @@ namespace TalviRix.Client
             // This unsubscribes from the events subscribed in OnActivate.
             trtcAccessor.DeviceChanged -= TrtcAccessor_mVedioSettingForm;
             EventServer.kickedOfflineEvent -= EventServer_kickedOfflineEvent;
+            // The notice handler, subscribed at construction, is dropped when the room closes.
+            if (close)
+                EventServer.sendIM_MessageGroupSystemMsgEvent -= this.EventServer_sendIM_MessageGroupSystemMsgEvent;
             //kill掉本地推流
             this.KillObsPush();
             base.OnDeactivate(close);

@@ -339,7 +339,7 @@ namespace TalviRix.Client
                 //添加这个参会者
                 var item = IoC.Get<MultiVideoItemViewModel>();
                 item.Member = guest;
-                item.Index = Array.IndexOf(httpAccessor.OrderedMeetMembers, item);
+                item.Index = Array.IndexOf(httpAccessor.OrderedMeetMembers, guest);
                 ActivateItem(item);
                 isOK = true;
             }
@@ -582,7 +582,8 @@ namespace TalviRix.Client
 
                 
                 //遍历不在面板上的成员RemovALL，判断是否是本人，将他们加入Items中
-                foreach (var item in RemovALL)
+                // Only those on the current page's slice are added.
+                foreach (var item in tmpItem.Intersect(RemovALL))
                 {
 
                     if (item != null)
@@ -602,14 +603,14 @@ namespace TalviRix.Client
                         else
                         {
                             // The tile may not be added if the member lacks camera permission. In
-                            // that case the lookup below finds no view.
+                            // that case the lookup below finds no view and nothing is updated.
                             AddGuestItemIfAllow(item.Member.MeetMembersId);//不是本人，是参会者
 
                             var view = Items.Where(dd => dd.Member.MeetMembersId == item.Member.MeetMembersId).FirstOrDefault();
 
                             OnUIThread(() => {
                                 System.Diagnostics.Debug.WriteLine("他人摄像头：" + item.IsCameraOn.ToString());
-                                view.UpdateCameraView(item.IsCameraOn, this.TRTCCloud);
+                                view?.UpdateCameraView(item.IsCameraOn, this.TRTCCloud);
                             });
                         }
 

@@ -40,6 +40,7 @@ namespace TalviRix.Client
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             double x = SystemParameters.PrimaryScreenWidth - Width;
+            Left = x - MarginW;
             Top = MarginH;
             Topmost = true;
 

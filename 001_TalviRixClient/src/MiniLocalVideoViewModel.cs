@@ -78,7 +78,7 @@ namespace TalviRix.Client
                             {
                                 var newItem = IoC.Get<MultiVideoItemViewModel>();
                                 newItem.Member = memberEntity;
-                                newItem.Index = Array.IndexOf(httpAccessor.OrderedMeetMembers, newItem);
+                                newItem.Index = Array.IndexOf(httpAccessor.OrderedMeetMembers, memberEntity);
                                 // ActivateItem both adds the tile to Items and activates it.
                                 ActivateItem(newItem);
                             }

@@ -190,7 +190,7 @@ namespace TalviRix.Client
                 Height = 720,
             };
 
-            VideoHost.StartVideo(userId, TRTCVideoStreamType.TRTCVideoStreamTypeBig, trtcAccessor.Trtc, false);
+            VideoHost.StartVideo(userId, streamType, trtcAccessor.Trtc, local);
         }
 
         public void RemoveCustomVideoView(string userId, ITRTCCloud mTRTCCloud)
@@ -199,7 +199,7 @@ namespace TalviRix.Client
             Console.WriteLine($"用户{userId}停止渲染");
 
             // Stops by the member id, not the userId argument, which is empty for the local tile.
-            VideoHost?.StopVideo(Member.MeetMembersId, TRTCVideoStreamType.TRTCVideoStreamTypeBig, trtcAccessor.Trtc);
+            VideoHost?.StopVideo(Member.MeetMembersId, VideoStreamType, trtcAccessor.Trtc);
             VideoHost = null;
         }
 
@@ -293,7 +293,7 @@ namespace TalviRix.Client
                 viewLoadedTaskCompletionSource?.TrySetCanceled();
                 viewLoadedTaskCompletionSource = new TaskCompletionSource<object>();
 
-                VideoHost?.StopVideo(Member.MeetMembersId, TRTCVideoStreamType.TRTCVideoStreamTypeBig, trtcAccessor.Trtc);
+                VideoHost?.StopVideo(Member.MeetMembersId, VideoStreamType, trtcAccessor.Trtc);
             }
             base.OnDeactivate(close);
         }

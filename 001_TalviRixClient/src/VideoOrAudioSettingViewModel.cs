@@ -193,6 +193,9 @@ namespace TalviRix.Client
         {
             trtcAccessor.TestVoiceVolume -= TrtcAccessor_TestVoiceVolume;
             trtcAccessor.TestSpeakerVolume -= TrtcAccessor_TestSpeakerVolume;
+            // Closing the window by its title bar stops the running tests, as the close button does.
+            if (close)
+                OnDisposed();
             base.OnDeactivate(close);
         }
 

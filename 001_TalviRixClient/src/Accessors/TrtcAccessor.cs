@@ -191,6 +191,11 @@ namespace TalviRix.Client.Accessors
 
             //停止本地音频采集和上行
             Trtc.stopLocalAudio();
+            // The local flags follow what was stopped, so the next room turns them on anew.
+            IsCameraOn = false;
+            IsMicOn = false;
+            IsShareScreenOn = false;
+            SubStreamUserId = null;
 
             // Mutes both directions after stopping capture, so nothing more is sent before the
             // room is left.
@@ -407,9 +412,9 @@ namespace TalviRix.Client.Accessors
 
         public void onNetworkQuality(TRTCQualityInfo localQuality, TRTCQualityInfo[] remoteQuality, uint remoteQualityCount)
         {
-            // Only the first entry with a null or empty userId is forwarded. All other remote
+            // Only the first remote entry (one with a userId) is forwarded. All other remote
             // entries are ignored.
-            var qus = remoteQuality?.FirstOrDefault(dd => string.IsNullOrEmpty(dd.userId));
+            var qus = remoteQuality?.FirstOrDefault(dd => !string.IsNullOrEmpty(dd.userId));
             if (qus != null)
             {
                 RemoteNetworkQuality?.Invoke(this, new NetworkQualityArgs(qus));
@@ -822,13 +827,14 @@ namespace TalviRix.Client.Accessors
             meetMembers.Clear();
             mUserId = userId;
             mRoomId = roomId;
+            // Stored before entering, so an enter callback that comes at once finds this task.
+            this.enterTaskCompletionSource = tcs;
 
 
             InitAndEnter(trtcUserSign, appId, roomId, userId, customMembers);
             if (Trtc != null)
                 Trtc.enableAudioVolumeEvaluation(300);
 
-            this.enterTaskCompletionSource = tcs;
             return tcs.Task;
         }
 
@@ -842,6 +848,8 @@ namespace TalviRix.Client.Accessors
             if (mIsEnterSuccess)
             {
                 Trtc.exitRoom();
+                // The callback is already removed, so onExitRoom does not clear the flag here.
+                mIsEnterSuccess = false;
             }
 
             // Members and render counters are cleared whatever the entry state was.

@@ -45,8 +45,8 @@ namespace TalviRix.Client.Accessors
 
                 // The key joins the user id and the stream type name, so each user's main and sub
                 // streams are counted and drawn separately; GetOrAdd shares one member between
-                // every view of the same key.
-                var member = counter.GetOrAdd(key, new TrtcRenderMember(OnImageChanged));
+                // every view of the same key and builds one only when the key has none.
+                var member = counter.GetOrAdd(key, _ => new TrtcRenderMember(OnImageChanged));
                 member.Count++; // 计数器++
 
                 Trace.TraceInformation($"TrtcRenderCenter.Join() key = {key}, count = {member.Count}");

@@ -45,6 +45,8 @@ namespace TalviRix.Client.Controls
                     cs.Height = expandHeight;
                 }
                 child.Measure(cs);
+                w = Math.Max(w, child.DesiredSize.Width);
+                h += child.DesiredSize.Height;
             }
 
             width = Math.Max(width, w);

@@ -133,9 +133,10 @@ namespace TalviRix.Client.Views
             }
             else
             {
-                // Leaving removes every tile for that user, whatever its stream type, without
-                // calling Leave on the render center.
+                // Leaving removes every tile for that user, whatever its stream type, and stops
+                // the tiles that were playing in the render center.
                 var needRemove = Items.Where(dd => dd.UserId == args.UserId).ToArray();
+                needRemove.ForEach(dd => this.ChangeItemState(false, dd));
                 Items.RemoveRange(needRemove);
             }
             await Task.CompletedTask;

@@ -119,6 +119,12 @@ namespace TalviRix.Tests.Jobs
             settings.BtnSettingClose();
             Assert.Equal("麦克风测试", settings.SeetingMic);
             Assert.Equal(0u, settings.MicVolume);
+
+            // Closed by its title bar while testing, the window opens again idle.
+            ((IScreen)settings).Activate();
+            settings.BtnMeetingMic();
+            ((IScreen)settings).Deactivate(true);
+            Assert.Equal("麦克风测试", settings.SeetingMic);
             trtc.ExitRoom();
         }
 

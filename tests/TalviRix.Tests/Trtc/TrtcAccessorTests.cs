@@ -52,10 +52,16 @@ namespace TalviRix.Tests.Trtc
             Assert.False(trtc.IsMicOn || trtc.IsCameraOn);
             WaitFor(() => !me.IsMicOn && !me.IsCameraOn);
 
+            // Leaving with the camera on, then entering again: the camera turns on anew.
+            trtc.TurnCamera(true);
             trtc.ExitRoom();
             Assert.Empty(trtc.MeetMembers);
-            // Having left, the same accessor enters again.
-            Assert.True(await trtc.EnterRoomAsync(1001, "u1", CustomMembers.Compere).WithTimeout());
+            var again = trtc.EnterRoomAsync(1001, "u1", CustomMembers.Compere);
+            // Waited for, not awaited: what follows must not run on the SDK's callback thread.
+            Assert.True(again.Wait(5000) && again.Result);
+            WaitFor(() => trtc.MeetMembers.ContainsKey("u1"));
+            trtc.TurnCamera(true);
+            WaitFor(() => trtc.MeetMembers["u1"].IsCameraOn);
             trtc.ExitRoom();
         }
 
