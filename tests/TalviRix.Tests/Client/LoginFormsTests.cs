@@ -9,7 +9,7 @@ using Xunit;
 namespace TalviRix.Tests.Client
 {
     /// <summary>
-    /// J01-J05 forms: each empty or malformed field stops the login, register, find-password and
+    /// Account forms: each empty or malformed field stops the login, register, find-password and
     /// casual-join pages with its message before anything is sent. The pages are made from the
     /// container the way the bootstrapper registers their accessors.
     /// </summary>

@@ -7,7 +7,7 @@ using Xunit;
 namespace TalviRix.Tests.Client
 {
     /// <summary>
-    /// J21/J25 speaking order: HttpAccessor.OrderedMeetMembers follows the meetOrder links from the
+    /// Speaking order: HttpAccessor.OrderedMeetMembers follows the meetOrder links from the
     /// head (empty meetOrder), then the members the chain does not reach, then those without an
     /// order, whatever order the member list arrives in.
     /// </summary>

@@ -11,7 +11,7 @@ namespace TalviRix.Tests.Im
 {
     /// <summary>
     /// TImSdkService's own rules, on the native IM SDK stand-in libImSDK.so. Chat between members
-    /// is run by the J19/J20 room tests, the kicked-offline callback by J07.
+    /// is run by the chat and notice room tests, the kicked-offline callback by the account tests.
     /// </summary>
     [Collection(ClientCollection.Name)]
     public class TImSdkServiceTests

@@ -21,7 +21,7 @@ using static TalviRix.Tests.Server.Steps;
 namespace TalviRix.Tests.Jobs
 {
     /// <summary>
-    /// J01-J07, account and entry, through the login pages' view models made by the container as
+    /// Account and entry, through the login pages' view models made by the container as
     /// the bootstrapper registers them, against the server and IM stand-ins, up to where a window
     /// would open (the window manager here records what it is asked to show). Under Mono these
     /// parts touch WPF and are not run: LoginModuleAbstract.TrySdkInitializeAsync and TryLoginIM
@@ -30,9 +30,9 @@ namespace TalviRix.Tests.Jobs
     /// through LoginByPassword/LoginBySmsCode (what Login calls first) and the steps after it
     /// through the accessors they call, in their order. The SMS buttons (SendSms takes a Button;
     /// HttpAccessor.LoginSendAsync below them is run), every alert and confirm (WindowAccessor shows
-    /// a MessageBox; J06's Logout confirms first, so J06 is tested as the switch of account on the
-    /// one HttpAccessor that Logout leaves signed in) and the room windows J05 opens are not run.
-    /// J07's second login is made by another client of the same user, speaking to the IM stand-in
+    /// a MessageBox; Logout confirms first, so logging out is tested as the switch of account on the
+    /// one HttpAccessor that Logout leaves signed in) and the room windows a casual join opens are not run.
+    /// The kick-off's second login is made by another client of the same user, speaking to the IM stand-in
     /// directly.
     /// </summary>
     [Collection(ClientCollection.Name)]
@@ -110,7 +110,7 @@ namespace TalviRix.Tests.Jobs
             (bool)typeof(LoginPageViewModel).GetMethod(page.IsLoginByPassword ? "LoginByPassword" : "LoginBySmsCode", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(page, null);
 
         [Fact]
-        public async Task J01_password_login_remembers_the_user_and_readies_SDK_and_IM()
+        public async Task Password_login_remembers_the_user_and_readies_SDK_and_IM()
         {
             var scope = Scope();
             await SignedIn(server, "13600000001");
@@ -135,7 +135,7 @@ namespace TalviRix.Tests.Jobs
         }
 
         [Fact]
-        public async Task J01_a_refused_or_unreachable_login_shows_why_and_forgets_the_password()
+        public async Task A_refused_or_unreachable_login_shows_why_and_forgets_the_password()
         {
             var scope = Scope();
             await SignedIn(server, "13600000002");
@@ -158,7 +158,7 @@ namespace TalviRix.Tests.Jobs
         }
 
         [Fact]
-        public async Task J02_sms_login_signs_in_and_a_wrong_code_is_cleared()
+        public async Task Sms_login_signs_in_and_a_wrong_code_is_cleared()
         {
             var scope = Scope();
             await SignedIn(server, "13600000003");
@@ -179,7 +179,7 @@ namespace TalviRix.Tests.Jobs
         }
 
         [Fact]
-        public async Task J03_register_fills_the_login_form_and_a_taken_phone_is_refused()
+        public async Task Register_fills_the_login_form_and_a_taken_phone_is_refused()
         {
             var scope = Scope();
             var page = LoginPage(scope, new LoginWindow());
@@ -202,7 +202,7 @@ namespace TalviRix.Tests.Jobs
         }
 
         [Fact]
-        public async Task J04_a_reset_password_replaces_the_old_one_and_returns_to_login()
+        public async Task A_reset_password_replaces_the_old_one_and_returns_to_login()
         {
             var scope = Scope();
             await SignedIn(server, "13600000005");
@@ -229,7 +229,7 @@ namespace TalviRix.Tests.Jobs
         }
 
         [Fact]
-        public async Task J05_casual_join_signs_in_by_room_number_and_password_and_joins()
+        public async Task Casual_join_signs_in_by_room_number_and_password_and_joins()
         {
             var scope = Scope();
             var meet = await NewMeeting(await SignedIn(server, "13600000006", 30));
@@ -273,7 +273,7 @@ namespace TalviRix.Tests.Jobs
         }
 
         [Fact]
-        public async Task J06_logging_in_again_switches_the_account_of_the_one_accessor()
+        public async Task Logging_in_again_switches_the_account_of_the_one_accessor()
         {
             var scope = Scope();
             var owner = await SignedIn(server, "13600000008", 30);
@@ -292,7 +292,7 @@ namespace TalviRix.Tests.Jobs
         }
 
         [Fact]
-        public async Task J07_a_login_of_the_same_user_elsewhere_kicks_this_one_which_asks_then_shows_login_and_closes_the_lobby()
+        public async Task A_login_of_the_same_user_elsewhere_kicks_this_one_which_asks_then_shows_login_and_closes_the_lobby()
         {
             var scope = Scope();
             var http = await SignedIn(server, "13600000010");

@@ -29,14 +29,14 @@ namespace TalviRix.Tests.Jobs
     public class DirectorJobsCollection { }
 
     /// <summary>
-    /// J26-J40, the director centre, on the paths that run under Mono. Most of it cannot load here:
+    /// The director centre, on the paths that run under Mono. Most of it cannot load here:
     /// - Bag holds a WPF Brush, so Bag, DataAccessor (its connection string reads Bag) and
     ///   SettingInfo (Default reads Bag.ImportFolder) fail their type initializers. With them go
-    ///   every view model that takes a DataAccessor: DirectorCenterViewModel (J26-J28, J40; it also
+    ///   every view model that takes a DataAccessor: DirectorCenterViewModel (console, push, recording, expansion chat; it also
     ///   resolves LiveStreamExpansionViewModel and LiveChatBoxExpansionViewModel, whose ViewLoaded
-    ///   event is a WPF type), RealtimeViewModel (J31), MaterialManageViewModel (J30 list, J32) and
-    ///   DirectorSettingViewModel's TryLoad/Submit (J29).
-    /// - Every material view model (J33-J39) holds an ImageSource, MediaElement or D3DImageSource
+    ///   event is a WPF type), RealtimeViewModel (the scene), MaterialManageViewModel (template list, library) and
+    ///   DirectorSettingViewModel's TryLoad/Submit (settings).
+    /// - Every material view model holds an ImageSource, MediaElement or D3DImageSource
     ///   field, and MaterialExtension.ToViewModel scans the whole client assembly; neither loads.
     /// - WindowAccessor.ConfirmAsync names MessageBoxImage, so DirectorCenterViewModel.CanClose and
     ///   the template delete confirmations cannot even be compiled here.
@@ -45,7 +45,7 @@ namespace TalviRix.Tests.Jobs
     /// CloseWithoutHint have no test here: each path runs through one of the above.
     /// What runs is tested below them: the server side the settings and template dialogs use, the
     /// LiteDB storage of templates (with the shipped data.db and DataAccessor's password), the group
-    /// table of the library and the material clones. J27/J28's commands to the push helper are in
+    /// table of the library and the material clones. The push and recording commands to the push helper are in
     /// Obs/ObsDirectorAccessorTests. The class runs alone: it sets the client's (global) settings.
     /// </summary>
     [Collection(nameof(DirectorJobsTests))]
@@ -55,7 +55,7 @@ namespace TalviRix.Tests.Jobs
 
         public DirectorJobsTests(ServerFixture server) => this.server = server;
 
-        /// <summary>An authorized administrator, logged in, in a meeting of their own (as J01, J09, J11 leave it).</summary>
+        /// <summary>An authorized administrator, logged in, in a meeting of their own (as login, booking and entry leave it).</summary>
         private async Task<HttpAccessor> DirectorInMeeting(string phone)
         {
             var http = await SignedIn(server, phone, 30);
@@ -64,10 +64,10 @@ namespace TalviRix.Tests.Jobs
         }
 
         [Fact]
-        public async Task J29_the_saved_push_address_and_countdown_are_what_the_settings_and_push_read_back()
+        public async Task The_saved_push_address_and_countdown_are_what_the_settings_and_push_read_back()
         {
             var http = await DirectorInMeeting("13600000029");
-            // DirectorSettingViewModel.Submit sends these two; StartPush (J27) pushes to the address.
+            // DirectorSettingViewModel.Submit sends these two; StartPush pushes to the address.
             Assert.True(await http.UpdateSertamAddressAsync(new TalviRix_StreamAddress { StreamAddress = "rtmp://127.0.0.1/live/j29" }));
             Assert.True(await http.UpdateCountDownAsync(new TalviRix_CountDown { CountDown = false, CountDownTime = 30 }));
             Assert.Equal("rtmp://127.0.0.1/live/j29", (await http.SelectSertamAddressAsync()).StreamAddress);
@@ -88,7 +88,7 @@ namespace TalviRix.Tests.Jobs
         }
 
         [Fact]
-        public async Task J29_a_failed_countdown_request_is_caught_and_leaves_the_settings_as_they_were()
+        public async Task A_failed_countdown_request_is_caught_and_leaves_the_settings_as_they_were()
         {
             var settings = new DirectorSettingViewModel(null, new WindowAccessor(), null, ClientOf(server, "http://127.0.0.1:9/"), new ConfigIniHelper());
             var context = new Catching();
@@ -102,7 +102,7 @@ namespace TalviRix.Tests.Jobs
         }
 
         [Fact]
-        public async Task J30_a_custom_template_gets_its_new_background_and_the_select_dialog_lists_it_whole()
+        public async Task A_custom_template_gets_its_new_background_and_the_select_dialog_lists_it_whole()
         {
             var http = await DirectorInMeeting("13600000030");
             // What NewDirectorTemplateViewModel.Submit saves: a text and an image placeholder.
@@ -144,7 +144,7 @@ namespace TalviRix.Tests.Jobs
         }
 
         [Fact]
-        public void J31_the_shipped_data_db_keeps_a_template_with_its_materials_as_their_kinds()
+        public void The_shipped_data_db_keeps_a_template_with_its_materials_as_their_kinds()
         {
             // DataAccessor's file and password (Bag.AppId); the canvas AutoSave and the template list
             // Upsert and FindAll TemplateInfo, the text library queries TextMaterialInfo by meeting.
@@ -178,7 +178,7 @@ namespace TalviRix.Tests.Jobs
         }
 
         [Fact]
-        public void J32_the_library_groups_come_in_order_and_each_file_group_makes_its_own_kind()
+        public void The_library_groups_come_in_order_and_each_file_group_makes_its_own_kind()
         {
             var groups = ((IEnumerable)typeof(MaterialManageViewModel).GetMethod("EachResourceGroup", BindingFlags.NonPublic | BindingFlags.Static)
                 .Invoke(null, null)).Cast<ImportResourcesGroup>().ToArray();
@@ -197,9 +197,9 @@ namespace TalviRix.Tests.Jobs
         }
 
         [Fact]
-        public void J33_J39_a_cloned_material_keeps_its_id_and_fields_and_a_label_gets_its_own_texts()
+        public void A_cloned_material_keeps_its_id_and_fields_and_a_label_gets_its_own_texts()
         {
-            // CloneTemplateSetting (J30) and MaterialViewModel.Clone copy materials this way.
+            // CloneTemplateSetting and MaterialViewModel.Clone copy materials this way.
             var text = new TextMaterialInfo { Id = Guid.NewGuid(), Name = "t", X = 1, Y = 2, Width = 3, Height = 4, MeetId = "m", FontSize = 40, FontFamily = "宋体", R = 1, G = 2, B = 3 };
             var copy = (TextMaterialInfo)text.Clone();
             Assert.Equal((text.Id, "t", 1.0, 2.0, 3.0, 4.0, "m", 40.0, "宋体", (byte)1, (byte)2, (byte)3),
@@ -226,7 +226,7 @@ namespace TalviRix.Tests.Jobs
     }
 
     /// <summary>
-    /// J41: UpdateChecker.CheckUpdateAsync keeps a MessageBoxButton in its state machine, so it
+    /// Update check: UpdateChecker.CheckUpdateAsync keeps a MessageBoxButton in its state machine, so it
     /// cannot load under Mono; the part below it is the release the server offers. Runs alone with
     /// the director jobs: it sets the environment the server stand-in starts with.
     /// </summary>
@@ -247,7 +247,7 @@ namespace TalviRix.Tests.Jobs
         public void Dispose() => server.Dispose();
 
         [Fact]
-        public async Task J41_the_check_gets_the_release_for_this_platform_with_its_url_and_force_flag()
+        public async Task The_check_gets_the_release_for_this_platform_with_its_url_and_force_flag()
         {
             var release = await ClientOf(server).VersionUpdate();
             Assert.Equal(("V9.8.7", "http://127.0.0.1/update.zip", 1, PlatformType.WindowsWpf64),

@@ -21,7 +21,7 @@ namespace TalviRix.Tests.Jobs
     public class LobbyJobsCollection { }
 
     /// <summary>
-    /// B. Lobby (J08-J12) against the server stand-in, through IntoMeetingViewModel,
+    /// Lobby against the server stand-in, through IntoMeetingViewModel,
     /// CreateMeetingViewModel, JoinMeetingViewModel and AddMeetingMembersSetingViewModel as the
     /// program joins them; a recording WindowAccessor stands where a window would open.
     /// What touches WPF and cannot run under Mono, so is tested below that point:
@@ -30,7 +30,7 @@ namespace TalviRix.Tests.Jobs
     ///   holds a MessageWindow), so the whole method fails to load. The gates they hold (only an
     ///   administrator whose authorization runs books or sets up; a meeting whose creator has
     ///   expired is not entered) are tested on the values they read (HttpAccessor.TalviRixUser,
-    ///   the listed meeting's AuthorizationId) and on the server's own refusal; J11's entry is
+    ///   the listed meeting's AuthorizationId) and on the server's own refusal; entry from the list is
     ///   tested on the calls it makes (MeetSelectSecretaryAsync, JoinMeetingAsync, the role).
     /// - AddMeetingMembersSetingViewModel.Submit casts to ComboBox/TextBox and EndMeeting calls
     ///   ConfirmAsync: tested through ValidatePhone and the HttpAccessor calls they make.
@@ -63,7 +63,7 @@ namespace TalviRix.Tests.Jobs
         }
 
         [Fact]
-        public async Task J08_lobby_lists_my_meetings_and_ended_ones_as_history()
+        public async Task Lobby_lists_my_meetings_and_ended_ones_as_history()
         {
             var phone = NewPhone();
             var http = await SignedIn(server, phone, 30);
@@ -86,7 +86,7 @@ namespace TalviRix.Tests.Jobs
         }
 
         [Fact]
-        public async Task J09_administrator_books_a_meeting_and_the_lobby_reloads()
+        public async Task Administrator_books_a_meeting_and_the_lobby_reloads()
         {
             var phone = NewPhone();
             var http = await SignedIn(server, phone);
@@ -115,7 +115,7 @@ namespace TalviRix.Tests.Jobs
         [Theory]
         [InlineData(false)]
         [InlineData(true)]
-        public async Task J09_accounts_without_a_running_authorization_cannot_book(bool expired)
+        public async Task Accounts_without_a_running_authorization_cannot_book(bool expired)
         {
             var http = await SignedIn(server, NewPhone(), expired ? -1 : (int?)null);
             // What the lobby's gate reads: an ordinary user is no administrator, an expired one is Expired.
@@ -137,7 +137,7 @@ namespace TalviRix.Tests.Jobs
         [InlineData("t", "1", "p", "", 1, 10, 11, "组织方不可为空")]
         [InlineData("t", "1", "p", "o", -1, 10, 11, "开始时间不可早于当前时间")]
         [InlineData("t", "1", "p", "o", 1, 11, 10, "结束时间不可早于开始时间")]
-        public async Task J09_create_form_names_the_first_wrong_field(string title, string pwd, string provider, string origin, int day, int startHour, int endHour, string message)
+        public async Task Create_form_names_the_first_wrong_field(string title, string pwd, string provider, string origin, int day, int startHour, int endHour, string message)
         {
             var form = new CreateMeetingViewModel(ClientOf(server))
             {
@@ -149,7 +149,7 @@ namespace TalviRix.Tests.Jobs
         }
 
         [Fact]
-        public async Task J09_J10_forms_name_an_unreachable_server()
+        public async Task Forms_name_an_unreachable_server()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -167,7 +167,7 @@ namespace TalviRix.Tests.Jobs
         }
 
         [Fact]
-        public async Task J10_signed_in_user_joins_by_number_and_the_role_picks_the_room()
+        public async Task Signed_in_user_joins_by_number_and_the_role_picks_the_room()
         {
             var owner = await SignedIn(server, NewPhone(), 30);
             var meeting = await NewMeeting(owner, "by number");
@@ -210,7 +210,7 @@ namespace TalviRix.Tests.Jobs
         [InlineData("12a", "1", "会议房间号应为数字类型")]
         [InlineData("123", "", "会议密码不能为空")]
         [InlineData("123", "1x", "会议密码应为数字类型")]
-        public async Task J10_join_form_names_the_first_wrong_field(string roomNo, string pwd, string message)
+        public async Task Join_form_names_the_first_wrong_field(string roomNo, string pwd, string message)
         {
             var join = new JoinMeetingViewModel(ClientOf(server), new Windows()) { MeetRoomNo = roomNo, MeetPwd = pwd };
             await join.JoinMeeting();
@@ -218,7 +218,7 @@ namespace TalviRix.Tests.Jobs
         }
 
         [Fact]
-        public async Task J11_a_listed_meeting_is_entered_in_the_owners_role_until_its_creator_expires()
+        public async Task A_listed_meeting_is_entered_in_the_owners_role_until_its_creator_expires()
         {
             var phone = NewPhone();
             var http = await SignedIn(server, phone, 30);
@@ -238,7 +238,7 @@ namespace TalviRix.Tests.Jobs
         }
 
         [Fact]
-        public async Task J12_owner_adds_toggles_and_removes_an_assistant_and_ends_the_meeting()
+        public async Task Owner_adds_toggles_and_removes_an_assistant_and_ends_the_meeting()
         {
             var owner = await SignedIn(server, NewPhone(), 30);
             var meeting = await NewMeeting(owner, "settings");
@@ -274,7 +274,7 @@ namespace TalviRix.Tests.Jobs
         [InlineData(null, "13812345678", "请指定用户角色")]
         [InlineData("6", "", "手机号不能为空")]
         [InlineData("6", "12812345678", "请输入正确手机号")]
-        public void J12_assistant_phone_check_names_what_is_wrong(string role, string phone, string message)
+        public void Assistant_phone_check_names_what_is_wrong(string role, string phone, string message)
         {
             var (ok, text) = new AddMeetingMembersSetingViewModel(null, null).ValidatePhone(phone, role);
             Assert.False(ok);

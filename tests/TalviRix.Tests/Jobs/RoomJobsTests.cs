@@ -31,15 +31,15 @@ namespace TalviRix.Tests.Jobs
     public class RoomJobsCollection { }
 
     /// <summary>
-    /// C. In a meeting (J13-J25) on the server, TRTC and IM stand-ins. Not loadable under Mono,
+    /// In a meeting on the server, TRTC and IM stand-ins. Not loadable under Mono,
     /// so followed here below them: LiveBroadcastViewModel (a LiveBroadcastView field, WindowState
-    /// and MessageBox calls) with its OffOnMic/MicDeviceChanged (J14), OnOffShareScreen/Time (J17,
-    /// J18), Invitate and InvitateViewModel.Submit (J22, the clipboard only: no test),
-    /// LocalRecording (J24, its push-helper command is in Obs/ObsDirectorAccessorTests),
-    /// PrePage/NextPage (J25), CanClose; AttendeesViewModel (J21, its LiveBroadcastViewModel
-    /// field); ChatBoxViewModel (J19, SendMessageInfo holds a Brush);
-    /// MeetingRoom.TryIntoMeetingAsync (J13, its MessageBox alert fails the whole method);
-    /// WindowAccessor's toasts and prompts; the notice banner (J20), whose IM group report is
+    /// and MessageBox calls) with its OffOnMic/MicDeviceChanged, OnOffShareScreen/Time,
+    /// Invitate and InvitateViewModel.Submit (the clipboard only: no test),
+    /// LocalRecording (its push-helper command is in Obs/ObsDirectorAccessorTests),
+    /// PrePage/NextPage, CanClose; AttendeesViewModel (its LiveBroadcastViewModel
+    /// field); ChatBoxViewModel (SendMessageInfo holds a Brush);
+    /// MeetingRoom.TryIntoMeetingAsync (its MessageBox alert fails the whole method);
+    /// WindowAccessor's toasts and prompts; the notice banner, whose IM group report is
     /// checked as it reaches the member. The accessor calls and socket commands those
     /// paths make are run here, each command to the member its receiver runs on. The class runs
     /// alone: it sets the client's (global) settings and IoC.
@@ -68,7 +68,7 @@ namespace TalviRix.Tests.Jobs
         }
 
         [Fact]
-        public async Task J13_entry_sets_the_name_card_and_closing_the_room_leaves_trtc_and_the_socket()
+        public async Task Entry_sets_the_name_card_and_closing_the_room_leaves_trtc_and_the_socket()
         {
             var guest = await room.Member();
             var trtc = await Entered(guest);
@@ -88,7 +88,7 @@ namespace TalviRix.Tests.Jobs
         }
 
         [Fact]
-        public async Task J14_a_host_mic_and_camera_command_reaches_only_that_guest_as_the_receiver_names_it()
+        public async Task A_host_mic_and_camera_command_reaches_only_that_guest_as_the_receiver_names_it()
         {
             var guest = await room.Member();
             var other = await room.Member();
@@ -106,7 +106,7 @@ namespace TalviRix.Tests.Jobs
         }
 
         [Fact]
-        public async Task J15_the_mic_test_shows_the_level_and_closing_the_settings_resets_it()
+        public async Task The_mic_test_shows_the_level_and_closing_the_settings_resets_it()
         {
             var trtc = await Entered(room.Host);
             var settings = Container(room.Host, trtc).Resolve<VideoOrAudioSettingViewModel>();
@@ -129,7 +129,7 @@ namespace TalviRix.Tests.Jobs
         }
 
         [Fact]
-        public async Task J16_the_wall_shows_the_own_tile_not_a_guest_without_camera_and_a_rename_reaches_the_member()
+        public async Task The_wall_shows_the_own_tile_not_a_guest_without_camera_and_a_rename_reaches_the_member()
         {
             var trtc = await Entered(room.Host);
             var wall = Container(room.Host, trtc).Resolve<LiveVideoViewModel>();
@@ -152,7 +152,7 @@ namespace TalviRix.Tests.Jobs
         }
 
         [Fact]
-        public async Task J17_a_share_is_taken_over_by_command_and_stopped_from_the_tips_window()
+        public async Task A_share_is_taken_over_by_command_and_stopped_from_the_tips_window()
         {
             var guest = await room.Member();
             var inbox = Inbox(guest);
@@ -178,7 +178,7 @@ namespace TalviRix.Tests.Jobs
         }
 
         [Fact]
-        public async Task J18_the_countdown_set_by_the_director_is_what_a_share_reads()
+        public async Task The_countdown_set_by_the_director_is_what_a_share_reads()
         {
             var guest = await room.Member();
             Assert.True(await room.Host.UpdateCountDownAsync(new TalviRix_CountDown { CountDown = true, CountDownTime = 7 }));
@@ -188,7 +188,7 @@ namespace TalviRix.Tests.Jobs
         }
 
         [Fact]
-        public async Task J19_chat_crosses_between_members_once_and_recall_rejoin_mute_and_name_card_reach_them()
+        public async Task Chat_crosses_between_members_once_and_recall_rejoin_mute_and_name_card_reach_them()
         {
             // This process is the guest's client (ChatBoxViewModel reads EventServer's events); the
             // host's client is another one, speaking to the IM stand-in directly.
@@ -262,7 +262,7 @@ namespace TalviRix.Tests.Jobs
         }
 
         [Fact]
-        public void J19_the_empty_message_warning_reaches_the_active_rooms_toast()
+        public void The_empty_message_warning_reaches_the_active_rooms_toast()
         {
             var container = Container(room.Host, new TrtcAccessor());
             var events = container.Resolve<IEventAggregator>();
@@ -276,7 +276,7 @@ namespace TalviRix.Tests.Jobs
         }
 
         [Fact]
-        public async Task J20_a_sent_notice_is_listed_newest_first_and_reaches_the_members_banner()
+        public async Task A_sent_notice_is_listed_newest_first_and_reaches_the_members_banner()
         {
             await room.Server.ImLogin(await room.Member());
             var banner = new BlockingCollection<string>();
@@ -304,7 +304,7 @@ namespace TalviRix.Tests.Jobs
         }
 
         [Fact]
-        public async Task J21_rename_move_to_top_and_host_hand_over_reach_server_and_members()
+        public async Task Rename_move_to_top_and_host_hand_over_reach_server_and_members()
         {
             var guest = await room.Member();
             var inbox = Inbox(guest);
@@ -341,7 +341,7 @@ namespace TalviRix.Tests.Jobs
         }
 
         [Fact]
-        public async Task J23_a_link_mic_request_is_listed_and_refusing_it_removes_it_here_and_on_the_server()
+        public async Task A_link_mic_request_is_listed_and_refusing_it_removes_it_here_and_on_the_server()
         {
             var guest = await room.Member();
             var phone = guest.TalviRixUser.UserPhone;
@@ -358,7 +358,7 @@ namespace TalviRix.Tests.Jobs
         }
 
         [Fact]
-        public async Task J23_a_request_held_by_the_server_is_listed_for_the_host_and_counted()
+        public async Task A_request_held_by_the_server_is_listed_for_the_host_and_counted()
         {
             var guest = await room.Member();
             var phone = guest.TalviRixUser.UserPhone;
@@ -373,7 +373,7 @@ namespace TalviRix.Tests.Jobs
         }
 
         [Fact]
-        public async Task J25_a_page_turn_sends_the_visible_members_to_the_director_under_the_consoles_name()
+        public async Task A_page_turn_sends_the_visible_members_to_the_director_under_the_consoles_name()
         {
             var director = await room.Member();
             var inbox = Inbox(director);

@@ -12,7 +12,7 @@ namespace TalviRix.Tests.Jobs
     /// StartupEventArgs and DispatcherUnhandledExceptionEventArgs: "VTable setup ... failed"), so
     /// the container its Configure builds cannot be made here. What is below them: the files those
     /// steps read, shipped beside the program (that data.db opens with DataAccessor's password is
-    /// in DirectorJobsTests.J31).
+    /// in DirectorJobsTests).
     /// </summary>
     public class StartupTests
     {
