@@ -11,13 +11,13 @@ namespace TImSdk
         /// </summary>
         /// <param name="bytes"></param>
         /// <returns></returns>
-        public static IntPtr BytesToStruct(this byte[] bytes)
+        public static IntPtr BytesToIntPtr(this byte[] bytes)
         {
-            int num = bytes.Length;
+            int length = bytes.Length;
             // The caller owns this unmanaged block and must release it with Marshal.FreeHGlobal. A
             // null array throws here.
-            IntPtr ptr = Marshal.AllocHGlobal(num);
-            Marshal.Copy(bytes, 0, ptr, num);
+            IntPtr ptr = Marshal.AllocHGlobal(length);
+            Marshal.Copy(bytes, 0, ptr, length);
 
             return ptr;
         }

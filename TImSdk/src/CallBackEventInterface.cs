@@ -80,10 +80,10 @@ namespace TImSdk
     public interface ITimDownLoadCallBack
     {
          /// <summary>
-         /// paramId tells which kind of download finished, so a single handler can tell thumbnails,
+         /// downloadType tells which kind of download finished, so a single handler can tell thumbnails,
          /// files, videos and sounds apart. Its label is available through GetEnumDescription.
          /// </summary>
-         void DownloadComplate(long messgaeUniqueId, TIMDownloadType paramId,string convId);
+         void DownloadComplate(long messgaeUniqueId, TIMDownloadType downloadType,string convId);
     }
 
     public interface ISoundRecordCallback
