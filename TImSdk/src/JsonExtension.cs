@@ -9,13 +9,12 @@ namespace TImSdk
         ///  对象转成json字符
         /// </summary>
         /// <typeparam name="T"></typeparam>
-        /// <param name="t"></param>
+        /// <param name="value"></param>
         /// <returns></returns>
-        public static string ToJsonString<T>(this T t)
+        public static string ToJsonString<T>(this T value)
         {
             // Uses default settings: null members are written and no type names are emitted.
-            string json = JsonConvert.SerializeObject(t);
-            return json;
+            return JsonConvert.SerializeObject(value);
         }
 
 
@@ -28,8 +27,7 @@ namespace TImSdk
         public static T StringToObject<T>(this string value)
         {
             // Malformed JSON throws, and nothing is caught here.
-            T t = JsonConvert.DeserializeObject<T>(value);
-            return t;
+            return JsonConvert.DeserializeObject<T>(value);
         }
     }
 }

@@ -10,8 +10,7 @@ namespace TImSdk
         public static string GetUTF8String(this string str)
         {
             byte[] bytes = Encoding.Default.GetBytes(str);
-            string utf8 = Encoding.UTF8.GetString(bytes);
-            return utf8;
+            return Encoding.UTF8.GetString(bytes);
         }
 
 
@@ -27,8 +26,7 @@ namespace TImSdk
             // comes back as U+FFFD.
             UTF8Encoding utf8 = new UTF8Encoding();
             Byte[] encodedBytes = utf8.GetBytes(unicodeString);
-            String decodedString = utf8.GetString(encodedBytes);
-            return decodedString;
+            return utf8.GetString(encodedBytes);
         }
 
         /// <summary>
@@ -40,8 +38,7 @@ namespace TImSdk
         {
             // GetBytes writes no byte-order mark. A null string throws ArgumentNullException.
             UTF8Encoding utf8 = new UTF8Encoding();
-            Byte[] encodedBytes = utf8.GetBytes(unicodeString);
-            return encodedBytes;
+            return utf8.GetBytes(unicodeString);
         }
           
     }

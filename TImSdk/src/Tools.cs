@@ -23,10 +23,10 @@ namespace TImSdk
             // line, so callers must null-check the result.
             try
             {
-                var  _value     = GetJsonString(jsonPath);
-                if (!string.IsNullOrEmpty(_value))
+                var  json     = GetJsonString(jsonPath);
+                if (!string.IsNullOrEmpty(json))
                 {
-                    return JsonConvert.DeserializeObject<T>(_value);
+                    return JsonConvert.DeserializeObject<T>(json);
                 }
                 Console.Write($"Tools.GetConfigSetting 地址:{jsonPath}不存在.....") ;
                 return default(T);
@@ -83,8 +83,7 @@ namespace TImSdk
         public static string GetUTF8String(string str)
         {
             byte[] bytes = Encoding.Default.GetBytes(str);
-            string utf8 = Encoding.UTF8.GetString(bytes);
-            return utf8;
+            return Encoding.UTF8.GetString(bytes);
         }
 
 
@@ -110,8 +109,7 @@ namespace TImSdk
             // Characters that the default code page cannot represent come out as replacement
             // characters.
             byte[] byteGBK = Encoding.Convert(Encoding.UTF8, Encoding.Default, byteUtf8, 0, length);
-            string str = Encoding.Default.GetString(byteGBK, 0, byteGBK.Length);
-            return str;
+            return Encoding.Default.GetString(byteGBK, 0, byteGBK.Length);
         }
     }
 }
