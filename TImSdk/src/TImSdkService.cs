@@ -229,8 +229,7 @@ namespace TImSdk
             // native code still holds the function pointer. Several methods share the property; it
             // keeps one delegate for each handler set, not only the latest.
             NativeTIm.tIMCommCallbackDelegate = OnIMConvCreateCallBack;
-            int code = NativeTIm.TIMConvCreate(conv_id, conv_type, NativeTIm.tIMCommCallbackDelegate, IntPtr.Zero);
-            return code;
+            return NativeTIm.TIMConvCreate(conv_id, conv_type, NativeTIm.tIMCommCallbackDelegate, IntPtr.Zero);
         }
 
 
@@ -269,10 +268,10 @@ namespace TImSdk
             {
                 try
                 {
-                    var Result = Newtonsoft.Json.JsonConvert.DeserializeObject<List<ConvInfo>>(str);
-                    if (Result != null && Result.Count > 0)
+                    var convInfos = Newtonsoft.Json.JsonConvert.DeserializeObject<List<ConvInfo>>(str);
+                    if (convInfos != null && convInfos.Count > 0)
                     {
-                        tIMConvCallback?.OnNewConvNotify(tIMConvEvent, Result);
+                        tIMConvCallback?.OnNewConvNotify(tIMConvEvent, convInfos);
                     }
                 }
                 catch (Exception)
@@ -315,7 +314,7 @@ namespace TImSdk
         public DoTIMResult TIMConvDelete(string convId, TIMConvType tIMConvType)
         {
             // Reuses the same shared delegate field as the other one-shot calls; see IMConvCreate.
-            NativeTIm.tIMCommCallbackDelegate = TIMConvDeleteCallbackDelegate;
+            NativeTIm.tIMCommCallbackDelegate = OnTIMConvDeleteCallBack;
             int code = NativeTIm.TIMConvDelete(convId, tIMConvType, NativeTIm.tIMCommCallbackDelegate, IntPtr.Zero);
             return GetTIMResult<TIMResult>(code);
         }
@@ -327,7 +326,7 @@ namespace TImSdk
         /// <param name="desc"></param>
         /// <param name="json_params"></param>
         /// <param name="user_data"></param>
-        private void TIMConvDeleteCallbackDelegate(uint code, string desc, string json_params, IntPtr user_data)
+        private void OnTIMConvDeleteCallBack(uint code, string desc, string json_params, IntPtr user_data)
         {
         }
 
@@ -480,8 +479,8 @@ namespace TImSdk
                     try
                     {
                         //转换json
-                        var Result = Newtonsoft.Json.JsonConvert.DeserializeObject<List<Message>>(str);
-                        tIMsgCallback?.OnTIMMsgGetMsgList(Result);
+                        var messages = Newtonsoft.Json.JsonConvert.DeserializeObject<List<Message>>(str);
+                        tIMsgCallback?.OnTIMMsgGetMsgList(messages);
                     }
                     catch (Exception)
                     {
@@ -636,12 +635,12 @@ namespace TImSdk
             {
                 try
                 {
-                    var Result = Newtonsoft.Json.JsonConvert.DeserializeObject<Message>(str);
-                    if (Result != null)
+                    var message = Newtonsoft.Json.JsonConvert.DeserializeObject<Message>(str);
+                    if (message != null)
                     {
                         // Only the first element is inspected. A message without elements has no
                         // type to route by, so it skips the event server.
-                        var item = Result.Message_Elem_Array?.Count > 0 ? Result.Message_Elem_Array[0] : null;
+                        var item = message.Message_Elem_Array?.Count > 0 ? message.Message_Elem_Array[0] : null;
                         // Only text and image sends are forwarded to the event server; every
                         // successfully parsed message still reaches the app callback below.
                         if (item?.Elem_Type == TIMElemType.kTIMElem_Text || item?.Elem_Type == TIMElemType.kTIMElem_Image)
@@ -655,7 +654,7 @@ namespace TImSdk
                         // The single sent message is wrapped in a list so it goes through the same
                         // OnTIMRecvNewMsg path as received messages.
                         var resultList = new List<Message>();
-                        resultList.Add(Result);
+                        resultList.Add(message);
                         tIMsgCallback?.OnTIMRecvNewMsg(resultList);
                     }
                 }
@@ -700,10 +699,10 @@ namespace TImSdk
 
 
                 //转换json
-                var Result = Newtonsoft.Json.JsonConvert.DeserializeObject<List<FriendProfile>>(str);
-                if (Result != null)
+                var friendProfiles = Newtonsoft.Json.JsonConvert.DeserializeObject<List<FriendProfile>>(str);
+                if (friendProfiles != null)
                 {
-                    tIMRelationShipCallabck?.OnTIMFriendshipGetFriendProfileList(Result);
+                    tIMRelationShipCallabck?.OnTIMFriendshipGetFriendProfileList(friendProfiles);
                 }
             }
         }
@@ -772,10 +771,10 @@ namespace TImSdk
 
 
                 //转换json
-                var Result = Newtonsoft.Json.JsonConvert.DeserializeObject<PendencyPage>(str);
-                if (Result != null)
+                var pendencyPage = Newtonsoft.Json.JsonConvert.DeserializeObject<PendencyPage>(str);
+                if (pendencyPage != null)
                 {
-                    tIMRelationShipCallabck?.OnTIMFriendshipGetPendencyList(Result);
+                    tIMRelationShipCallabck?.OnTIMFriendshipGetPendencyList(pendencyPage);
                 }
 
             }
@@ -929,10 +928,10 @@ namespace TImSdk
 
             if (code == 0)
             {
-                var Result = str.StringToObject<List<UserProfile>>();
+                var userProfiles = str.StringToObject<List<UserProfile>>();
                 // user_data is the module value from TIMProfileGetUserProfileList. The callback is
                 // invoked on success even if parsing returned null.
-                tIMProfileCallback?.GetUserProfileList(Result, user_data);
+                tIMProfileCallback?.GetUserProfileList(userProfiles, user_data);
 
             }
         }
@@ -1020,21 +1019,21 @@ namespace TImSdk
             if (code == 0 && str != "")
             {
 
-                var Result = str.StringToObject<MsgDownloadElemResult>();
+                var downloadResult = str.StringToObject<MsgDownloadElemResult>();
                 // The SDK reports progress repeatedly. Completion is signalled only when the
                 // current size equals the total size, for example 2048 of 2048, so partial
                 // progress reports never reach timDownLoadCallBack.
-                if (Result.Msg_Download_Elem_Result_Current_Size == Result.Msg_Download_Elem_Result_Total_Size)
+                if (downloadResult.Msg_Download_Elem_Result_Current_Size == downloadResult.Msg_Download_Elem_Result_Total_Size)
                 {
                     // The user-data string is split back into its three parts: index 0 is the
                     // message unique id, index 1 is the download type name or number, and index 2
                     // is the conversation id. A conversation id that itself contains '|' would
                     // shift these indices.
-                    var convArr = MarshalNativeToManaged(userData).Split('|');
+                    var userDataParts = MarshalNativeToManaged(userData).Split('|');
                     Marshal.FreeHGlobal(userData);
                     //下载完成
 
-                    timDownLoadCallBack?.DownloadComplate(long.Parse(convArr[0]), (TIMDownloadType)Enum.Parse(typeof(TIMDownloadType), convArr[1]), convArr[2]);
+                    timDownLoadCallBack?.DownloadComplate(long.Parse(userDataParts[0]), (TIMDownloadType)Enum.Parse(typeof(TIMDownloadType), userDataParts[1]), userDataParts[2]);
 
 
                 }
@@ -1237,11 +1236,11 @@ namespace TImSdk
             {
                 try
                 {
-                    var Result = Newtonsoft.Json.JsonConvert.DeserializeObject<List<Message>>(str);
+                    var messages = Newtonsoft.Json.JsonConvert.DeserializeObject<List<Message>>(str);
                     // Only the first element of the first message decides how the whole batch is
                     // routed. An empty batch or a first message without elements has no type to
                     // route by, so it skips the event server but still reaches the app callback.
-                    var item = Result.Count > 0 && Result[0].Message_Elem_Array?.Count > 0 ? Result[0].Message_Elem_Array[0] : null;
+                    var item = messages.Count > 0 && messages[0].Message_Elem_Array?.Count > 0 ? messages[0].Message_Elem_Array[0] : null;
                     // Text and image messages go to both event-server endpoints; group report
                     // messages go to the group-system endpoint only.
                     if (item?.Elem_Type == TIMElemType.kTIMElem_Text || item?.Elem_Type == TIMElemType.kTIMElem_Image)
@@ -1257,7 +1256,7 @@ namespace TImSdk
                     }
                     // The app callback receives every message in the batch, whatever the type of
                     // the first element.
-                    tIMsgCallback?.OnTIMRecvNewMsg(Result);
+                    tIMsgCallback?.OnTIMRecvNewMsg(messages);
 
                 }
                 catch (Exception)
@@ -1280,25 +1279,24 @@ namespace TImSdk
                 throw new System.ArgumentException();
             }
             // 要复制的字节数
-            int offset = 0;
+            int available = 0;
             // 检查数据是否合法
             if (sourceOffset < 0 || targetOffset < 0 || count < 0)
             {
                 throw new System.ArgumentException();
             }
             // 检测源数组是否有效
-            offset = source.Length - sourceOffset;
-            // offset is reused here as the number of bytes available from sourceOffset to the end
-            // of the source.
-            if (offset < count)
+            available = source.Length - sourceOffset;
+            // available holds the number of bytes from sourceOffset to the end of the source.
+            if (available < count)
             {
                 throw new System.ArgumentException();
             }
             // 检测目标数组是否有效
-            offset = target.Length - targetOffset;
+            available = target.Length - targetOffset;
             // The same check for the target: the bytes from targetOffset to the end must hold
             // count bytes.
-            if (offset < count)
+            if (available < count)
             {
                 throw new System.ArgumentException();
             }
@@ -1347,9 +1345,9 @@ namespace TImSdk
             int size = GetNativeDataSize(pNativeData);
             if (size == 0)
                 return "";
-            var arrayStr = new byte[size];
-            Marshal.Copy(pNativeData, arrayStr, 0, size);
-            return Encoding.UTF8.GetString(arrayStr);
+            var bytes = new byte[size];
+            Marshal.Copy(pNativeData, bytes, 0, size);
+            return Encoding.UTF8.GetString(bytes);
         }
 
         /// <summary>
@@ -1360,7 +1358,6 @@ namespace TImSdk
         public int GetNativeDataSize(IntPtr ptr)
         {
             var dataSize = 0;
-            dataSize = 0;
             // Marshal.ReadByte returns an unsigned byte, so "> 0" stops exactly at the zero
             // terminator. The scan has no upper bound, so the native string must be terminated.
             while (Marshal.ReadByte(ptr, dataSize) > 0)
