@@ -24,7 +24,7 @@ namespace TalviRix
             InitializeComponent();
 
             timerClose = new DispatcherTimer { Interval = TimeSpan.FromSeconds(1) };
-            timerClose.Tick += (c, d) =>
+            timerClose.Tick += (sender, e) =>
             {
                 tickCount++;
                 if (tickCount >= waitTime)

@@ -45,12 +45,9 @@ namespace TalviRix.Framework.Interface
 
 
         public static event Director_DelSendMsg Director_sendMsgEvent;
-        /// <summary>
-        /// Despite the parameter name, the payload is a string, the same as the other events.
-        /// </summary>
-        public void Director_SendMsg(string _sendMessageInfo)
+        public void Director_SendMsg(string json_msg_array)
         {
-            if (Director_sendMsgEvent != null) Director_sendMsgEvent(_sendMessageInfo);
+            if (Director_sendMsgEvent != null) Director_sendMsgEvent(json_msg_array);
         }
         public static event Director_IMSeqSendMsg Director_sendIMSeqMsgEvent;
         public void Director_SendIMSeqMsg(string json_msg_array)
@@ -58,9 +55,9 @@ namespace TalviRix.Framework.Interface
             if (Director_sendIMSeqMsgEvent != null) Director_sendIMSeqMsgEvent(json_msg_array);
         }
         public static event Director_IM_MessageSendMsg Director_sendIM_MessageSendMsgEvent;
-        public void Director_SendIM_MessageSendMsg(string _sendMessageInfo)
+        public void Director_SendIM_MessageSendMsg(string json_msg_array)
         {
-            if (Director_sendIM_MessageSendMsgEvent != null) Director_sendIM_MessageSendMsgEvent(_sendMessageInfo);
+            if (Director_sendIM_MessageSendMsgEvent != null) Director_sendIM_MessageSendMsgEvent(json_msg_array);
         }
 
         /// <summary>

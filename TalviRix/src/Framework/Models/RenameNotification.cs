@@ -5,9 +5,9 @@ namespace TalviRix.Framework.Models
         /// <summary>
         /// Note the argument order: the guid comes first, the new name second.
         /// </summary>
-        public RenameNotification(string _guid, string message)
+        public RenameNotification(string _guid, string newName)
         {
-            rename = message;
+            rename = newName;
             guid = _guid;
         }
 
