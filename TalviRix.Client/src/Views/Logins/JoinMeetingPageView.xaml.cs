@@ -4,7 +4,7 @@ using System.Windows.Controls;
 namespace TalviRix.Client.Views.Logins
 {
     /// <summary>
-    /// joinMeetingPageView.xaml 的交互逻辑
+    /// JoinMeetingPageView.xaml 的交互逻辑
     /// </summary>
     public partial class JoinMeetingPageView : UserControl
     {
