@@ -204,9 +204,9 @@ namespace TalviRix.Client
                     dataAccessor.Delete<TemplateInfo>(template.Template.Id);
                 }
             }
-            catch (Exception erren)
+            catch (Exception ex)
             {
-                windowAccessor.Toast(erren.Message);
+                windowAccessor.Toast(ex.Message);
             }
         }
 
@@ -238,11 +238,11 @@ namespace TalviRix.Client
                     // be corrected and submitted again.
                     return true;
                 }
-                catch (Exception erren)
+                catch (Exception ex)
                 {
                     template.Template.Name = oldName;
-                    windowAccessor.Toast($"修改模板名称失败：{erren.Message}");
-                    logger.Error(erren);
+                    windowAccessor.Toast($"修改模板名称失败：{ex.Message}");
+                    logger.Error(ex);
                     return false;
                 }
             };
@@ -284,11 +284,11 @@ namespace TalviRix.Client
                     // succeeded; any exception skips this line.
                     template.BackgroundPictureFile = dd;
                 }
-                catch (Exception erren)
+                catch (Exception ex)
                 {
                     if (template.IsCustom) template.Template.BackgroundImage = oldImage;
-                    windowAccessor.Toast($"修改背景图失败：{erren.Message}");
-                    logger.Error(erren);
+                    windowAccessor.Toast($"修改背景图失败：{ex.Message}");
+                    logger.Error(ex);
                 }
             });
         }
@@ -392,9 +392,9 @@ namespace TalviRix.Client
                     }
                 });
             }
-            catch (Exception erren)
+            catch (Exception ex)
             {
-                logger.Error(erren);
+                logger.Error(ex);
             }
         }
 
@@ -458,9 +458,9 @@ namespace TalviRix.Client
                     this.SelectedTemplate = selected;
                 }
             }
-            catch (Exception erren)
+            catch (Exception ex)
             {
-                logger.Error($"SelectTemplate错误{erren}");
+                logger.Error($"SelectTemplate错误{ex}");
             }
         }
         public void NewTemplate()
@@ -520,9 +520,9 @@ namespace TalviRix.Client
                                     GroupChanged();
                                 }
                             }
-                            catch (Exception erren)
+                            catch (Exception ex)
                             {
-                                logger.Error(erren);
+                                logger.Error(ex);
                             }
                         });
                         break;
@@ -593,9 +593,9 @@ namespace TalviRix.Client
                         break;
                 }
             }
-            catch (Exception erren)
+            catch (Exception ex)
             {
-                logger.Error(erren);
+                logger.Error(ex);
             }
             IsBusy = false;
         }
@@ -654,10 +654,10 @@ namespace TalviRix.Client
                     }
                 }
             }
-            catch (Exception erren)
+            catch (Exception ex)
             {
-                logger.Error(erren);
-                windowAccessor.Toast(erren.Message);
+                logger.Error(ex);
+                windowAccessor.Toast(ex.Message);
             }
         }
 
@@ -789,9 +789,9 @@ namespace TalviRix.Client
                     await Task.CompletedTask;
                 }
             }
-            catch (Exception erren)
+            catch (Exception ex)
             {
-                logger.Error("绑定素材筛选分页TrtcAccessor_StateChanged出错" + erren?.ToString());
+                logger.Error("绑定素材筛选分页TrtcAccessor_StateChanged出错" + ex?.ToString());
             }
 
         }
@@ -819,9 +819,9 @@ namespace TalviRix.Client
                     UpdateAttendeeModelSort(uid);
                 }
             }
-            catch (Exception erren)
+            catch (Exception ex)
             {
-                logger.Warn(erren);
+                logger.Warn(ex);
             }
         }
 
@@ -963,9 +963,9 @@ namespace TalviRix.Client
                 Templates.AddRange(templates);
                 Templates.ForFirst(dd => SelectedTemplate = dd);
             }
-            catch (Exception erren)
+            catch (Exception ex)
             {
-                logger.Error(erren);
+                logger.Error(ex);
             }
 
             // Selecting the first group and loading it runs outside the template try block, so a
