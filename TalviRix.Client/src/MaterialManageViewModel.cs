@@ -62,7 +62,7 @@ namespace TalviRix.Client
         /// Starts on page 1 with 5 items per page, which matches material_page_size so the first
         /// page request agrees with these parameters.
         /// </summary>
-        public PageParameterData PageParameters { get; } = new PageParameterData(1, 5);
+        public PageParameterData PageParameters { get; } = new PageParameterData(1, material_page_size);
 
         public MaterialManageViewModel(ILifetimeScope lifetimeScope)
         {
@@ -687,7 +687,7 @@ namespace TalviRix.Client
         /// </summary>
         public static Func<MaterialViewModel, bool> MaterialFilter(string searchText)
         {
-            if (string.IsNullOrEmpty(searchText)) return trade => true;
+            if (string.IsNullOrEmpty(searchText)) return _ => true;
             return t => t.DisplayName.IndexOf(searchText, StringComparison.OrdinalIgnoreCase) >= 0;
         }
 
@@ -744,8 +744,7 @@ namespace TalviRix.Client
         {
             try
             {
-                var b = SelectedGroup;
-                if (b is CameraResourceGroup crg)
+                if (SelectedGroup is CameraResourceGroup crg)
                 {
                     if (args.Operate == TrtcOperateType.Camera
                         || args.Operate == TrtcOperateType.ShareScreen)
@@ -918,12 +917,12 @@ namespace TalviRix.Client
         private IEnumerable<TrtcMaterialViewModel> SortAndSetIndexTrtcMaterial(IEnumerable<TrtcMaterialViewModel> source)
         {
             var idx = 0;
-            var tnl = SortTrtcMaterial(source);
-            foreach (var m in tnl)
+            var sorted = SortTrtcMaterial(source);
+            foreach (var m in sorted)
             {
                 m.OrderIndex = idx++;
             }
-            return tnl;
+            return sorted;
         }
         private TemplateInfoViewModel AddTemplateUI(TemplateInfo template)
         {
