@@ -81,8 +81,7 @@ namespace TalviRix.Client
 
         protected override MaterialViewModel CloneProtected()
         {
-            var result = lifetimeScope.Resolve<MusicMP3MaterialViewModel>();
-            return result;
+            return lifetimeScope.Resolve<MusicMP3MaterialViewModel>();
         }
 
         public override bool CanDeleteMaterialResource => true;

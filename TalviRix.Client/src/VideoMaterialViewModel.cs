@@ -83,8 +83,7 @@ namespace TalviRix.Client
         {
             // A new instance is resolved instead of reusing this one, so the clone has its own
             // player, thumbnail and activation state.
-            var val = lifetimeScope.Resolve<VideoMaterialViewModel>();
-            return val;
+            return lifetimeScope.Resolve<VideoMaterialViewModel>();
         }
 
         public override bool CanDeleteMaterialResource => true;

@@ -12,8 +12,7 @@ namespace TalviRix.Client
             using (ShellFile shellFile = ShellFile.FromFilePath(filePath))
             using (Bitmap bitmap = shellFile.Thumbnail.ExtraLargeBitmap)
             {
-                BitmapImage image = ImageHelper.FromBitmap(bitmap);
-                return image;
+                return ImageHelper.FromBitmap(bitmap);
             }
         }
     }

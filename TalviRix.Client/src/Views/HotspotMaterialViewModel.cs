@@ -212,8 +212,7 @@ namespace TalviRix.Client.Views
         protected override MaterialViewModel CloneProtected()
         {
             // The clone is a freshly resolved instance; no state is copied from this one.
-            var clone = lifetimeScope.Resolve<HotspotMaterialViewModel>();
-            return clone;
+            return lifetimeScope.Resolve<HotspotMaterialViewModel>();
         }
 
         protected override void OnActivate()

@@ -128,8 +128,7 @@ namespace TalviRix.Client.Views
         protected override MaterialViewModel CloneProtected()
         {
             // The clone is a freshly resolved instance and carries none of this item's material.
-            var vm = lifetimeScope.Resolve<TextMaterialViewModel>();
-            return vm;
+            return lifetimeScope.Resolve<TextMaterialViewModel>();
         }
 
         private readonly ILifetimeScope lifetimeScope;
