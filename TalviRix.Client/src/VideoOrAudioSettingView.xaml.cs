@@ -42,7 +42,7 @@ namespace TalviRix.Client
         /// </summary>
         private void Window_Closing(object sender, CancelEventArgs e)
         {
-            trtcAccessor.DeviceChanged -= TrtcAccessor_mVedioSettingForm;
+            trtcAccessor.DeviceChanged -= TrtcAccessor_DeviceChanged;
         }
 
         /// <summary>
@@ -51,7 +51,7 @@ namespace TalviRix.Client
         /// </summary>
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
-            trtcAccessor.DeviceChanged += TrtcAccessor_mVedioSettingForm;
+            trtcAccessor.DeviceChanged += TrtcAccessor_DeviceChanged;
             RefreshCameraDeviceList();
             RefreshMicDeviceList();
             RefreshSpeakerList();
@@ -60,7 +60,7 @@ namespace TalviRix.Client
         /// <summary>
         /// Refreshes only the list whose device type changed; other types are ignored.
         /// </summary>
-        private void TrtcAccessor_mVedioSettingForm(object sender, TRTVedioSetting e)
+        private void TrtcAccessor_DeviceChanged(object sender, TRTVedioSetting e)
         {
             if (e.type == TRTCDeviceType.TRTCDeviceTypeMic)         // 麦克风
             {
