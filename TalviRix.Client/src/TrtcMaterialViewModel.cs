@@ -159,7 +159,6 @@ namespace TalviRix.Client
 
                 var isLocal = TrtcMember.IsLocal;
                 var userId = TrtcMember.Id;
-                var player = trtcAccessor.Trtc;
                 // The stream is joined only when its source is on: the camera for Big, the screen
                 // share for Sub. Either way a current frame is taken and HaveVideo is set, even if
                 // the join was skipped.
