@@ -124,24 +124,24 @@ namespace TalviRix.Client.Views
 
         public void AddSection()
         {
-            var vv = lifetimeScope.Resolve<HotspotSectionEditViewModel>();
+            var sectionEditVm = lifetimeScope.Resolve<HotspotSectionEditViewModel>();
             // The section dialog gets a snapshot of the current hotspots; one added later is not
             // in an existing section.
-            vv.Hotspots = Items.Select(dd => dd.Material).ToArray();
+            sectionEditVm.Hotspots = Items.Select(dd => dd.Material).ToArray();
 
-            var r = windowAccessor.ShowDialog(vv);
+            var r = windowAccessor.ShowDialog(sectionEditVm);
             // A null result, such as a closed window, counts as cancel.
             if (r.GetValueOrDefault())
             {
-                var texts = vv.Items.Select(dd => new HotspotSectionTextInfo 
+                var texts = sectionEditVm.Items.Select(dd => new HotspotSectionTextInfo 
                 {
                     HotspotId = dd.SpotId,
                     Text = dd.Text
                 });
 
                 // Each section keeps its own copy of the texts, linked to hotspots only by id.
-                var v = new HotspotSectionInfo { TextItems = texts.ToList() };
-                Sections.Add(v);
+                var section = new HotspotSectionInfo { TextItems = texts.ToList() };
+                Sections.Add(section);
             }
         }
 
