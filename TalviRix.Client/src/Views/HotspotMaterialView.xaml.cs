@@ -32,8 +32,8 @@ namespace TalviRix.Client.Views
         {
             // The handler is attached through the item container style, so the sender is always
             // the ListBoxItem container for one text item.
-            var link = (ListBoxItem)sender;
-            var listBoxItem = link.FindAncestor<ListBoxItem>();
+            var container = (ListBoxItem)sender;
+            var listBoxItem = container.FindAncestor<ListBoxItem>();
             if (listBoxItem != null)
             {
                 // Selecting on mouse press, not on hover, lets the text box load its scroll bar

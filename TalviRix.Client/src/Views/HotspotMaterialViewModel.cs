@@ -169,23 +169,23 @@ namespace TalviRix.Client.Views
                 return;
             // A swap happens only when both the selected item and the incoming one are text
             // materials; otherwise nothing changes.
-            if (SelectedMaterial is TextMaterialViewModel text1
-                && material is TextMaterialViewModel text2)
+            if (SelectedMaterial is TextMaterialViewModel selectedText
+                && material is TextMaterialViewModel incomingText)
             {
-                var newMaterial = text2.Material.ToViewModel(lifetimeScope) as TextMaterialViewModel;
+                var newMaterial = incomingText.Material.ToViewModel(lifetimeScope) as TextMaterialViewModel;
                 // The new item takes over the old one's position and size, so the swap does not
                 // move it on the image.
-                newMaterial.Left = text1.Left;
-                newMaterial.Top = text1.Top;
-                newMaterial.Width = text1.Width;
-                newMaterial.Height = text1.Height;
+                newMaterial.Left = selectedText.Left;
+                newMaterial.Top = selectedText.Top;
+                newMaterial.Width = selectedText.Width;
+                newMaterial.Height = selectedText.Height;
 
                 //修改数据成员
-                Material.TextCollection?.Remove(text1.Material);
+                Material.TextCollection?.Remove(selectedText.Material);
                 Material.TextCollection?.Add(newMaterial.Material);
 
                 //修改视图模型资料
-                Items.Remove(text1);
+                Items.Remove(selectedText);
                 Items.Add(newMaterial);
                 SelectedMaterial = newMaterial;
 
@@ -195,8 +195,7 @@ namespace TalviRix.Client.Views
         public override void LoadInfo()
         {
             //加载图片素材
-            BitmapImage image = TryLoadImage(ImageType.View);
-            Thumb = image;
+            Thumb = TryLoadImage(ImageType.View);
 
             //加载文本素材资料集
             Items.Clear();
