@@ -56,12 +56,12 @@ namespace TalviRix.Client.Views
         #endregion
         protected override MaterialViewModel CloneProtected()
         {
-            var re = lifetimeScope.Resolve<MultiCameraMaterialViewModel>();
+            var clone = lifetimeScope.Resolve<MultiCameraMaterialViewModel>();
             // The copy takes member, stream type and image but not the playing state; the clone
             // starts stopped.
-            var item = Items.Select(dd => new MultiCameraMaterialItemViewModel(dd.MemberInfo) { StreamType = dd.StreamType, Thumb = dd.Thumb });
-            re.Items.AddRange(item);
-            return re;
+            var items = Items.Select(dd => new MultiCameraMaterialItemViewModel(dd.MemberInfo) { StreamType = dd.StreamType, Thumb = dd.Thumb });
+            clone.Items.AddRange(items);
+            return clone;
         }
         public override void LoadInfo()
         {
@@ -167,7 +167,7 @@ namespace TalviRix.Client.Views
             await Task.CompletedTask;
         }
 
-        private void RenderCenter_ImageChanged(object arg1, ImageChangedArgs e)
+        private void RenderCenter_ImageChanged(object sender, ImageChangedArgs e)
         {
             Caliburn.Micro.Execute.OnUIThread(() =>
             {
@@ -199,11 +199,11 @@ namespace TalviRix.Client.Views
             var teaching = data.FirstOrDefault(dd => dd.tm.IsShareScreenOn);
             if (teaching != null)
             {
-                var tm = new MultiCameraMaterialItemViewModel(teaching.mm) { StreamType = TRTCVideoStreamType.TRTCVideoStreamTypeSub };
-                Items.Add(tm);
+                var item = new MultiCameraMaterialItemViewModel(teaching.mm) { StreamType = TRTCVideoStreamType.TRTCVideoStreamTypeSub };
+                Items.Add(item);
                 if (autoPlay)
                 {
-                    this.ChangeItemState(autoPlay, tm);
+                    this.ChangeItemState(autoPlay, item);
                 }
             }
         }
@@ -278,10 +278,10 @@ namespace TalviRix.Client.Views
         {
             isTeachingMode = false;
             Items.ClearWith(dd => trtcAccessor.RenderCenter.Leave(dd.UserId, dd.StreamType));
-            var userIds = members.Join(httpAccessor.MeetUserMembers, jm => jm, mm => mm.UserId, (jm, mm) => (mm));
+            var memberInfos = members.Join(httpAccessor.MeetUserMembers, jm => jm, mm => mm.UserId, (jm, mm) => (mm));
             // Members not currently in the room are dropped, and no nine-tile limit is applied
             // here.
-            var data = userIds.Join(trtcAccessor.MeetMembers, jm => jm.UserId, tt => tt.Key, (mm, tt) => new MultiCameraMaterialItemViewModel(mm) { StreamType = TRTCVideoStreamType.TRTCVideoStreamTypeBig });
+            var data = memberInfos.Join(trtcAccessor.MeetMembers, jm => jm.UserId, tt => tt.Key, (mm, tt) => new MultiCameraMaterialItemViewModel(mm) { StreamType = TRTCVideoStreamType.TRTCVideoStreamTypeBig });
             Items.AddRange(data);
             if (isPlaying)
             {
