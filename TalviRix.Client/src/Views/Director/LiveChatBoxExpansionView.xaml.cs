@@ -18,18 +18,18 @@ namespace TalviRix.Client.Views.Director
         /// </summary>
         public void MaxmizeInLastMonitor()
         {
-            var scs = Screen.AllScreens;
-            if (scs.Length > 1)//有其他显示器才做动作
+            var screens = Screen.AllScreens;
+            if (screens.Length > 1)//有其他显示器才做动作
             {
                 //获取窗体
-                var hw = Win32Helper.FindWindow(null, nameof(LiveChatBoxExpansionView));
+                var hwnd = Win32Helper.FindWindow(null, nameof(LiveChatBoxExpansionView));
                 //获取副屏
-                var sc = scs.Last();
-                var x = sc.WorkingArea.Left;
-                var y = sc.WorkingArea.Bottom - Convert.ToInt32(this.Height);
+                var screen = screens.Last();
+                var x = screen.WorkingArea.Left;
+                var y = screen.WorkingArea.Bottom - Convert.ToInt32(this.Height);
                 var w = 500;
                 var h = 450;
-                Win32Helper.MoveWindow(hw, x, y, w, h, true);
+                Win32Helper.MoveWindow(hwnd, x, y, w, h, true);
                 Visibility = Visibility.Visible;
                 Topmost = true;
             }
