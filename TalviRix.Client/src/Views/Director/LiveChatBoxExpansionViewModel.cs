@@ -50,8 +50,7 @@ namespace TalviRix.Client.Views.Director
         protected override void OnViewLoaded(object view)
         {
             base.OnViewLoaded(view);
-            var h = ViewLoaded;
-            h?.Invoke(this, new ViewLoadedEventArgs<LiveChatBoxExpansionView>() { View = view as LiveChatBoxExpansionView });
+            ViewLoaded?.Invoke(this, new ViewLoadedEventArgs<LiveChatBoxExpansionView>() { View = view as LiveChatBoxExpansionView });
         }
 
         public List<TalviRix_MeetingMembersInfo> MeetUserMembers
@@ -84,7 +83,7 @@ namespace TalviRix.Client.Views.Director
             var sender = message.Message_Sender.ToString();
 
             //添加到消息集合
-            SendMessageInfo sendDate = new SendMessageInfo()
+            SendMessageInfo sentMessage = new SendMessageInfo()
             {
                 NickName = MeetMember.meetName,
                 MessageSeqId = MessageSeqId,
@@ -95,8 +94,8 @@ namespace TalviRix.Client.Views.Director
             var item = message.Message_Elem_Array.FirstOrDefault();
             if (item is TextElem txtElem)
             {
-                sendDate.SendTaskMessage = txtElem.Text_Elem_Content;
-                Messages.Add(sendDate);
+                sentMessage.SendTaskMessage = txtElem.Text_Elem_Content;
+                Messages.Add(sentMessage);
             }
         }
 
@@ -125,7 +124,7 @@ namespace TalviRix.Client.Views.Director
             foreach (var Message_Json in Messages_Json)
             {
                 var message = "";
-                var sType = Message_Json.Message_Elem_Array[0];
+                var firstElem = Message_Json.Message_Elem_Array[0];
                 var userguid = Message_Json.Message_Sender.ToString();
 
                 var MessageSeqID = Message_Json.Message_Seq.ToString();
@@ -133,14 +132,14 @@ namespace TalviRix.Client.Views.Director
                 var taskImage = "";
                 // The first element decides the kind. A text message joins its text elements in
                 // order; an image message shows its last thumbnail.
-                if (sType.Elem_Type == TIMElemType.Text)
+                if (firstElem.Elem_Type == TIMElemType.Text)
                 {
                     foreach (var msg in Message_Json.Message_Elem_Array.OfType<TextElem>())
                     {
                         message += msg.Text_Elem_Content.ToString();
                     }
                 }
-                else if (sType.Elem_Type == TIMElemType.Image)
+                else if (firstElem.Elem_Type == TIMElemType.Image)
                 {
                     foreach (var msg in Message_Json.Message_Elem_Array.OfType<ImageElem>())
                     {
@@ -154,11 +153,11 @@ namespace TalviRix.Client.Views.Director
                 // A sender who is a known meeting member shows their member name; anyone else falls
                 // back to the nickname in the IM profile.
                 var MeetUserMemberQuery = MeetUserMembers.Where(n => n.MeetMembersId == userguid.ToString()).Select(n => new ChatBoxImMeetingMember(n));
-                var MeetMember_ = MeetUserMemberQuery.FirstOrDefault();
+                var chatMember = MeetUserMemberQuery.FirstOrDefault();
                 string NickName = null;
-                if (MeetMember_ != null)
+                if (chatMember != null)
                 {
-                    NickName = MeetMember_.NickName;
+                    NickName = chatMember.NickName;
                 }
                 else
                 {

@@ -173,14 +173,14 @@ namespace TalviRix.Client.Views.Director
             var viewModel = new TemplateInfoViewModel(template);
             // New templates go just before the first template with no MeetId, so meeting templates
             // stay ahead of those; if there is none, they go at the end.
-            var tmp = Templates.FirstOrDefault(dd => dd.Template.MeetId == null);
-            if (tmp == null)
+            var first = Templates.FirstOrDefault(dd => dd.Template.MeetId == null);
+            if (first == null)
             {
                 Templates.Add(viewModel);
             }
             else
             {
-                int index = Templates.IndexOf(tmp);
+                int index = Templates.IndexOf(first);
                 Templates.Insert(index, viewModel);
             }
         }
