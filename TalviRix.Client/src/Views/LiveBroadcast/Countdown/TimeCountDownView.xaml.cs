@@ -8,8 +8,8 @@ namespace TalviRix.Client.Views.LiveBroadcast.Countdown
     {
          private System.Windows.Threading.DispatcherTimer Timer;//计数器记时器
          public int timeCountDown;
-         int time = 900; Storyboard sb = null; Storyboard min_storyboard = null; Storyboard sends_storyboard = null; bool TimeA = false; 
-        bool TimeB = false; bool TimeC = false;
+         int time = 900; Storyboard swingStoryboard = null; Storyboard min_storyboard = null; Storyboard sends_storyboard = null; bool greenShown = false; 
+        bool yellowShown = false; bool redShown = false;
 
         public TimeCountDownView()
         {
@@ -24,7 +24,7 @@ namespace TalviRix.Client.Views.LiveBroadcast.Countdown
             Timer.Tick += new System.EventHandler(Timer_tick);
             
             Timer.Start();
-            sb = this.FindResource("OnLoaded") as Storyboard;//绕Z轴摆动
+            swingStoryboard = this.FindResource("OnLoaded") as Storyboard;//绕Z轴摆动
             min_storyboard = this.FindResource("OnLoadedMin") as Storyboard;
             sends_storyboard = this.FindResource("OnLoadedSen") as Storyboard;
         }
@@ -35,33 +35,33 @@ namespace TalviRix.Client.Views.LiveBroadcast.Countdown
             {
                 if (time >= 300)
                 {
-                    if (!TimeA)
+                    if (!greenShown)
                     {
                         tbTimeMin.Foreground = Brushes.Green;//五分钟以上绿色
                         tbTimeSends.Foreground = Brushes.Green;
                         tbThe_colon.Foreground = Brushes.Green;
-                        TimeA = true;
+                        greenShown = true;
                     }
                 }
                 else if (time > 120 && time < 300)
                 {
-                    if (!TimeB)
+                    if (!yellowShown)
                     {
                         tbTimeMin.Foreground = Brushes.Yellow;//五分钟黄色
                         tbTimeSends.Foreground = Brushes.Yellow;
                         tbThe_colon.Foreground = Brushes.Yellow;
-                        TimeB = true;
+                        yellowShown = true;
                     }
                 }
                 else if (time > 0 && time < 120)
                 {
-                   if (!TimeC)
+                   if (!redShown)
                     {
                         tbTimeMin.Foreground = Brushes.Red;//两分钟红色低头
                         tbTimeSends.Foreground = Brushes.Red;
                         tbThe_colon.Foreground = Brushes.Red;
-                        TimeC = true;
-                        sb.Begin();
+                        redShown = true;
+                        swingStoryboard.Begin();
                     }
                 }
                
@@ -71,9 +71,9 @@ namespace TalviRix.Client.Views.LiveBroadcast.Countdown
             }
             else
             {
-                sb.Pause();
+                swingStoryboard.Pause();
                 Timer.Stop();
-                sb.Resume();
+                swingStoryboard.Resume();
                 
                 min_storyboard.Begin();//时间为0摔碎
                 sends_storyboard.Begin();

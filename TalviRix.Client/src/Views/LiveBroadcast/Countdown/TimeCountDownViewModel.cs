@@ -11,9 +11,9 @@ namespace TalviRix.Client.Views.LiveBroadcast.Countdown
 
         protected override void OnViewAttached(object view, object context)
         {
-            if (view is TimeCountDownView TimeCountDownView)
+            if (view is TimeCountDownView countDownView)
             {
-                TimeCountDownView.timeCountDown = CountDownTime;
+                countDownView.timeCountDown = CountDownTime;
             }
 
             base.OnViewAttached(view, context);
