@@ -109,8 +109,8 @@ namespace TalviRix.Client.Views.Logins
                 RetrieveErrorMessage = "手机号不能为空";
                 return;
             }
-            bool isContain = Regex.IsMatch(RetrieveUserPhone, @"^1[3456789]\d{9}$");
-            if (!isContain)
+            bool isPhone = Regex.IsMatch(RetrieveUserPhone, @"^1[3456789]\d{9}$");
+            if (!isPhone)
             {
                 RetrieveErrorMessage = "请输入正确手机号";
                 return;
@@ -132,7 +132,7 @@ namespace TalviRix.Client.Views.Logins
             }
 
 
-            var temp = new TalviRixUserPwd
+            var userPwd = new TalviRixUserPwd
             {
                 userPhone = RetrieveUserPhone,
                 pwd = MD5Helper.MakeSign(RetrieveUserPwd),
@@ -141,7 +141,7 @@ namespace TalviRix.Client.Views.Logins
 
             try
             {
-                var res = await httpAccessor.UpdatePwdAsync(temp);
+                var res = await httpAccessor.UpdatePwdAsync(userPwd);
                 if (res)
                 {
                     RetrieveUserPhone = string.Empty;

@@ -47,11 +47,11 @@ namespace TalviRix.Client.Views.Logins
                 TalviRixInitialize talviRixInitialize = new TalviRixInitialize();
                 talviRixInitialize.UserGuid = httpAccessor.TalviRixUser.UserGuId;
 
-                var si = await httpAccessor.PullInitialize(talviRixInitialize);
+                var initInfo = await httpAccessor.PullInitialize(talviRixInitialize);
                 // Messaging and calling are configured with the same SdkAppId but with separate
                 // signatures.
-                TimSdkExtension.Config(si.IMUserSign, si.SdkAppId);
-                trtcAccessor.Config(si.TRTCUserSign, si.SdkAppId);
+                TimSdkExtension.Config(initInfo.IMUserSign, initInfo.SdkAppId);
+                trtcAccessor.Config(initInfo.TRTCUserSign, initInfo.SdkAppId);
                 TimSdkExtension.InitTim();
                 GlobalVars.HasInitTim = true;
             }

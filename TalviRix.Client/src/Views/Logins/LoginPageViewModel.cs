@@ -482,13 +482,13 @@ namespace TalviRix.Client.Views.Logins
         {
             try
             {
-                var loginstroage = new LoginStorageData
+                var loginData = new LoginStorageData
                 {
                     UserPhone = LoginUserPhone,
                     RememberPwd = RememberPwd,
                     Password = RememberPwd ? LoginUserPwd : string.Empty,
                 };
-                loginStorage.Put(loginstroage);
+                loginStorage.Put(loginData);
             }
             catch (Exception e)
             {
