@@ -244,7 +244,7 @@ namespace TalviRix.Client.Views.Logins
                 CasualAtuoCamera = Convert.ToInt32(CasualAutoCamera),
                 CasualSmsCode = CasualLocalIs ? "000000" : CasualSmsCode,
                 CasualLocalIs = Convert.ToInt32(CasualLocalIs),
-                CasualSmsType = 1,
+                CasualSmsType = (int)SmsType.Login,
             };
 
             try
@@ -266,8 +266,8 @@ namespace TalviRix.Client.Views.Logins
                     //处理分享屏幕时默认当前登录用户为秘书
                     await httpAccessor.MeetSelectSecretaryAsync(data.CasualMeetId);
 
-                    TalviRix_Meeting metting = await httpAccessor.GetMeetingAsync(data.CasualMeetId);
-                    TalviRix_MeetingMembersInfo info = await httpAccessor.JoinMeetingAsync(metting);
+                    TalviRix_Meeting meeting = await httpAccessor.GetMeetingAsync(data.CasualMeetId);
+                    TalviRix_MeetingMembersInfo info = await httpAccessor.JoinMeetingAsync(meeting);
 
                     // Only the director role gets the director window; every other role opens the
                     // live view.
@@ -310,7 +310,7 @@ namespace TalviRix.Client.Views.Logins
             SmsSendInputDto sendData = new SmsSendInputDto();
 
             sendData.userPhone = CasualUserName;
-            sendData.smsType = 1;
+            sendData.smsType = (int)SmsType.Login;
             try
             {
                 bool result = await httpAccessor.LoginSendAsync(sendData);
