@@ -62,7 +62,7 @@ namespace TalviRix.Client
         /// Starts on page 1 with 5 items per page, which matches material_page_size so the first
         /// page request agrees with these parameters.
         /// </summary>
-        public PageParameterData PageParameters { get; } = new PageParameterData(1, 5);
+        public PageParameterData PageParameters { get; } = new PageParameterData(1, material_page_size);
 
         public MaterialManageViewModel(ILifetimeScope lifetimeScope)
         {
@@ -204,9 +204,9 @@ namespace TalviRix.Client
                     dataAccessor.Delete<TemplateInfo>(template.Template.Id);
                 }
             }
-            catch (Exception erren)
+            catch (Exception ex)
             {
-                windowAccessor.Toast(erren.Message);
+                windowAccessor.Toast(ex.Message);
             }
         }
 
@@ -238,11 +238,11 @@ namespace TalviRix.Client
                     // be corrected and submitted again.
                     return true;
                 }
-                catch (Exception erren)
+                catch (Exception ex)
                 {
                     template.Template.Name = oldName;
-                    windowAccessor.Toast($"修改模板名称失败：{erren.Message}");
-                    logger.Error(erren);
+                    windowAccessor.Toast($"修改模板名称失败：{ex.Message}");
+                    logger.Error(ex);
                     return false;
                 }
             };
@@ -284,11 +284,11 @@ namespace TalviRix.Client
                     // succeeded; any exception skips this line.
                     template.BackgroundPictureFile = dd;
                 }
-                catch (Exception erren)
+                catch (Exception ex)
                 {
                     if (template.IsCustom) template.Template.BackgroundImage = oldImage;
-                    windowAccessor.Toast($"修改背景图失败：{erren.Message}");
-                    logger.Error(erren);
+                    windowAccessor.Toast($"修改背景图失败：{ex.Message}");
+                    logger.Error(ex);
                 }
             });
         }
@@ -392,9 +392,9 @@ namespace TalviRix.Client
                     }
                 });
             }
-            catch (Exception erren)
+            catch (Exception ex)
             {
-                logger.Error(erren);
+                logger.Error(ex);
             }
         }
 
@@ -458,9 +458,9 @@ namespace TalviRix.Client
                     this.SelectedTemplate = selected;
                 }
             }
-            catch (Exception erren)
+            catch (Exception ex)
             {
-                logger.Error($"SelectTemplate错误{erren}");
+                logger.Error($"SelectTemplate错误{ex}");
             }
         }
         public void NewTemplate()
@@ -520,9 +520,9 @@ namespace TalviRix.Client
                                     GroupChanged();
                                 }
                             }
-                            catch (Exception erren)
+                            catch (Exception ex)
                             {
-                                logger.Error(erren);
+                                logger.Error(ex);
                             }
                         });
                         break;
@@ -593,9 +593,9 @@ namespace TalviRix.Client
                         break;
                 }
             }
-            catch (Exception erren)
+            catch (Exception ex)
             {
-                logger.Error(erren);
+                logger.Error(ex);
             }
             IsBusy = false;
         }
@@ -654,10 +654,10 @@ namespace TalviRix.Client
                     }
                 }
             }
-            catch (Exception erren)
+            catch (Exception ex)
             {
-                logger.Error(erren);
-                windowAccessor.Toast(erren.Message);
+                logger.Error(ex);
+                windowAccessor.Toast(ex.Message);
             }
         }
 
@@ -687,7 +687,7 @@ namespace TalviRix.Client
         /// </summary>
         public static Func<MaterialViewModel, bool> MaterialFilter(string searchText)
         {
-            if (string.IsNullOrEmpty(searchText)) return trade => true;
+            if (string.IsNullOrEmpty(searchText)) return _ => true;
             return t => t.DisplayName.IndexOf(searchText, StringComparison.OrdinalIgnoreCase) >= 0;
         }
 
@@ -744,8 +744,7 @@ namespace TalviRix.Client
         {
             try
             {
-                var b = SelectedGroup;
-                if (b is CameraResourceGroup crg)
+                if (SelectedGroup is CameraResourceGroup crg)
                 {
                     if (args.Operate == TrtcOperateType.Camera
                         || args.Operate == TrtcOperateType.ShareScreen)
@@ -789,9 +788,9 @@ namespace TalviRix.Client
                     await Task.CompletedTask;
                 }
             }
-            catch (Exception erren)
+            catch (Exception ex)
             {
-                logger.Error("绑定素材筛选分页TrtcAccessor_StateChanged出错" + erren?.ToString());
+                logger.Error("绑定素材筛选分页TrtcAccessor_StateChanged出错" + ex?.ToString());
             }
 
         }
@@ -819,9 +818,9 @@ namespace TalviRix.Client
                     UpdateAttendeeModelSort(uid);
                 }
             }
-            catch (Exception erren)
+            catch (Exception ex)
             {
-                logger.Warn(erren);
+                logger.Warn(ex);
             }
         }
 
@@ -918,12 +917,12 @@ namespace TalviRix.Client
         private IEnumerable<TrtcMaterialViewModel> SortAndSetIndexTrtcMaterial(IEnumerable<TrtcMaterialViewModel> source)
         {
             var idx = 0;
-            var tnl = SortTrtcMaterial(source);
-            foreach (var m in tnl)
+            var sorted = SortTrtcMaterial(source);
+            foreach (var m in sorted)
             {
                 m.OrderIndex = idx++;
             }
-            return tnl;
+            return sorted;
         }
         private TemplateInfoViewModel AddTemplateUI(TemplateInfo template)
         {
@@ -963,9 +962,9 @@ namespace TalviRix.Client
                 Templates.AddRange(templates);
                 Templates.ForFirst(dd => SelectedTemplate = dd);
             }
-            catch (Exception erren)
+            catch (Exception ex)
             {
-                logger.Error(erren);
+                logger.Error(ex);
             }
 
             // Selecting the first group and loading it runs outside the template try block, so a
