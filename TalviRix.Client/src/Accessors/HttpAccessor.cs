@@ -84,37 +84,37 @@ namespace TalviRix.Client.Accessors
         {
             // source is enumerated twice, so it must give the same items each time. Callers pass a
             // List.
-            var orded = new List<TalviRix_MeetingMembersInfo>(source.Where(dd => dd.meetOrder != null));
-            var no_order = new List<TalviRix_MeetingMembersInfo>(source.Where(dd => dd.meetOrder == null));
+            var ordered = new List<TalviRix_MeetingMembersInfo>(source.Where(dd => dd.meetOrder != null));
+            var unordered = new List<TalviRix_MeetingMembersInfo>(source.Where(dd => dd.meetOrder == null));
             // If several members carry an empty meetOrder, only the first is treated as the head.
-            // The others stay in orded and are yielded after the chain.
-            var top = orded.FirstOrDefault(dd => dd.meetOrder == string.Empty);
+            // The others stay in ordered and are yielded after the chain.
+            var top = ordered.FirstOrDefault(dd => dd.meetOrder == string.Empty);
             if (top != null)
             {
-                // Removing each linked member from orded stops a cycle in meetOrder from looping
+                // Removing each linked member from ordered stops a cycle in meetOrder from looping
                 // forever. It also keeps chained members out of the trailing foreach.
-                orded.Remove(top);
+                ordered.Remove(top);
                 yield return top;
                 var prev = top;
                 while (true)
                 {
                     // If two members point at the same predecessor, only the first one found
                     // continues the chain. The other is yielded later with the unchained members.
-                    var next = orded.FirstOrDefault(dd => dd.meetOrder == prev.MeetMembersId);
+                    var next = ordered.FirstOrDefault(dd => dd.meetOrder == prev.MeetMembersId);
                     if (next == null)
                         break;
-                    orded.Remove(next);
+                    ordered.Remove(next);
                     yield return next;
                     prev = next;
                 }
             }
-            foreach (var jo in orded)
+            foreach (var member in ordered)
             {
-                yield return jo;
+                yield return member;
             }
-            foreach (var jn in no_order)
+            foreach (var member in unordered)
             {
-                yield return jn;
+                yield return member;
             }
         }
 
@@ -169,8 +169,7 @@ namespace TalviRix.Client.Accessors
                 // the message is discarded without an error or a retry.
                 if (_webSocket != null && _webSocket.State == WebSocketState.Open)
                 {
-                    WSMessageInfo wSInfo = wSMessageInfo;
-                    _webSocket.Send(JsonConvert.SerializeObject(wSInfo));
+                    _webSocket.Send(JsonConvert.SerializeObject(wSMessageInfo));
                 }
 
             });
@@ -335,9 +334,7 @@ namespace TalviRix.Client.Accessors
                 StartTime = selectUserPhoneInfo.StartTime,
             };
 
-            var data = await PostAsync<Root<TalviRix_User>>(url, rq);
-
-            return data;
+            return await PostAsync<Root<TalviRix_User>>(url, rq);
         }
 
         /// <summary>
@@ -366,12 +363,12 @@ namespace TalviRix.Client.Accessors
         /// <summary>
         /// 用户删除助理
         /// </summary>
-        /// <param name="mSC_MeetingMembersInfo"></param>
+        /// <param name="memberInfo"></param>
         /// <returns></returns>
-        public async Task<Root> DeleteUserAssistantAsync(TalviRix_MeetingMembersInfo mSC_MeetingMembersInfo)
+        public async Task<Root> DeleteUserAssistantAsync(TalviRix_MeetingMembersInfo memberInfo)
         {
             var url = "api/TalviRix/TalviRixMeeting/DeleteUserAssistant";
-            var data = await PostAsync<Root>(url, mSC_MeetingMembersInfo);
+            var data = await PostAsync<Root>(url, memberInfo);
             data.EnsureSuccessStatusCode();
             return data;
         }
@@ -379,12 +376,12 @@ namespace TalviRix.Client.Accessors
         /// <summary>
         /// 修改助理的权限或音视频操作
         /// </summary>
-        /// <param name="mSC_MeetingMembersInfo"></param>
+        /// <param name="memberInfo"></param>
         /// <returns></returns>
-        public async Task<Root> UpdateUserAssistantPermissionsStreamAsync(TalviRix_MeetingMembersInfo mSC_MeetingMembersInfo)
+        public async Task<Root> UpdateUserAssistantPermissionsStreamAsync(TalviRix_MeetingMembersInfo memberInfo)
         {
             var url = "api/TalviRix/TalviRixMeeting/UpdateUserAssistantPermissions";
-            var data = await PostAsync<Root>(url, mSC_MeetingMembersInfo);
+            var data = await PostAsync<Root>(url, memberInfo);
             data.EnsureSuccessStatusCode();
             return data;
         }
@@ -423,21 +420,21 @@ namespace TalviRix.Client.Accessors
         /// <summary>
         /// 临时用户登录
         /// </summary>
-        public async Task<TalviRix_Casualuser_Subclass> TalviRixSmsSignInAsync(TalviRix_Casualuser mSC_Casualuser)
+        public async Task<TalviRix_Casualuser_Subclass> TalviRixSmsSignInAsync(TalviRix_Casualuser casualUser)
         {
             // CasualLocalIs is always sent as 1 from this client. The other fields are copied from
             // the argument.
             var rq = new TalviRix_Casualuser()
             {
-                CasualUserName = mSC_Casualuser.CasualUserName,
-                CasualNickName = mSC_Casualuser.CasualNickName,
-                CasualMeetRoomNo = mSC_Casualuser.CasualMeetRoomNo,
-                CasualMeetPwd = mSC_Casualuser.CasualMeetPwd,
-                CasualAtuoMic = mSC_Casualuser.CasualAtuoMic,
-                CasualAtuoCamera = mSC_Casualuser.CasualAtuoCamera,
-                CasualSmsCode = mSC_Casualuser.CasualSmsCode,
+                CasualUserName = casualUser.CasualUserName,
+                CasualNickName = casualUser.CasualNickName,
+                CasualMeetRoomNo = casualUser.CasualMeetRoomNo,
+                CasualMeetPwd = casualUser.CasualMeetPwd,
+                CasualAtuoMic = casualUser.CasualAtuoMic,
+                CasualAtuoCamera = casualUser.CasualAtuoCamera,
+                CasualSmsCode = casualUser.CasualSmsCode,
                 CasualLocalIs = 1,
-                CasualSmsType = mSC_Casualuser.CasualSmsType
+                CasualSmsType = casualUser.CasualSmsType
             };
 
             // Casual login, password login and SMS login build an absolute URL from ApiAddress.
@@ -644,16 +641,16 @@ namespace TalviRix.Client.Accessors
         /// <summary>
         /// 获取当前会议的嘉宾成员
         /// </summary>
-        /// <param name="guests1">嘉宾类型</param>
+        /// <param name="guestType">嘉宾类型</param>
         /// <returns></returns>
         /// <exception cref="InvalidOperationException"></exception>
-        internal async Task<TalviRix_MeetingMembersInfo[]> OnlineGuests(CustomMembers guests1)
+        internal async Task<TalviRix_MeetingMembersInfo[]> OnlineGuests(CustomMembers guestType)
         {
             // Meeting must already be set by JoinMeetingAsync. Otherwise this line throws
             // NullReferenceException before any request is made.
             var meetId = Meeting.MeetId;
-            // guests1 is put into the path by its enum name, through string interpolation.
-            var url = $"api/TalviRix/TalviRixMeeting/MeetingMembersGuests/{meetId}/{guests1}";
+            // guestType is put into the path by its enum name, through string interpolation.
+            var url = $"api/TalviRix/TalviRixMeeting/MeetingMembersGuests/{meetId}/{guestType}";
 
             var data = await GetAsync<Root<TalviRix_MeetingMembersInfo[]>>(url);
 
@@ -737,16 +734,16 @@ namespace TalviRix.Client.Accessors
         /// <summary>
         /// 禁用与解禁群
         /// </summary>
-        /// <param name="mSC_IM_GroupUndo"></param>
+        /// <param name="groupUndo"></param>
         /// <returns></returns>
-        public async Task<bool> GroupUndoAsync(TalviRix_IM_GroupUndo mSC_IM_GroupUndo)
+        public async Task<bool> GroupUndoAsync(TalviRix_IM_GroupUndo groupUndo)
         {
             var url = "api/TalviRix/TalviRixIM/GroupUndo";
             // Only GroupId and MessageSeq are sent.
             var rq = new TalviRix_IM_GroupUndo()
             {
-                GroupId = mSC_IM_GroupUndo.GroupId,
-                MessageSeq = mSC_IM_GroupUndo.MessageSeq,
+                GroupId = groupUndo.GroupId,
+                MessageSeq = groupUndo.MessageSeq,
             };
             var data = await PostAsync<Root>(url, rq);
 
@@ -759,16 +756,16 @@ namespace TalviRix.Client.Accessors
         /// <summary>
         /// 禁用和解禁用户发言
         /// </summary>
-        /// <param name="mSC_IM_GroupBanned"></param>
+        /// <param name="groupBanned"></param>
         /// <returns></returns>
-        public async Task<bool> GroupBannedAsync(TalviRix_IM_GroupBanned mSC_IM_GroupBanned)
+        public async Task<bool> GroupBannedAsync(TalviRix_IM_GroupBanned groupBanned)
         {
             var url = "api/TalviRix/TalviRixIM/GroupBanned";
             var rq = new TalviRix_IM_GroupBanned()
             {
-                GroupId = mSC_IM_GroupBanned.GroupId,
-                Account = mSC_IM_GroupBanned.Account,
-                ShutUpTime = mSC_IM_GroupBanned.ShutUpTime,
+                GroupId = groupBanned.GroupId,
+                Account = groupBanned.Account,
+                ShutUpTime = groupBanned.ShutUpTime,
             };
             var data = await PostAsync<Root>(url, rq);
 
@@ -818,18 +815,18 @@ namespace TalviRix.Client.Accessors
         /// <summary>
         /// 修改密码
         /// </summary>
-        /// <param name="mSCUserPwd"></param>
+        /// <param name="userPwd"></param>
         /// <returns></returns>
         /// <exception cref="InvalidOperationException"></exception>
-        public async Task<bool> UpdatePwdAsync(TalviRixUserPwd mSCUserPwd)
+        public async Task<bool> UpdatePwdAsync(TalviRixUserPwd userPwd)
         {
             var url = "api/TalviRix/TalviRixLogin/userpwd";
 
             var rq = new TalviRixUserPwd()
             {
-                userPhone = mSCUserPwd.userPhone,
-                pwd = mSCUserPwd.pwd,
-                smsCode = mSCUserPwd.smsCode
+                userPhone = userPwd.userPhone,
+                pwd = userPwd.pwd,
+                smsCode = userPwd.smsCode
             };
 
             var data = await PostAsync<Root>(url, rq);
@@ -842,10 +839,10 @@ namespace TalviRix.Client.Accessors
         /// <summary>
         /// 指派会议总控权限给他人
         /// </summary>
-        /// <param name="mSCUserToastMaster"></param>
+        /// <param name="toastMaster"></param>
         /// <returns></returns>
         /// <exception cref="InvalidOperationException"></exception>
-        public async Task<bool> ToastMasterAssignAsync(TalviRixUserToastMaster mSCUserToastMaster)
+        public async Task<bool> ToastMasterAssignAsync(TalviRixUserToastMaster toastMaster)
         {
             var url = "api/TalviRix/TalviRixMeeting/AssignMeetingToastMaster";
 
@@ -853,9 +850,9 @@ namespace TalviRix.Client.Accessors
             // transfer as one request.
             var rq = new TalviRixUserToastMaster()
             {
-                MeetId = mSCUserToastMaster.MeetId,
-                UserGuid = mSCUserToastMaster.UserGuid,
-                UserGuidAssign = mSCUserToastMaster.UserGuidAssign
+                MeetId = toastMaster.MeetId,
+                UserGuid = toastMaster.UserGuid,
+                UserGuidAssign = toastMaster.UserGuidAssign
             };
 
             var data = await PostAsync<Root>(url, rq);
@@ -1113,14 +1110,14 @@ namespace TalviRix.Client.Accessors
             return data.Data;
         }
 
-        public async Task<bool> UpdateSertamAddressAsync(TalviRix_StreamAddress mSC_StreamAddress)
+        public async Task<bool> UpdateSertamAddressAsync(TalviRix_StreamAddress streamAddress)
         {
             var url = "api/TalviRix/TalviRixSertamAddress/UpdateSertamAddress";
 
             // Only StreamAddress is sent.
             var rq = new TalviRix_StreamAddress()
             {
-                StreamAddress = mSC_StreamAddress.StreamAddress,
+                StreamAddress = streamAddress.StreamAddress,
             };
 
             var data = await PostAsync<Root>(url, rq);
