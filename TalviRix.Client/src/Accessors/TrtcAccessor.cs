@@ -214,7 +214,7 @@ namespace TalviRix.Client.Accessors
         void InitAndEnter(string trtcUserSign, uint sdkAppId, uint roomId, string userId, CustomMembers customMembers)
         {
 
-            var TRTCParams = new TRTCParams();
+            var trtcParams = new TRTCParams();
             var trtc = this.Trtc;
 
             //设置TRTC回调
@@ -222,18 +222,18 @@ namespace TalviRix.Client.Accessors
             //设置log回调
             trtc.setLogCallback(this);
 
-            TRTCParams.sdkAppId = sdkAppId;
-            TRTCParams.roomId = roomId;
-            TRTCParams.userId = userId;
-            TRTCParams.userSig = trtcUserSign;
-            TRTCParams.privateMapKey = "";
-            TRTCParams.businessInfo = "";
+            trtcParams.sdkAppId = sdkAppId;
+            trtcParams.roomId = roomId;
+            trtcParams.userId = userId;
+            trtcParams.userSig = trtcUserSign;
+            trtcParams.privateMapKey = "";
+            trtcParams.businessInfo = "";
             // Joins as an anchor in the LIVE scene, so the local user can publish audio and video.
-            TRTCParams.role = TRTCRoleType.TRTCRoleAnchor;
+            trtcParams.role = TRTCRoleType.TRTCRoleAnchor;
 
 
 
-            trtc.enterRoom(ref TRTCParams, TRTCAppScene.TRTCAppSceneLIVE);
+            trtc.enterRoom(ref trtcParams, TRTCAppScene.TRTCAppSceneLIVE);
 
 
             //配置视频编码参数
@@ -266,9 +266,9 @@ namespace TalviRix.Client.Accessors
                 // With no subscriber, returns before touching the member's state, so member flags
                 // only change while someone listens.
                 if (handler is null) return;
-                if (meetMembers.TryGetValue(userId, out var mm))
+                if (meetMembers.TryGetValue(userId, out var member))
                 {
-                    mm.SetOpetateState(operate, state);
+                    member.SetOpetateState(operate, state);
                 }
                 var args = new TrtcStateChangedArgs(userId,streamId, operate, state,isLocal, Trtc, meetMembers);
                 await handler.InvokeAsync(this, args);
@@ -414,10 +414,10 @@ namespace TalviRix.Client.Accessors
         {
             // Only the first remote entry (one with a userId) is forwarded. All other remote
             // entries are ignored.
-            var qus = remoteQuality?.FirstOrDefault(dd => !string.IsNullOrEmpty(dd.userId));
-            if (qus != null)
+            var quality = remoteQuality?.FirstOrDefault(dd => !string.IsNullOrEmpty(dd.userId));
+            if (quality != null)
             {
-                RemoteNetworkQuality?.Invoke(this, new NetworkQualityArgs(qus));
+                RemoteNetworkQuality?.Invoke(this, new NetworkQualityArgs(quality));
             }
         }
 
@@ -495,7 +495,7 @@ namespace TalviRix.Client.Accessors
         /// </summary>
         private void TurnShareWindowOn(string userId, IntPtr targetPtr, bool withSysLoopBack = true, IntPtr? rendHwnd = null)
         {
-            IntPtr thumbSize = rendHwnd ?? IntPtr.Zero;
+            IntPtr renderHwnd = rendHwnd ?? IntPtr.Zero;
             var trtc = Trtc;
             var thumbSizeStruct = new ManageLiteAV.SIZE() { cx = 120, cy = 70 }; // 缩略页大小
             var iconSizeStruct = new ManageLiteAV.SIZE() { cx = 20, cy = 20 }; // icon 大小
@@ -517,20 +517,19 @@ namespace TalviRix.Client.Accessors
 
             // Throws when no window matches, before any capture state changes.
             if (sourcecInfos.Count < 1) throw new Exception("未获取到捕获屏幕");
-            var ss = sourcecInfos.First();
+            var source = sourcecInfos.First();
             var rect = new ManageLiteAV.RECT();
-            var pr = new ManageLiteAV.TRTCScreenCaptureProperty();
-            trtc.selectScreenCaptureTarget(ref ss, ref rect, ref pr);
+            var property = new ManageLiteAV.TRTCScreenCaptureProperty();
+            trtc.selectScreenCaptureTarget(ref source, ref rect, ref property);
 
             // 开启子流画面编码
-            trtc.startScreenCapture(thumbSize, TRTCVideoStreamType.TRTCVideoStreamTypeSub, VideoConfig.ScreenEncParam);
+            trtc.startScreenCapture(renderHwnd, TRTCVideoStreamType.TRTCVideoStreamTypeSub, VideoConfig.ScreenEncParam);
 
             // Captures system audio from the default device (null) and mixes it into the sub
             // stream at volume 50.
             if (withSysLoopBack)
             {
-                string? str = null;
-                trtc.startSystemAudioLoopback(str);
+                trtc.startSystemAudioLoopback(null);
                 trtc.setSubStreamMixVolume(50);
             }
             logger.Debug("本地窗口共享已开启");
@@ -545,7 +544,7 @@ namespace TalviRix.Client.Accessors
         /// </summary>
         private void TurnShareWindowOn(string userId, string windowTitle, bool withSysLoopBack = true, IntPtr? rendHwnd = null)
         {
-            IntPtr thumbSize = rendHwnd ?? IntPtr.Zero;
+            IntPtr renderHwnd = rendHwnd ?? IntPtr.Zero;
             var trtc = Trtc;
             var thumbSizeStruct = new ManageLiteAV.SIZE() { cx = 120, cy = 70 }; // 缩略页大小
             var iconSizeStruct = new ManageLiteAV.SIZE() { cx = 20, cy = 20 }; // icon 大小
@@ -564,18 +563,17 @@ namespace TalviRix.Client.Accessors
             }
 
             if (sourcecInfos.Count < 1) throw new Exception("未获取到捕获屏幕");
-            var ss = sourcecInfos.First();
+            var source = sourcecInfos.First();
             var rect = new ManageLiteAV.RECT();
-            var pr = new ManageLiteAV.TRTCScreenCaptureProperty();
-            trtc.selectScreenCaptureTarget(ref ss, ref rect, ref pr);
+            var property = new ManageLiteAV.TRTCScreenCaptureProperty();
+            trtc.selectScreenCaptureTarget(ref source, ref rect, ref property);
 
             // 开启子流画面编码
-            trtc.startScreenCapture(thumbSize, TRTCVideoStreamType.TRTCVideoStreamTypeSub, VideoConfig.ScreenEncParam);
+            trtc.startScreenCapture(renderHwnd, TRTCVideoStreamType.TRTCVideoStreamTypeSub, VideoConfig.ScreenEncParam);
 
             if (withSysLoopBack)
             {
-                string? str = null;
-                trtc.startSystemAudioLoopback(str);
+                trtc.startSystemAudioLoopback(null);
                 trtc.setSubStreamMixVolume(50);
             }
             logger.Debug("本地窗口共享已开启");
@@ -590,24 +588,23 @@ namespace TalviRix.Client.Accessors
         /// </summary>
         private void TurnShareScreen1On(string userId, bool withSysLoopBack = true, IntPtr? rendHwnd = null)
         {
-            IntPtr thumbSize = rendHwnd ?? IntPtr.Zero;
+            IntPtr renderHwnd = rendHwnd ?? IntPtr.Zero;
             var trtc = Trtc;
             var thumbSizeStruct = new SIZE() { cx = 120, cy = 70 }; // 缩略页大小
             var iconSizeStruct = new SIZE() { cx = 20, cy = 20 }; // icon 大小
             var sourceList = trtc.getScreenCaptureSources(ref thumbSizeStruct, ref iconSizeStruct);
             if (sourceList.getCount() < 1) throw new Exception("未获取到捕获屏幕");
-            var ss = sourceList.getSourceInfo(0);
+            var source = sourceList.getSourceInfo(0);
             var rect = new ManageLiteAV.RECT();
-            var pr = new TRTCScreenCaptureProperty();
-            trtc.selectScreenCaptureTarget(ref ss, ref rect, ref pr);
+            var property = new TRTCScreenCaptureProperty();
+            trtc.selectScreenCaptureTarget(ref source, ref rect, ref property);
 
             // 开启子流画面编码
-            trtc.startScreenCapture(thumbSize, TRTCVideoStreamType.TRTCVideoStreamTypeSub, VideoConfig.ScreenEncParam);
+            trtc.startScreenCapture(renderHwnd, TRTCVideoStreamType.TRTCVideoStreamTypeSub, VideoConfig.ScreenEncParam);
 
             if (withSysLoopBack)
             {
-                string? str = null;
-                trtc.startSystemAudioLoopback(str);
+                trtc.startSystemAudioLoopback(null);
                 trtc.setSubStreamMixVolume(50);
             }
             logger.Debug("本地屏幕共享已开启");
@@ -813,9 +810,9 @@ namespace TalviRix.Client.Accessors
         /// <summary>
         /// 了解TRTC的配置和特定协议。 
         /// </summary>
-        public void Config(string _trtcUserSign, int sdkAppId)
+        public void Config(string trtcUserSign, int sdkAppId)
         {
-            this.trtcUserSign = _trtcUserSign;
+            this.trtcUserSign = trtcUserSign;
             this.appId = (uint)sdkAppId;
         }
 

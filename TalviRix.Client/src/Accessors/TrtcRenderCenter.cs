@@ -151,7 +151,7 @@ namespace TalviRix.Client.Accessors
     {
         private static readonly ILogger logger = LogManager.GetCurrentClassLogger();
         private Delegate onImageSourceChangedDelegate; // untyped, so the class loads where ImageSource (WPF) cannot
-        private Size pSize = Size.Empty;
+        private Size frameSize = Size.Empty;
 
         public TrtcRenderMember(Action<string, TRTCVideoStreamType, ImageSource> onImageSourceChangedDelegate)
         {
@@ -188,9 +188,9 @@ namespace TalviRix.Client.Accessors
                 int w = (int)frame.width, h = (int)frame.height;
                 // The surface is set up again on the first frame and whenever the size changes,
                 // e.g. 640x360 to 1280x720, and listeners then get the new image.
-                if (this.pSize.IsEmpty || this.pSize.IsDifferentWith(w, h))
+                if (this.frameSize.IsEmpty || this.frameSize.IsDifferentWith(w, h))
                 {
-                    this.pSize = new Size(w, h);
+                    this.frameSize = new Size(w, h);
                     this.ImageSource.SetupSurface(w, h, FrameFormat.ARGB);
                     Trace.WriteLine("初始化");
                     (this.onImageSourceChangedDelegate as Action<string, TRTCVideoStreamType, ImageSource>)?.Invoke(userId, streamType, this.ImageSource.ImageSource);
@@ -207,7 +207,7 @@ namespace TalviRix.Client.Accessors
             {
                 logger.Error("TrtcRenderMember中DrawFrame方法错误:" + err);
                 // Clearing the stored size makes the next frame set up the surface again.
-                this.pSize = System.Windows.Size.Empty;
+                this.frameSize = System.Windows.Size.Empty;
             }
             finally
             {
