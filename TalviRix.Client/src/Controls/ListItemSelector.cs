@@ -20,26 +20,26 @@ namespace TalviRix.Client.Controls
         /// </summary>
         public override DataTemplate SelectTemplate(object item, DependencyObject container)
         {
-            if (item is SendMessageInfo dd)
+            if (item is SendMessageInfo message)
             {
-                if (string.IsNullOrEmpty(dd.TaskImage))
+                if (string.IsNullOrEmpty(message.TaskImage))
                 {
-                    if (dd.Location == nameof(CustomLocation.Left))
+                    if (message.Location == nameof(CustomLocation.Left))
                     {
                         return ItemTxtLeft;
                     }
-                    else if (dd.Location == nameof(CustomLocation.Right))
+                    else if (message.Location == nameof(CustomLocation.Right))
                     {
                         return ItemTxtRight;
                     }
                 }
-                else if(!string.IsNullOrEmpty(dd.TaskImage))
+                else if(!string.IsNullOrEmpty(message.TaskImage))
                 {
-                    if (dd.Location == nameof(CustomLocation.Left))
+                    if (message.Location == nameof(CustomLocation.Left))
                     {
                         return ItemImgLeft;
                     }
-                    else if (dd.Location == nameof(CustomLocation.Right))
+                    else if (message.Location == nameof(CustomLocation.Right))
                     {
                         return ItemImgRight;
                     }

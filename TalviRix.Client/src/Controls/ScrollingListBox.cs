@@ -14,9 +14,9 @@ namespace TalviRix.Client.Controls
         {
             if (e.NewItems != null)
             {
-                var nindex = e.NewItems.Count;
-                if (nindex > 0)
-                    ScrollIntoView(e.NewItems[nindex - 1]);
+                var count = e.NewItems.Count;
+                if (count > 0)
+                    ScrollIntoView(e.NewItems[count - 1]);
             }
             base.OnItemsChanged(e);
         }

@@ -56,7 +56,7 @@ namespace TalviRix.Client.Controls
         protected override Size ArrangeOverride(Size arrangeSize)
         {
             var children = InternalChildren;
-            double x = 0;
+            double top = 0;
             // Must match the split computed in MeasureOverride so arranged heights agree with
             // measured ones.
             var expandCount = (InternalChildren.Cast<Expander>()).Count(item => item.Visibility != Visibility.Collapsed && item.IsExpanded);
@@ -69,9 +69,9 @@ namespace TalviRix.Client.Controls
                     continue;
                 }
                 var desired = child.DesiredSize;
-                // x is the running vertical offset; each child starts where the previous one
+                // top is the running vertical offset; each child starts where the previous one
                 // ended.
-                var rect = new Rect(0, x, Math.Max(0, arrangeSize.Width), Math.Max(0, arrangeSize.Height - x));
+                var rect = new Rect(0, top, Math.Max(0, arrangeSize.Width), Math.Max(0, arrangeSize.Height - top));
                 if (child.Visibility == Visibility.Collapsed)
                 {
                     rect.Height = 0;
@@ -85,7 +85,7 @@ namespace TalviRix.Client.Controls
                     // Unexpanded Expanders keep their measured height, in practice the header.
                     rect.Height = desired.Height;
                 }
-                x += rect.Height;
+                top += rect.Height;
                 child.Arrange(rect);
 
 

@@ -35,15 +35,15 @@ namespace TalviRix.Client.Extensions
         /// </summary>
         public static bool CanOpenCamera(this TalviRix_MeetingMembersInfo model)
         {
-            CustomMembers cm = GetMemberRole(model);
-            return cm == CustomMembers.导播 || cm == CustomMembers.主持人;
+            CustomMembers role = GetMemberRole(model);
+            return role == CustomMembers.导播 || role == CustomMembers.主持人;
         }
 
         public static bool IsDirector(this TalviRix_MeetingMembersInfo model)
         {
-            CustomMembers cm = GetMemberRole(model);
+            CustomMembers role = GetMemberRole(model);
             // 导演 is a different member from 导播.
-            return cm == CustomMembers.导演;
+            return role == CustomMembers.导演;
         }
     }
 }

@@ -16,9 +16,9 @@ namespace TalviRix.Client.Models
         /// <summary>
         /// Virtual so a subclass can replace the delegate-based creation.
         /// </summary>
-        internal virtual MaterialInfo CreateMaterial(ILifetimeScope lifetimeScope, FileInfo ff)
+        internal virtual MaterialInfo CreateMaterial(ILifetimeScope lifetimeScope, FileInfo file)
         {
-            return CreateMaterialFunc(lifetimeScope, ff);
+            return CreateMaterialFunc(lifetimeScope, file);
         }
 
         /// <summary>
