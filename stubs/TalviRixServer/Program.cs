@@ -1,6 +1,6 @@
 // Stand-in for the TalviRix backend, which cannot be had: REST under /api/TalviRix/... and the
 // WebSocket at /socket/Connect on one port, state in memory. Its JSON is the MeldaVex entities'
-// JSON (004's sources are compiled in) written with Newtonsoft. Every reply is HTTP 200 with a
+// JSON (their sources are compiled in) written with Newtonsoft. Every reply is HTTP 200 with a
 // Root/Root<T> envelope: statusCode "0" on success, else an ErrorCode code and its description.
 // Start: dotnet run --project stubs/TalviRixServer -- --urls http://127.0.0.1:5000
 // Add --TestEndpoints true to open the test-only endpoints of TestOnly.cs.
