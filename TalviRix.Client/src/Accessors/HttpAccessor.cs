@@ -13,6 +13,7 @@ using TalviRix.Client.Extensions;
 using TalviRix.Client.Models;
 using TalviRix.Elder;
 using MeldaVex.DapperFramework.Entity;
+using ErrorCode = MeldaVex.DapperFramework.Helper.ErrorCode;
 using MeldaVex.DapperFramework.IMEntity;
 using MeldaVex.DapperFramework.Models.Template;
 using MeldaVex.DapperFramework.Users;
@@ -549,7 +550,7 @@ namespace TalviRix.Client.Accessors
 
             // "0" is the status code these methods treat as success. The boolean is evaluated
             // after EnsureSuccessStatusCode has already run.
-            return data.StatusCode == "0";
+            return data.StatusCode == ErrorCode.SUCCESS;
         }
 
         /// <summary>
@@ -571,7 +572,7 @@ namespace TalviRix.Client.Accessors
             var data = await PostAsync<Root>(url, rq);
             data.EnsureSuccessStatusCode();
 
-            return data.StatusCode == "0";
+            return data.StatusCode == ErrorCode.SUCCESS;
         }
 
         /// <summary>
@@ -751,7 +752,7 @@ namespace TalviRix.Client.Accessors
 
 
 
-            return data.StatusCode == "0";
+            return data.StatusCode == ErrorCode.SUCCESS;
         }
         /// <summary>
         /// 禁用和解禁用户发言
@@ -771,7 +772,7 @@ namespace TalviRix.Client.Accessors
 
             data.EnsureSuccessStatusCode();
 
-            return data.StatusCode == "0";
+            return data.StatusCode == ErrorCode.SUCCESS;
         }
         /// <summary>
         /// 设置群成员昵称
@@ -791,7 +792,7 @@ namespace TalviRix.Client.Accessors
 
             data.EnsureSuccessStatusCode();
 
-            return data.StatusCode == "0";
+            return data.StatusCode == ErrorCode.SUCCESS;
         }
         /// <summary>
         /// 设置群通知
@@ -810,7 +811,7 @@ namespace TalviRix.Client.Accessors
 
             data.EnsureSuccessStatusCode();
 
-            return data.StatusCode == "0";
+            return data.StatusCode == ErrorCode.SUCCESS;
         }
         /// <summary>
         /// 修改密码
@@ -833,7 +834,7 @@ namespace TalviRix.Client.Accessors
 
             data.EnsureSuccessStatusCode();
 
-            return data.StatusCode == "0";
+            return data.StatusCode == ErrorCode.SUCCESS;
         }
 
         /// <summary>
@@ -859,7 +860,7 @@ namespace TalviRix.Client.Accessors
 
             data.EnsureSuccessStatusCode();
 
-            return data.StatusCode == "0";
+            return data.StatusCode == ErrorCode.SUCCESS;
         }
 
         /// <summary>
@@ -880,7 +881,7 @@ namespace TalviRix.Client.Accessors
 
             data.EnsureSuccessStatusCode();
 
-            return data.StatusCode == "0";
+            return data.StatusCode == ErrorCode.SUCCESS;
         }
 
         /// <summary>
@@ -908,7 +909,7 @@ namespace TalviRix.Client.Accessors
 
             data.EnsureSuccessStatusCode();
 
-            return data.StatusCode == "0";
+            return data.StatusCode == ErrorCode.SUCCESS;
         }
 
         /// <summary>
@@ -1124,7 +1125,7 @@ namespace TalviRix.Client.Accessors
 
             data.EnsureSuccessStatusCode();
 
-            return data.StatusCode == "0";
+            return data.StatusCode == ErrorCode.SUCCESS;
         }
 
         public async Task<TalviRix_CountDown> SelectCountDownAsync()
@@ -1153,7 +1154,7 @@ namespace TalviRix.Client.Accessors
 
             data.EnsureSuccessStatusCode();
 
-            return data.StatusCode == "0";
+            return data.StatusCode == ErrorCode.SUCCESS;
         }
 
         /// <summary>
@@ -1196,7 +1197,7 @@ namespace TalviRix.Client.Accessors
 
             data.EnsureSuccessStatusCode();
 
-            return data.StatusCode == "0";
+            return data.StatusCode == ErrorCode.SUCCESS;
         }
 
         /// <summary>
@@ -1227,7 +1228,7 @@ namespace TalviRix.Client.Accessors
 
             data.EnsureSuccessStatusCode();
 
-            return data.StatusCode == "0";
+            return data.StatusCode == ErrorCode.SUCCESS;
         }
     }
 }

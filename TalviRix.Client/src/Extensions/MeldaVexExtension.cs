@@ -1,5 +1,6 @@
 using TalviRix.Client.Extensions;
 using MeldaVex.DapperFramework.Entity;
+using MeldaVex.DapperFramework.Helper;
 
 namespace TalviRix.Client.Extensions
 {
@@ -8,7 +9,7 @@ namespace TalviRix.Client.Extensions
         public static void EnsureSuccessStatusCode(this Root root)
         {
             // Only the exact string "0" counts as success; null or any other code throws.
-            if(root.StatusCode != "0")
+            if(root.StatusCode != ErrorCode.SUCCESS)
             {
                 throw new TalviRix.Framework.Exceptions.HttpResposeStatusException(root.StatusCode, root.StatusMessage);
             }
