@@ -183,7 +183,7 @@ namespace TalviRix.Client.Accessors
         /// the users in targetUsers. 下达命令给操作者 leaves ReceiverUserGuid unset and only fills
         /// OperatingUserGuid. The countdown is on by default with a value of 15.
         /// </summary>
-        private void WsSendTop(IEnumerable<string> targetUsers, IEnumerable<string> operatingUsers, CustomMessageType customMessageType, CustomCommand command, string address = null, string guest2message = null, string nickname = null, string ReName = null, bool countdown = true, int countdowntime = 15)
+        private void WsSendCommand(IEnumerable<string> targetUsers, IEnumerable<string> operatingUsers, CustomMessageType customMessageType, CustomCommand command, string address = null, string guest2message = null, string nickname = null, string ReName = null, bool countdown = true, int countdowntime = 15)
         {
             // MeetId and SendUserGuid are sent as null when no meeting has been joined or no user
             // is logged in. The command is still sent.
@@ -246,7 +246,7 @@ namespace TalviRix.Client.Accessors
         public void WsSendUserShutUp(string targetUser, CustomCommand command)
         {
             // A single user is sent a point-to-point command. No operating users are given.
-            WsSendTop(new[] { targetUser }, null, CustomMessageType.下达命令, command);
+            WsSendCommand(new[] { targetUser }, null, CustomMessageType.下达命令, command);
         }
         /// <summary>
         /// 服务端直播切换
@@ -254,7 +254,7 @@ namespace TalviRix.Client.Accessors
         /// <param name="targetUser">操作的用户</param>
         public void WsSendScreen(string targetUser, CustomCommand command,bool countdown = true,int countdowntime = 15)
         {
-            WsSendTop(new[] { targetUser }, null, CustomMessageType.下达命令, command, countdown:countdown,countdowntime:countdowntime);
+            WsSendCommand(new[] { targetUser }, null, CustomMessageType.下达命令, command, countdown:countdown,countdowntime:countdowntime);
         }
 
         /// <summary>
@@ -264,7 +264,7 @@ namespace TalviRix.Client.Accessors
         /// <param name="command">命令类型</param>
         public void WsSendSingle(string targetUser, CustomCommand command)
         {
-            WsSendTop(new[] { targetUser }, null, CustomMessageType.下达命令, command);
+            WsSendCommand(new[] { targetUser }, null, CustomMessageType.下达命令, command);
         }
 
         /// <summary>
@@ -277,7 +277,7 @@ namespace TalviRix.Client.Accessors
         {
             // targetUser receives the command. targetUsersList travels as the operating users the
             // command applies to.
-            WsSendTop(new[] { targetUser }, targetUsersList, CustomMessageType.下达命令, command);
+            WsSendCommand(new[] { targetUser }, targetUsersList, CustomMessageType.下达命令, command);
         }
 
         /// <summary>
@@ -287,7 +287,7 @@ namespace TalviRix.Client.Accessors
         public void WsSendAll(CustomCommand command)
         {
             // Broadcast form: no receivers and no operating users.
-            WsSendTop(null, null, CustomMessageType.下达命令给操作者, command);
+            WsSendCommand(null, null, CustomMessageType.下达命令给操作者, command);
         }
 
         /// <summary>
@@ -297,7 +297,7 @@ namespace TalviRix.Client.Accessors
         public void WsSendAllRemove(CustomCommand command,string targetUser)
         {
             // Operator-directed form: targetUser goes in OperatingUserGuid, not ReceiverUserGuid.
-            WsSendTop(null,new[] { targetUser }, CustomMessageType.下达命令给操作者, command);
+            WsSendCommand(null,new[] { targetUser }, CustomMessageType.下达命令给操作者, command);
         }
 
         /// <summary>
@@ -308,7 +308,7 @@ namespace TalviRix.Client.Accessors
         /// <param name="ReName">修改后的名称</param>
         public void WsSendAllUpdateReName(CustomCommand command, string targetUser,string ReName)
         {
-            WsSendTop(null, new[] { targetUser }, CustomMessageType.下达命令给操作者, command,ReName: ReName);
+            WsSendCommand(null, new[] { targetUser }, CustomMessageType.下达命令给操作者, command,ReName: ReName);
         }
         /// <summary>
         /// 会议发送声道置顶信息
@@ -316,7 +316,7 @@ namespace TalviRix.Client.Accessors
         public void WsSendAllGuestTop(string targetUser)
         {
             // The command is always 声道置顶, whatever the caller intends.
-            WsSendTop(null, new[] { targetUser }, CustomMessageType.下达命令给操作者, CustomCommand.声道置顶);
+            WsSendCommand(null, new[] { targetUser }, CustomMessageType.下达命令给操作者, CustomCommand.声道置顶);
         }
 
 
