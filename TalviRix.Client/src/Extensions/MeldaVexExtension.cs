@@ -1,5 +1,6 @@
 using TalviRix.Client.Extensions;
 using MeldaVex.DapperFramework.Entity;
+using MeldaVex.DapperFramework.Helper;
 
 namespace TalviRix.Client.Extensions
 {
@@ -8,7 +9,7 @@ namespace TalviRix.Client.Extensions
         public static void EnsureSuccessStatusCode(this Root root)
         {
             // Only the exact string "0" counts as success; null or any other code throws.
-            if(root.StatusCode != "0")
+            if(root.StatusCode != ErrorCode.SUCCESS)
             {
                 throw new TalviRix.Framework.Exceptions.HttpResposeStatusException(root.StatusCode, root.StatusMessage);
             }
@@ -35,15 +36,15 @@ namespace TalviRix.Client.Extensions
         /// </summary>
         public static bool CanOpenCamera(this TalviRix_MeetingMembersInfo model)
         {
-            CustomMembers cm = GetMemberRole(model);
-            return cm == CustomMembers.导播 || cm == CustomMembers.主持人;
+            CustomMembers role = GetMemberRole(model);
+            return role == CustomMembers.导播 || role == CustomMembers.主持人;
         }
 
         public static bool IsDirector(this TalviRix_MeetingMembersInfo model)
         {
-            CustomMembers cm = GetMemberRole(model);
+            CustomMembers role = GetMemberRole(model);
             // 导演 is a different member from 导播.
-            return cm == CustomMembers.导演;
+            return role == CustomMembers.导演;
         }
     }
 }
