@@ -95,13 +95,13 @@ namespace MeldaVex.DapperFramework.Helper
         /// <summary>
         /// 构造函数
         /// </summary>
-        /// <param name="statusMsg">状态码</param>
-        public BaseResponse(string statusMsg)
+        /// <param name="statusCode">状态码</param>
+        public BaseResponse(string statusCode)
         {
             // The single argument is treated as a status code, not as message text. The message is
             // looked up from ErrorCode for it, and Data stays null.
-            StatusCode = statusMsg;
-            StatusMessage = ErrorCodeExtension.GetDescription<ErrorCode>(statusMsg);
+            StatusCode = statusCode;
+            StatusMessage = ErrorCodeExtension.GetDescription<ErrorCode>(statusCode);
         }
     }
 

@@ -150,15 +150,15 @@ namespace MeldaVex.DapperFramework.Users
         /// 构造函数
         /// </summary>
         /// <param name="userPhone">手机号</param>
-        /// <param name="verifyCode">验证码类型(4 验证码)</param>
+        /// <param name="smsType">验证码类型(4 验证码)</param>
         /// <param name="smsCode">验证码</param>
         /// <param name="msg">短信内容</param>
         /// <param name="validTime">过期时间（0则不过期）</param>
         /// 
-        public SmsRecord(string userPhone, SmsType verifyCode, string smsCode, string msg, int validTime)
+        public SmsRecord(string userPhone, SmsType smsType, string smsCode, string msg, int validTime)
         {
             UserPhone = userPhone;
-            SmsType = verifyCode;
+            SmsType = smsType;
             // SmsParams holds the verification code itself, kept apart from the full message text
             // in SmsContent.
             SmsParams = smsCode;
