@@ -25,8 +25,7 @@ namespace TalviRix.Client.Models
             // A JSON null gives a null Id instead of throwing.
             if (reader.Value == null)
                 return null;
-            var id = new ObjectId(reader.Value.ToString());
-            return id;
+            return new ObjectId(reader.Value.ToString());
         }
 
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
