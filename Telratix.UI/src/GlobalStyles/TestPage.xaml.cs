@@ -5,14 +5,14 @@ using System.Windows.Controls;
 
 namespace Telratix.UI.GlobalStyles {
     /// <summary>
-    /// ceshi.xaml 的交互逻辑
+    /// TestPage.xaml 的交互逻辑
     /// </summary>
-    public partial class ceshi : Page {
+    public partial class TestPage : Page {
 
         /// <summary>
         /// The page only loads its XAML, an empty grid.
         /// </summary>
-        public ceshi() {
+        public TestPage() {
             InitializeComponent();
          }
 
