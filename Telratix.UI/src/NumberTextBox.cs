@@ -22,9 +22,9 @@ namespace Telratix.UI
         {
             // Defaults: MaxChar 0 means no length limit, and MaxValue/MinValue span the whole
             // double range, so nothing is clamped until they are set.
-            MaxCharProperty = DependencyProperty.Register("MaxChar", typeof(int), typeof(NumberTextBox), new PropertyMetadata((object)0));
-            MaxValueProperty = DependencyProperty.Register("MaxValue", typeof(double), typeof(NumberTextBox), new FrameworkPropertyMetadata((object)Double.MaxValue));
-            MinValueProperty = DependencyProperty.Register("MinValue", typeof(double), typeof(NumberTextBox), new FrameworkPropertyMetadata((object)Double.MinValue));
+            MaxCharProperty = DependencyProperty.Register("MaxChar", typeof(int), typeof(NumberTextBox), new PropertyMetadata(0));
+            MaxValueProperty = DependencyProperty.Register("MaxValue", typeof(double), typeof(NumberTextBox), new FrameworkPropertyMetadata(Double.MaxValue));
+            MinValueProperty = DependencyProperty.Register("MinValue", typeof(double), typeof(NumberTextBox), new FrameworkPropertyMetadata(Double.MinValue));
             TextBox.DefaultStyleKeyProperty.OverrideMetadata(typeof(NumberTextBox), new FrameworkPropertyMetadata(typeof(NumberTextBox)));
         }
 
