@@ -40,21 +40,21 @@ namespace Telratix.UI {
 		/// </summary>
 		private void NumberOnlyTextBox_TextChanged(object sender, TextChangedEventArgs e) {
 			if (!string.IsNullOrEmpty(Text)) {
-				int x = -1;
-				double y = 0;
-				if (Int32.TryParse(Text, out x)) {
-					if (x > MaxValue) {
+				int intValue = -1;
+				double doubleValue = 0;
+				if (Int32.TryParse(Text, out intValue)) {
+					if (intValue > MaxValue) {
 						Text = MaxValue.ToString();
-					} else if (x < MinValue && !IsFocused) {
+					} else if (intValue < MinValue && !IsFocused) {
 						Text = MinValue.ToString();
 					}
 				} else {
 					// Text beyond Int32 range still parses as a double, so it is compared with the
 					// limits too.
-					if (Double.TryParse(Text, out y)) {
-						if (y > MaxValue) {
+					if (Double.TryParse(Text, out doubleValue)) {
+						if (doubleValue > MaxValue) {
 							Text = MaxValue.ToString();
-						} else if (y < MinValue && !IsFocused) {
+						} else if (doubleValue < MinValue && !IsFocused) {
 							Text = MinValue.ToString();
 						}
 					}
@@ -127,9 +127,9 @@ namespace Telratix.UI {
 			string newText = text.Trim();
 			bool result = false;
 			if (!string.IsNullOrEmpty(newText)) {
-				int i = -1;
-				if (Int32.TryParse(text, out i)) {
-					if (i > 0) result = true;
+				int intValue = -1;
+				if (Int32.TryParse(text, out intValue)) {
+					if (intValue > 0) result = true;
 				}
 			}
 			return result;

@@ -49,30 +49,30 @@ namespace Telratix.UI
         {
             if (!string.IsNullOrEmpty(this.Text))
             {
-                int temp = -1;
+                int intValue = -1;
                 // Whole numbers are tried as Int32 first; decimals and values beyond int range
                 // fall through to the double parse.
-                if (Int32.TryParse(this.Text, out temp))
+                if (Int32.TryParse(this.Text, out intValue))
                 {
-                    if (temp > MaxValue)
+                    if (intValue > MaxValue)
                     {
                         this.Text = MaxValue.ToString();
                     }
-                    else if (temp < MinValue && !IsFocused)
+                    else if (intValue < MinValue && !IsFocused)
                     {
                         this.Text = MinValue.ToString();
                     }
                 }
                 else
                 {
-                    double d = 0;
-                    if (Double.TryParse(this.Text, out d))
+                    double doubleValue = 0;
+                    if (Double.TryParse(this.Text, out doubleValue))
                     {
-                        if (d > MaxValue)
+                        if (doubleValue > MaxValue)
                         {
                             this.Text = MaxValue.ToString();
                         }
-                        else if (d < MinValue && !IsFocused)
+                        else if (doubleValue < MinValue && !IsFocused)
                         {
                             this.Text = MinValue.ToString();
                         }
@@ -158,25 +158,25 @@ namespace Telratix.UI
         /// </summary>
         protected virtual bool IsNumber(string text)
         {
-            var txt = text == null ? null : text.Trim();
-            bool right = false;
-            if (!string.IsNullOrEmpty(txt))
+            var trimmed = text == null ? null : text.Trim();
+            bool result = false;
+            if (!string.IsNullOrEmpty(trimmed))
             {
-                int temp = -1;
-                if (Int32.TryParse(text, out temp))
+                int intValue = -1;
+                if (Int32.TryParse(text, out intValue))
                 {
-                    if (temp >= 0) right = true;
+                    if (intValue >= 0) result = true;
                 }
                 else
                 {
-                    double d = 0;
-                    if (Double.TryParse(text, out d))
+                    double doubleValue = 0;
+                    if (Double.TryParse(text, out doubleValue))
                     {
-                        if (d >= 0) right = true;
+                        if (doubleValue >= 0) result = true;
                     }
                 }
             }
-            return right;
+            return result;
         }
     }
 }
