@@ -17,7 +17,7 @@ namespace Telratix.UI
 
 
 
-        private ScrollViewer m_SV;
+        private ScrollViewer m_ScrollViewer;
 
         /// <summary>
         /// Page the list one ItemWidth left or right; each instance binds them in its constructor.
@@ -66,8 +66,7 @@ namespace Telratix.UI
         {
             // Size and background are copied when the container is created; later changes to
             // ItemWidth, ItemHeight or ItemBackground do not reach existing containers.
-            SlideListBoxItem item = new SlideListBoxItem() { Width = ItemWidth, Height = ItemHeight, Background = this.ItemBackground };
-            return item;
+            return new SlideListBoxItem() { Width = ItemWidth, Height = ItemHeight, Background = this.ItemBackground };
         }
 
         protected override bool IsItemItsOwnContainerOverride(object item)
@@ -84,14 +83,14 @@ namespace Telratix.UI
         {
             base.OnApplyTemplate();
             // Stays null if the template has no such part; the CanExecute handlers check for that.
-            m_SV = this.Template.FindName("PART_ScrollViewer", this) as ScrollViewer;
+            m_ScrollViewer = this.Template.FindName("PART_ScrollViewer", this) as ScrollViewer;
         }
 
         private void TransLeftCommandCanExecute(object sender, CanExecuteRoutedEventArgs e)
         {
             // Enabled only when scrolled more than half an item in, e.g. ItemWidth 100 needs
             // HorizontalOffset above 50. ItemWidth / 2 is integer division.
-            if (m_SV != null && m_SV.HorizontalOffset > 0 && m_SV.HorizontalOffset > (ItemWidth / 2))
+            if (m_ScrollViewer != null && m_ScrollViewer.HorizontalOffset > 0 && m_ScrollViewer.HorizontalOffset > (ItemWidth / 2))
                 e.CanExecute = true;
             else
                 e.CanExecute = false;
@@ -99,15 +98,15 @@ namespace Telratix.UI
 
         protected virtual void TransLeftCommandExecute(object sender, ExecutedRoutedEventArgs e)
         {
-            if (m_SV.HorizontalOffset > 0)
-                m_SV.ScrollToHorizontalOffset(m_SV.HorizontalOffset - ItemWidth);
+            if (m_ScrollViewer.HorizontalOffset > 0)
+                m_ScrollViewer.ScrollToHorizontalOffset(m_ScrollViewer.HorizontalOffset - ItemWidth);
         }
 
         private void TransRightCommandCanExecute(object sender, CanExecuteRoutedEventArgs e)
         {
             // Enabled only when more than half an item is left to the right of the current offset,
             // mirroring the left command.
-            if (m_SV != null && m_SV.ScrollableWidth - m_SV.HorizontalOffset > 0 && m_SV.ScrollableWidth - m_SV.HorizontalOffset > (ItemWidth / 2))
+            if (m_ScrollViewer != null && m_ScrollViewer.ScrollableWidth - m_ScrollViewer.HorizontalOffset > 0 && m_ScrollViewer.ScrollableWidth - m_ScrollViewer.HorizontalOffset > (ItemWidth / 2))
                 e.CanExecute = true;
             else
                 e.CanExecute = false;
@@ -115,8 +114,8 @@ namespace Telratix.UI
 
         protected virtual void TransRightCommandExecute(object sender, ExecutedRoutedEventArgs e)
         {
-            if (m_SV.ScrollableWidth > 0)
-                m_SV.ScrollToHorizontalOffset(m_SV.HorizontalOffset + ItemWidth);
+            if (m_ScrollViewer.ScrollableWidth > 0)
+                m_ScrollViewer.ScrollToHorizontalOffset(m_ScrollViewer.HorizontalOffset + ItemWidth);
         }
 
         public int ItemWidth
