@@ -36,10 +36,10 @@ namespace Telratix.UI
         private Button m_MinimizeButton = null;
         private Button m_RestoreButton = null;
         private Button m_CloseButton = null;
-        private ContextMenu m_UpdateButton = null;
-        private MenuItem UpDate_Name=null;
-        private MenuItem help_Name = null;
-        private Button x_cmd = null;
+        private ContextMenu m_UpdateMenu = null;
+        private MenuItem m_PasswordMenuItem=null;
+        private MenuItem m_HelpMenuItem = null;
+        private Button m_MenuButton = null;
 
 
         #endregion
@@ -138,7 +138,7 @@ namespace Telratix.UI
                 ShowMaxButton = false;
             }
             // Called with null arguments, so the handler must never read sender or e.
-            x_cmd_MouseLeftButtonDown(null,null);
+            MenuButton_MouseLeftButtonDown(null,null);
         }
          
 
@@ -385,10 +385,10 @@ namespace Telratix.UI
 
         private void SysUpdateCommandExecute(object sender, ExecutedRoutedEventArgs e)
         {
-            // m_UpdateButton comes from the template, so this throws if the command fires before
+            // m_UpdateMenu comes from the template, so this throws if the command fires before
             // OnApplyTemplate or if the template has no "Updatemenu".
-            m_UpdateButton.IsOpen = true;
-            m_UpdateButton.Visibility = Visibility.Visible;
+            m_UpdateMenu.IsOpen = true;
+            m_UpdateMenu.Visibility = Visibility.Visible;
         }
         private void MenuItem_Click(object sender, RoutedEventArgs e)
         {
@@ -552,19 +552,19 @@ namespace Telratix.UI
             m_RestoreButton = GetTemplateChild("SystemResButton") as Button;
             m_CloseButton = GetTemplateChild("SystemCloseButton") as Button;
             m_CloseButton.PreviewMouseDown += new MouseButtonEventHandler(m_CloseButton_MouseLeftButtonDown);
-            m_UpdateButton=GetTemplateChild("Updatemenu") as ContextMenu;
-            x_cmd = GetTemplateChild("cmd") as Button;
-            x_cmd.PreviewMouseDown += new MouseButtonEventHandler(x_cmd_MouseLeftButtonDown);
-            UpDate_Name= GetTemplateChild("SystemUpDate_Name") as MenuItem;
-            UpDate_Name.PreviewMouseDown += new MouseButtonEventHandler(UpDate_Name_MouseLeftButtonDown);
-            help_Name = GetTemplateChild("Systemhelp_Name") as MenuItem;
-            help_Name.PreviewMouseDown += new MouseButtonEventHandler(help_Name_MouseLeftButtonDown);
+            m_UpdateMenu=GetTemplateChild("Updatemenu") as ContextMenu;
+            m_MenuButton = GetTemplateChild("cmd") as Button;
+            m_MenuButton.PreviewMouseDown += new MouseButtonEventHandler(MenuButton_MouseLeftButtonDown);
+            m_PasswordMenuItem= GetTemplateChild("SystemUpDate_Name") as MenuItem;
+            m_PasswordMenuItem.PreviewMouseDown += new MouseButtonEventHandler(PasswordMenuItem_MouseLeftButtonDown);
+            m_HelpMenuItem = GetTemplateChild("Systemhelp_Name") as MenuItem;
+            m_HelpMenuItem.PreviewMouseDown += new MouseButtonEventHandler(HelpMenuItem_MouseLeftButtonDown);
            
           
             // Keeping the title-bar buttons and menu items unfocusable stops a click on them from
             // taking keyboard focus away from the window content.
-            UpDate_Name.Focusable  = false;
-            help_Name.Focusable   = false;
+            m_PasswordMenuItem.Focusable  = false;
+            m_HelpMenuItem.Focusable   = false;
             m_MaximizeButton.Focusable = false;
             m_MinimizeButton.Focusable = false;
             m_RestoreButton.Focusable = false;
@@ -577,7 +577,7 @@ namespace Telratix.UI
         {
         }
         //修改密码
-        private void UpDate_Name_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        private void PasswordMenuItem_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             FormPersonPMse f = new FormPersonPMse();
             f.Show();
@@ -597,7 +597,7 @@ namespace Telratix.UI
         public static void Popup(string str)
         {
         }
-        private void x_cmd_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        private void MenuButton_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         { 
         }
         //私人定制图片选择
@@ -658,7 +658,7 @@ namespace Telratix.UI
              
         }
         //帮忙-打开电子文档
-        private void help_Name_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        private void HelpMenuItem_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             try
             {
