@@ -502,12 +502,11 @@ namespace Telratix.UI
             const int WS_CAPTION = 0x00C00000;
             const int WS_THICKFRAME = 0x00040000;
             WindowInteropHelper wndHelper = new WindowInteropHelper(this);
-            int exStyle = Win32Interop.GetWindowLong(wndHelper.Handle, GWL_STYLE);
+            int style = Win32Interop.GetWindowLong(wndHelper.Handle, GWL_STYLE);
             // 去掉系统标题栏以及可调整大小的边框...
-            exStyle &= ~WS_CAPTION;
-            exStyle &= ~WS_THICKFRAME;
-            // The value read and written is the GWL_STYLE style word, despite the variable name.
-            Win32Interop.SetWindowLong(wndHelper.Handle, GWL_STYLE, exStyle);
+            style &= ~WS_CAPTION;
+            style &= ~WS_THICKFRAME;
+            Win32Interop.SetWindowLong(wndHelper.Handle, GWL_STYLE, style);
         }
 
         #endregion
@@ -523,14 +522,14 @@ namespace Telratix.UI
             WindowInteropHelper wndHelper = new WindowInteropHelper(this);
             int val = 2;
             Win32Interop.DwmSetWindowAttribute(wndHelper.Handle, 2, ref val, 4);
-            Win32Interop.Margins m = new Win32Interop.Margins
+            Win32Interop.Margins margins = new Win32Interop.Margins
             {
                 bottomHeight = nValue,
                 leftWidth = nValue,
                 rightWidth = nValue,
                 topHeight = nValue,
             };
-            Win32Interop.DwmExtendFrameIntoClientArea(wndHelper.Handle, ref m);
+            Win32Interop.DwmExtendFrameIntoClientArea(wndHelper.Handle, ref margins);
         }
         
         #endregion
@@ -579,18 +578,17 @@ namespace Telratix.UI
         //修改密码
         private void PasswordMenuItem_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            FormPersonPMse f = new FormPersonPMse();
-            f.Show();
+            new FormPersonPMse().Show();
         }
         //更换皮肤-App.config
         internal void settingApp_write(string val)//标签名 值
         {
             //获取配置文件
-            Configuration congfig = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
+            Configuration config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
             //修改appSettings中配置   
-            congfig.AppSettings.Settings["imageSSA"].Value = val;
+            config.AppSettings.Settings["imageSSA"].Value = val;
             //保存配置文件
-            congfig.Save(ConfigurationSaveMode.Modified);
+            config.Save(ConfigurationSaveMode.Modified);
             //强制重新载入配置文件
             ConfigurationManager.RefreshSection("appSettings");
         }
@@ -616,19 +614,19 @@ namespace Telratix.UI
                 //文件名
                 String newFileName = fileDialog.SafeFileName;
             
-                BitmapImage b = new BitmapImage();
-                b.BeginInit();
-                b.UriSource = new Uri(oldFilePath, UriKind.Absolute);//绝对路径
-                b.EndInit();
-                JpegBitmapEncoder j = new JpegBitmapEncoder();
-                j.Frames.Add(BitmapFrame.Create(b));
+                BitmapImage bitmap = new BitmapImage();
+                bitmap.BeginInit();
+                bitmap.UriSource = new Uri(oldFilePath, UriKind.Absolute);//绝对路径
+                bitmap.EndInit();
+                JpegBitmapEncoder encoder = new JpegBitmapEncoder();
+                encoder.Frames.Add(BitmapFrame.Create(bitmap));
                 //文件路径
                 String newFilepath = AppDomain.CurrentDomain.BaseDirectory + @"Image\" + newFileName;
                 if (!File.Exists(newFilepath))
                 {
-                    using (FileStream f = new FileStream(newFilepath, FileMode.Create, FileAccess.ReadWrite))
+                    using (FileStream stream = new FileStream(newFilepath, FileMode.Create, FileAccess.ReadWrite))
                     {
-                        j.Save(f);
+                        encoder.Save(stream);
                     }
                     settingApp_write(newFileName);
                 }
@@ -665,8 +663,8 @@ namespace Telratix.UI
                
                 // Resolved against the executable's folder, not the current working directory,
                 // which differs when launched by shortcut or another process.
-                string currentProcessDirectory = AppDomain.CurrentDomain.BaseDirectory + "帮助文档.chm";
-                Process.Start(currentProcessDirectory);
+                string helpFilePath = AppDomain.CurrentDomain.BaseDirectory + "帮助文档.chm";
+                Process.Start(helpFilePath);
             }
             catch (Exception ex)
             {
