@@ -551,27 +551,27 @@ namespace Telratix.Repast.CommonUI
             // applied to the host's window.
             if (WebBrowserFrame.ClientRectangle.Height != 0)
             {
-                int myButtonHandle = 0;
+                int hostHandle = 0;
 
-                int MyObj;
+                int region;
                 System.Drawing.Rectangle rec;
 
                 rec = WebBrowserFrame.ClientRectangle;
                 // The last two arguments are the corner ellipse's width and height. A CornerRadius
                 // of 10 therefore gives corners with a 5-pixel radius.
-                MyObj = CreateRoundRectRgn(rec.Left, rec.Top, rec.Right, rec.Bottom, CornerRadius, CornerRadius);
-                myButtonHandle = WebWindowsFormsHost.Handle.ToInt32();
-                if (myButtonHandle != 0 && MyObj != 0)
+                region = CreateRoundRectRgn(rec.Left, rec.Top, rec.Right, rec.Bottom, CornerRadius, CornerRadius);
+                hostHandle = WebWindowsFormsHost.Handle.ToInt32();
+                if (hostHandle != 0 && region != 0)
                 {
                     // After SetWindowRgn succeeds, the system owns the region handle. The final 1
                     // asks for an immediate redraw.
-                    SetWindowRgn(myButtonHandle, MyObj, 1);
+                    SetWindowRgn(hostHandle, region, 1);
                 }
 
             }
         }
         [System.Runtime.InteropServices.DllImport("GDI32.DLL")]
-        private static extern int CreateRoundRectRgn(int x1, int y1, int x2, int y2, int x3, int y3);
+        private static extern int CreateRoundRectRgn(int x1, int y1, int x2, int y2, int w, int h);
 
         [System.Runtime.InteropServices.DllImport("user32.DLL")]
         private static extern int SetWindowRgn(int hWnd, int hRgn, int bRedraw);
