@@ -30,15 +30,15 @@ namespace Telratix.Repast.CommonUI
         public static void StartAnimation(int millSeconds, double toValue, FrameworkElement element, System.Windows.PropertyPath proPath)
         {
             Storyboard storyboard = new Storyboard();
-            DoubleAnimation Animation = new DoubleAnimation
+            DoubleAnimation animation = new DoubleAnimation
             {
                 Duration = new Duration(new TimeSpan(0, 0, 0, 0, millSeconds)),
                 From = 0,
                 To = toValue
             };
-            Storyboard.SetTargetName(Animation, element.Name);
-            Storyboard.SetTargetProperty(Animation, proPath);
-            storyboard.Children.Add(Animation);
+            Storyboard.SetTargetName(animation, element.Name);
+            Storyboard.SetTargetProperty(animation, proPath);
+            storyboard.Children.Add(animation);
             storyboard.Begin(element);
         }
     }
