@@ -36,10 +36,10 @@ namespace Telratix.UI
         private Button m_MinimizeButton = null;
         private Button m_RestoreButton = null;
         private Button m_CloseButton = null;
-        private ContextMenu m_UpdateButton = null;
-        private MenuItem UpDate_Name=null;
-        private MenuItem help_Name = null;
-        private Button x_cmd = null;
+        private ContextMenu m_UpdateMenu = null;
+        private MenuItem m_PasswordMenuItem=null;
+        private MenuItem m_HelpMenuItem = null;
+        private Button m_MenuButton = null;
 
 
         #endregion
@@ -138,7 +138,7 @@ namespace Telratix.UI
                 ShowMaxButton = false;
             }
             // Called with null arguments, so the handler must never read sender or e.
-            x_cmd_MouseLeftButtonDown(null,null);
+            MenuButton_MouseLeftButtonDown(null,null);
         }
          
 
@@ -385,10 +385,10 @@ namespace Telratix.UI
 
         private void SysUpdateCommandExecute(object sender, ExecutedRoutedEventArgs e)
         {
-            // m_UpdateButton comes from the template, so this throws if the command fires before
+            // m_UpdateMenu comes from the template, so this throws if the command fires before
             // OnApplyTemplate or if the template has no "Updatemenu".
-            m_UpdateButton.IsOpen = true;
-            m_UpdateButton.Visibility = Visibility.Visible;
+            m_UpdateMenu.IsOpen = true;
+            m_UpdateMenu.Visibility = Visibility.Visible;
         }
         private void MenuItem_Click(object sender, RoutedEventArgs e)
         {
@@ -502,12 +502,11 @@ namespace Telratix.UI
             const int WS_CAPTION = 0x00C00000;
             const int WS_THICKFRAME = 0x00040000;
             WindowInteropHelper wndHelper = new WindowInteropHelper(this);
-            int exStyle = Win32Interop.GetWindowLong(wndHelper.Handle, GWL_STYLE);
+            int style = Win32Interop.GetWindowLong(wndHelper.Handle, GWL_STYLE);
             // 去掉系统标题栏以及可调整大小的边框...
-            exStyle &= ~WS_CAPTION;
-            exStyle &= ~WS_THICKFRAME;
-            // The value read and written is the GWL_STYLE style word, despite the variable name.
-            Win32Interop.SetWindowLong(wndHelper.Handle, GWL_STYLE, exStyle);
+            style &= ~WS_CAPTION;
+            style &= ~WS_THICKFRAME;
+            Win32Interop.SetWindowLong(wndHelper.Handle, GWL_STYLE, style);
         }
 
         #endregion
@@ -523,14 +522,14 @@ namespace Telratix.UI
             WindowInteropHelper wndHelper = new WindowInteropHelper(this);
             int val = 2;
             Win32Interop.DwmSetWindowAttribute(wndHelper.Handle, 2, ref val, 4);
-            Win32Interop.Margins m = new Win32Interop.Margins
+            Win32Interop.Margins margins = new Win32Interop.Margins
             {
                 bottomHeight = nValue,
                 leftWidth = nValue,
                 rightWidth = nValue,
                 topHeight = nValue,
             };
-            Win32Interop.DwmExtendFrameIntoClientArea(wndHelper.Handle, ref m);
+            Win32Interop.DwmExtendFrameIntoClientArea(wndHelper.Handle, ref margins);
         }
         
         #endregion
@@ -552,19 +551,19 @@ namespace Telratix.UI
             m_RestoreButton = GetTemplateChild("SystemResButton") as Button;
             m_CloseButton = GetTemplateChild("SystemCloseButton") as Button;
             m_CloseButton.PreviewMouseDown += new MouseButtonEventHandler(m_CloseButton_MouseLeftButtonDown);
-            m_UpdateButton=GetTemplateChild("Updatemenu") as ContextMenu;
-            x_cmd = GetTemplateChild("cmd") as Button;
-            x_cmd.PreviewMouseDown += new MouseButtonEventHandler(x_cmd_MouseLeftButtonDown);
-            UpDate_Name= GetTemplateChild("SystemUpDate_Name") as MenuItem;
-            UpDate_Name.PreviewMouseDown += new MouseButtonEventHandler(UpDate_Name_MouseLeftButtonDown);
-            help_Name = GetTemplateChild("Systemhelp_Name") as MenuItem;
-            help_Name.PreviewMouseDown += new MouseButtonEventHandler(help_Name_MouseLeftButtonDown);
+            m_UpdateMenu=GetTemplateChild("Updatemenu") as ContextMenu;
+            m_MenuButton = GetTemplateChild("cmd") as Button;
+            m_MenuButton.PreviewMouseDown += new MouseButtonEventHandler(MenuButton_MouseLeftButtonDown);
+            m_PasswordMenuItem= GetTemplateChild("SystemUpDate_Name") as MenuItem;
+            m_PasswordMenuItem.PreviewMouseDown += new MouseButtonEventHandler(PasswordMenuItem_MouseLeftButtonDown);
+            m_HelpMenuItem = GetTemplateChild("Systemhelp_Name") as MenuItem;
+            m_HelpMenuItem.PreviewMouseDown += new MouseButtonEventHandler(HelpMenuItem_MouseLeftButtonDown);
            
           
             // Keeping the title-bar buttons and menu items unfocusable stops a click on them from
             // taking keyboard focus away from the window content.
-            UpDate_Name.Focusable  = false;
-            help_Name.Focusable   = false;
+            m_PasswordMenuItem.Focusable  = false;
+            m_HelpMenuItem.Focusable   = false;
             m_MaximizeButton.Focusable = false;
             m_MinimizeButton.Focusable = false;
             m_RestoreButton.Focusable = false;
@@ -577,27 +576,26 @@ namespace Telratix.UI
         {
         }
         //修改密码
-        private void UpDate_Name_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        private void PasswordMenuItem_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            FormPersonPMse f = new FormPersonPMse();
-            f.Show();
+            new FormPersonPMse().Show();
         }
         //更换皮肤-App.config
         internal void settingApp_write(string val)//标签名 值
         {
             //获取配置文件
-            Configuration congfig = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
+            Configuration config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
             //修改appSettings中配置   
-            congfig.AppSettings.Settings["imageSSA"].Value = val;
+            config.AppSettings.Settings["imageSSA"].Value = val;
             //保存配置文件
-            congfig.Save(ConfigurationSaveMode.Modified);
+            config.Save(ConfigurationSaveMode.Modified);
             //强制重新载入配置文件
             ConfigurationManager.RefreshSection("appSettings");
         }
         public static void Popup(string str)
         {
         }
-        private void x_cmd_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        private void MenuButton_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         { 
         }
         //私人定制图片选择
@@ -616,19 +614,19 @@ namespace Telratix.UI
                 //文件名
                 String newFileName = fileDialog.SafeFileName;
             
-                BitmapImage b = new BitmapImage();
-                b.BeginInit();
-                b.UriSource = new Uri(oldFilePath, UriKind.Absolute);//绝对路径
-                b.EndInit();
-                JpegBitmapEncoder j = new JpegBitmapEncoder();
-                j.Frames.Add(BitmapFrame.Create(b));
+                BitmapImage bitmap = new BitmapImage();
+                bitmap.BeginInit();
+                bitmap.UriSource = new Uri(oldFilePath, UriKind.Absolute);//绝对路径
+                bitmap.EndInit();
+                JpegBitmapEncoder encoder = new JpegBitmapEncoder();
+                encoder.Frames.Add(BitmapFrame.Create(bitmap));
                 //文件路径
                 String newFilepath = AppDomain.CurrentDomain.BaseDirectory + @"Image\" + newFileName;
                 if (!File.Exists(newFilepath))
                 {
-                    using (FileStream f = new FileStream(newFilepath, FileMode.Create, FileAccess.ReadWrite))
+                    using (FileStream stream = new FileStream(newFilepath, FileMode.Create, FileAccess.ReadWrite))
                     {
-                        j.Save(f);
+                        encoder.Save(stream);
                     }
                     settingApp_write(newFileName);
                 }
@@ -658,15 +656,15 @@ namespace Telratix.UI
              
         }
         //帮忙-打开电子文档
-        private void help_Name_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        private void HelpMenuItem_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             try
             {
                
                 // Resolved against the executable's folder, not the current working directory,
                 // which differs when launched by shortcut or another process.
-                string currentProcessDirectory = AppDomain.CurrentDomain.BaseDirectory + "帮助文档.chm";
-                Process.Start(currentProcessDirectory);
+                string helpFilePath = AppDomain.CurrentDomain.BaseDirectory + "帮助文档.chm";
+                Process.Start(helpFilePath);
             }
             catch (Exception ex)
             {
