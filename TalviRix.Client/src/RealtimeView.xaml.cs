@@ -4,7 +4,7 @@ using System.Windows.Controls;
 namespace TalviRix.Client
 {
     /// <summary>
-    /// 1_realtimeview.xaml 的交互逻辑
+    /// RealtimeView.xaml 的交互逻辑
     /// </summary>
     public partial class RealtimeView : UserControl
     {
