@@ -67,7 +67,7 @@ namespace TalviRix.Client
         /// This is the push helper's config file, relative to the process working directory. The
         /// recording folder is read from it.
         /// </summary>
-        private string _path = Path.Combine(Environment.CurrentDirectory, "ObsPushs\\ObsPush\\bin\\64bit\\config.ini");
+        private string obsPushConfigPath = Path.Combine(Environment.CurrentDirectory, "ObsPushs\\ObsPush\\bin\\64bit\\config.ini");
         private LiveBroadcastView lbView;
 
         /// <summary>
@@ -146,15 +146,15 @@ namespace TalviRix.Client
             System.Collections.Generic.List<TImSdk.Message> messageList = JsonConvert.DeserializeObject<List<TImSdk.Message>>(json_msg_array);
             // Only the first message is read. The payload must hold at least one message with at
             // least one element. The type check looks only at the first element.
-            var elems = messageList[0].Message_Elem_Array[0];
-            if (elems.Elem_Type == TIMElemType.GroupSystem)
+            var firstElem = messageList[0].Message_Elem_Array[0];
+            if (firstElem.Elem_Type == TIMElemType.GroupSystem)
             {
                 // Every element is cast to GroupReportElem, so the last element's user data is the
                 // notice that gets shown.
                 foreach (var elem in messageList[0].Message_Elem_Array)
                 {
-                    GroupReportElem tempElem = (GroupReportElem)elem;
-                    InformsBroadcast = tempElem.Group_Report_Elem_User_Data.ToString();
+                    GroupReportElem reportElem = (GroupReportElem)elem;
+                    InformsBroadcast = reportElem.Group_Report_Elem_User_Data.ToString();
                 }
             }
             // This is assigned even when the message is not a group system message. In that case
@@ -524,21 +524,21 @@ namespace TalviRix.Client
         /// <summary>
         /// 本地录制存放的地址
         /// </summary>
-        public string _Path
+        public string ObsPushConfigPath
         {
-            get => _path;
+            get => obsPushConfigPath;
             set
             {
-                if (string.Equals(_path, value, StringComparison.Ordinal)) return;
-                _path = value;
-                OnPropertyChanged(() => _Path);
+                if (string.Equals(obsPushConfigPath, value, StringComparison.Ordinal)) return;
+                obsPushConfigPath = value;
+                OnPropertyChanged(() => ObsPushConfigPath);
             }
         }
 
         /// <summary>
         /// 麦克风成员
         /// </summary>
-        public List<TalviRix_MeetingMembersInfo> _MeetingMembersInfos => httpAccessor.MeetUserMembers;
+        public List<TalviRix_MeetingMembersInfo> MeetingMembersInfos => httpAccessor.MeetUserMembers;
         #endregion
 
         #region METHOU
@@ -620,9 +620,9 @@ namespace TalviRix.Client
         /// </summary>
         public void SetRecordingDir()
         {
-            // Reads VideoPath from the [BASIC] section of the helper's config.ini at _Path, with
+            // Reads VideoPath from the [BASIC] section of the helper's config.ini at ObsPushConfigPath, with
             // an empty default. The shell then opens that path.
-            RocdingAddressMessage = configIniHelper.ReadIniData("BASIC", "VideoPath", "", _Path);
+            RocdingAddressMessage = configIniHelper.ReadIniData("BASIC", "VideoPath", "", ObsPushConfigPath);
             System.Diagnostics.Process.Start(RocdingAddressMessage);
         }
 
@@ -647,7 +647,7 @@ namespace TalviRix.Client
             if (e.Args.Command == CustomCommand.Guest_OpenShareScreen)
             {
                 // Another sharer's client asked this one to stop, so the local share ends. The
-                // host's forced share at 1158 depends on this.
+                // host's forced share depends on this.
                 if (trtcAccessor.IsShareScreenOn)
                     trtcAccessor.TurnShareScreenOff();
             }
@@ -748,7 +748,7 @@ namespace TalviRix.Client
             {//关闭单个人的麦
                 trtcAccessor.TurnMic(false);
             }
-            else if (e.Args.Command == CustomCommand.EvenMichaelEnable && MeetMember.meetRole == 6)
+            else if (e.Args.Command == CustomCommand.EvenMichaelEnable && MeetMember.meetRole == (int)CustomMembers.Chair)
             {//打开麦克风管理
                 if (IsEvenMichaelEnabled)
                 {//正常打开麦克风管理
@@ -761,7 +761,7 @@ namespace TalviRix.Client
                     httpAccessor.WsSendSingle(e.Args.SocketCommand.SendUserGuid, CustomCommand.EvenMichaelNo);
                 }
             }
-            else if (e.Args.Command == CustomCommand.EvenMichaelDisable && MeetMember.meetRole == 6)
+            else if (e.Args.Command == CustomCommand.EvenMichaelDisable && MeetMember.meetRole == (int)CustomMembers.Chair)
             {//关闭麦克风管理
                 await eventAggregator.PublishOnUIThreadAsync(new Framework.Models.EvenMichaelNotification(e.Args.evenMichaels.EvenName, e.Args.evenMichaels.EvenPhone, Framework.Models.EvenMichaelNotification.EvenState.Close));
             }
@@ -846,10 +846,10 @@ namespace TalviRix.Client
             }
 
             // If any process named TalviRixObsPush is already running, no second helper is started.
-            var precarrysss = System.Diagnostics.Process.GetProcesses();
-            for (int i = 0; i < precarrysss.GetLength(0); i++)
+            var processes = System.Diagnostics.Process.GetProcesses();
+            for (int i = 0; i < processes.GetLength(0); i++)
             {
-                if (precarrysss[i].ProcessName.Equals("TalviRixObsPush"))
+                if (processes[i].ProcessName.Equals("TalviRixObsPush"))
                     return;
             }
 
@@ -873,7 +873,7 @@ namespace TalviRix.Client
             ActivateItem(LiveVideoScreen);
             // These subscriptions are paired with the unsubscriptions in OnDeactivate, so a
             // reactivation does not double the handlers.
-            trtcAccessor.DeviceChanged += TrtcAccessor_mVedioSettingForm;
+            trtcAccessor.DeviceChanged += TrtcAccessor_DeviceChanged;
 
             EventServer.kickedOfflineEvent += EventServer_kickedOfflineEvent;
         }
@@ -943,8 +943,8 @@ namespace TalviRix.Client
                 for (UInt32 i = 0; i < collection.getCount(); i++)
                 {
                     var guid = collection.getDevicePID(i);
-                    var culture = collection.getDeviceName(i);
-                    KeyValuePair<string, string> option = new KeyValuePair<string, string>(guid, culture);
+                    var deviceName = collection.getDeviceName(i);
+                    KeyValuePair<string, string> option = new KeyValuePair<string, string>(guid, deviceName);
                     MicDevices.Add(option);
                     // The selection follows the SDK's current mic. If no id matches,
                     // SelectedMicIndex keeps its previous value.
@@ -956,13 +956,13 @@ namespace TalviRix.Client
 
                 CameraDevices.Clear();
                 //摄像头
-                var videoManager = trtcAccessor.Trtc.getDeviceManager().getDevicesList(TRTCDeviceType.TRTCDeviceTypeCamera);
+                var cameraCollection = trtcAccessor.Trtc.getDeviceManager().getDevicesList(TRTCDeviceType.TRTCDeviceTypeCamera);
                 var videoId = trtcAccessor.Trtc.getDeviceManager().getCurrentDevice(TRTCDeviceType.TRTCDeviceTypeCamera).getDevicePID();
-                for (UInt32 i = 0; i < videoManager.getCount(); i++)
+                for (UInt32 i = 0; i < cameraCollection.getCount(); i++)
                 {
-                    var guid = videoManager.getDevicePID(i);
-                    var culture = videoManager.getDeviceName(i);
-                    KeyValuePair<string, string> option = new KeyValuePair<string, string>(guid, culture);
+                    var guid = cameraCollection.getDevicePID(i);
+                    var deviceName = cameraCollection.getDeviceName(i);
+                    KeyValuePair<string, string> option = new KeyValuePair<string, string>(guid, deviceName);
                     CameraDevices.Add(option);
                     if (videoId == guid)
                     {//当前设备
@@ -980,12 +980,12 @@ namespace TalviRix.Client
         /// <summary>
         /// 麦克风开/关
         /// </summary>
-        /// <param name="isOffMic"></param>
-        public void OffOnMic(bool isOffMic)
+        /// <param name="turnOn"></param>
+        public void OffOnMic(bool turnOn)
         {
             try
             {
-                trtcAccessor.TurnMic(isOffMic);
+                trtcAccessor.TurnMic(turnOn);
             }
             catch (Exception ex)
             {
@@ -996,12 +996,12 @@ namespace TalviRix.Client
         /// <summary>
         /// 摄像头 开/关
         /// </summary>
-        /// <param name="isOffCamera"></param>
-        public void OffOnCamera(bool isOffCamera)
+        /// <param name="turnOn"></param>
+        public void OffOnCamera(bool turnOn)
         {
             try
             {
-                trtcAccessor.TurnCamera(isOffCamera);
+                trtcAccessor.TurnCamera(turnOn);
             }
             catch (Exception ex)
             {
@@ -1089,7 +1089,7 @@ namespace TalviRix.Client
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void TrtcAccessor_mVedioSettingForm(object sender, RENRILIO.Widgets.TRTVedioSetting e)
+        private void TrtcAccessor_DeviceChanged(object sender, RENRILIO.Widgets.TRTVedioSetting e)
         {
             // Only the list for the device type that changed is rebuilt.
             if (e.type == TRTCDeviceType.TRTCDeviceTypeMic)
@@ -1110,21 +1110,21 @@ namespace TalviRix.Client
                 if (trtcAccessor.Trtc == null) return;
 
                 CameraDevices.Clear();
-                var videoManager = trtcAccessor.Trtc.getDeviceManager().getDevicesList(TRTCDeviceType.TRTCDeviceTypeCamera);
+                var cameraCollection = trtcAccessor.Trtc.getDeviceManager().getDevicesList(TRTCDeviceType.TRTCDeviceTypeCamera);
                 var videoId = trtcAccessor.Trtc.getDeviceManager().getCurrentDevice(TRTCDeviceType.TRTCDeviceTypeCamera).getDevicePID();
                 // With no cameras, one default pair with null key and name is added. The list then
                 // always has an item, and index 0 stays a valid selection.
-                if (videoManager.getCount() == 0)
+                if (cameraCollection.getCount() == 0)
                 {
                     CameraDevices.Add(new KeyValuePair<string, string>());
                     SelectedCameraIndex = 0;
                     return;
                 }
-                for (UInt32 i = 0; i < videoManager.getCount(); i++)
+                for (UInt32 i = 0; i < cameraCollection.getCount(); i++)
                 {
-                    var guid = videoManager.getDevicePID(i);
-                    var culture = videoManager.getDeviceName(i);
-                    KeyValuePair<string, string> option = new KeyValuePair<string, string>(guid, culture);
+                    var guid = cameraCollection.getDevicePID(i);
+                    var deviceName = cameraCollection.getDeviceName(i);
+                    KeyValuePair<string, string> option = new KeyValuePair<string, string>(guid, deviceName);
                     CameraDevices.Add(option);
                     // The selection follows the device the SDK reports as current. If none
                     // matches, SelectedCameraIndex keeps its previous value.
@@ -1165,8 +1165,8 @@ namespace TalviRix.Client
                 for (UInt32 i = 0; i < collection.getCount(); i++)
                 {
                     var guid = collection.getDevicePID(i);
-                    var culture = collection.getDeviceName(i);
-                    KeyValuePair<string, string> option = new KeyValuePair<string, string>(guid, culture);
+                    var deviceName = collection.getDeviceName(i);
+                    KeyValuePair<string, string> option = new KeyValuePair<string, string>(guid, deviceName);
                     MicDevices.Add(option);
                     if (DeviceId == guid)
                     {//当前设备
@@ -1330,7 +1330,7 @@ namespace TalviRix.Client
             if (this.MiniLocalVideoScreen.IsActive)
                 this.MiniLocalVideoScreen.TryClose();
             // This unsubscribes from the events subscribed in OnActivate.
-            trtcAccessor.DeviceChanged -= TrtcAccessor_mVedioSettingForm;
+            trtcAccessor.DeviceChanged -= TrtcAccessor_DeviceChanged;
             EventServer.kickedOfflineEvent -= EventServer_kickedOfflineEvent;
             // The notice handler, subscribed at construction, is dropped when the room closes.
             if (close)
@@ -1372,9 +1372,9 @@ namespace TalviRix.Client
         {
             base.OnViewAttached(view, context);
 
-            if (view is LiveBroadcastView obj)
+            if (view is LiveBroadcastView liveBroadcastView)
             {
-                LbView = obj;
+                LbView = liveBroadcastView;
             }
         }
 
@@ -1394,7 +1394,7 @@ namespace TalviRix.Client
         {
             // The first member with the Director role receives the ids on the new page. If there
             // is no director, the page still turns locally but nothing is sent.
-            var MSC_MemberInfo = _MeetingMembersInfos.Where(x => x.meetRole == (int)CustomMembers.Director).FirstOrDefault();
+            var director = MeetingMembersInfos.Where(x => x.meetRole == (int)CustomMembers.Director).FirstOrDefault();
             if (LiveVideoScreen.PageIndex > 0)
             {
                 LiveVideoScreen.PageNext = -1;
@@ -1402,11 +1402,11 @@ namespace TalviRix.Client
                 // page is what gets loaded. PageNext is set to -1 just above to mark backward
                 // paging.
                 var list = this.LiveVideoScreen.TurnPage(--LiveVideoScreen.PageIndex, LiveVideoScreen.PageNext);
-                var me = list.Select(x => x.Member.MeetMembersId).ToList();
-                if (MSC_MemberInfo != null)
+                var memberIds = list.Select(x => x.Member.MeetMembersId).ToList();
+                if (director != null)
                 {
                     // Sends the member ids now visible on this page to the director only.
-                    this.httpAccessor.WsSendPageSingle(MSC_MemberInfo.MeetMembersId, CustomCommand.Page, me);
+                    this.httpAccessor.WsSendPageSingle(director.MeetMembersId, CustomCommand.Page, memberIds);
                 }
             }
         }
@@ -1414,7 +1414,7 @@ namespace TalviRix.Client
         public void NextPage()
         {
 
-            var MSC_MemberInfo = _MeetingMembersInfos.Where(x => x.meetRole == (int)CustomMembers.Director).FirstOrDefault();
+            var director = MeetingMembersInfos.Where(x => x.meetRole == (int)CustomMembers.Director).FirstOrDefault();
             // The last page index is ceil(members / page size) - 1, so paging forward is allowed
             // only while PageIndex is below it. With 10 members and a page size of 4, ceil(2.5) =
             // 3 and the last index is 2, so NextPage works from pages 0 and 1 only. The cast to
@@ -1426,11 +1426,11 @@ namespace TalviRix.Client
                 // The pre-increment moves PageIndex before TurnPage reads it, so TurnPage receives
                 // the new page. PageNext must already be set to +1 to give the direction.
                 var list = this.LiveVideoScreen.TurnPage(++LiveVideoScreen.PageIndex, LiveVideoScreen.PageNext);
-                var me = list.Select(x => x.Member.MeetMembersId).ToList();
-                if (MSC_MemberInfo != null)
+                var memberIds = list.Select(x => x.Member.MeetMembersId).ToList();
+                if (director != null)
                 {
                     // Sends the member ids now visible on this page to the director only.
-                    this.httpAccessor.WsSendPageSingle(MSC_MemberInfo.MeetMembersId, CustomCommand.Page, me);
+                    this.httpAccessor.WsSendPageSingle(director.MeetMembersId, CustomCommand.Page, memberIds);
                 }
             }
         }
