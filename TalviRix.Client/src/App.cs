@@ -34,7 +34,7 @@ namespace TalviRix.Client
         }
 
 
-        public string _Path { get; set; } = Path.Combine(Environment.CurrentDirectory, @"ObsPushs\ObsPush\bin\64bit\config.ini");
+        public string ObsPushConfigPath { get; set; } = Path.Combine(Environment.CurrentDirectory, @"ObsPushs\ObsPush\bin\64bit\config.ini");
 
         private void KillObsPush()
         {
@@ -67,16 +67,16 @@ namespace TalviRix.Client
 
         public void SetRecord()
         {
-            string file_Path = IoC.Get<ConfigIniHelper>().ReadIniData("BASIC", "VideoPath", "", _Path);
-            if (string.IsNullOrEmpty(file_Path))
+            string videoPath = IoC.Get<ConfigIniHelper>().ReadIniData("BASIC", "VideoPath", "", ObsPushConfigPath);
+            if (string.IsNullOrEmpty(videoPath))
             {
-                string file_path = Path.Combine(Environment.CurrentDirectory, "TalviRixClient_Video");
-                if (!Directory.Exists(file_path))
+                string videoFolder = Path.Combine(Environment.CurrentDirectory, "TalviRixClient_Video");
+                if (!Directory.Exists(videoFolder))
                 {
-                    Directory.CreateDirectory(file_path);
+                    Directory.CreateDirectory(videoFolder);
                 }
-                string to_slash = file_path.Replace("\\", "/");
-                IoC.Get<ConfigIniHelper>().WriteIniData("BASIC", "VideoPath", to_slash, _Path);
+                string to_slash = videoFolder.Replace("\\", "/");
+                IoC.Get<ConfigIniHelper>().WriteIniData("BASIC", "VideoPath", to_slash, ObsPushConfigPath);
             }
         }
 
@@ -84,23 +84,23 @@ namespace TalviRix.Client
         {
             string local_file = Path.Combine(Bag.WorkFolder, "data.db");
           
-            string bQ_file = Path.Combine(Environment.CurrentDirectory, "Vimx_BQ\\data.db");
+            string bundledDbFile = Path.Combine(Environment.CurrentDirectory, "Vimx_BQ\\data.db");
             if (!System.IO.File.Exists(local_file)){
                 // 创建文件
-                System.IO.FileInfo file = new System.IO.FileInfo(bQ_file);
+                System.IO.FileInfo file = new System.IO.FileInfo(bundledDbFile);
                 file.CopyTo(local_file, false);
-                string bq_file = Bag.BQ_ImportFolder;
-                if (!Directory.Exists(bq_file))
+                string importFolder = Bag.BQ_ImportFolder;
+                if (!Directory.Exists(importFolder))
                 {
-                    Directory.CreateDirectory(bq_file);
+                    Directory.CreateDirectory(importFolder);
                 }
-                DirectoryInfo folder = new DirectoryInfo(Bag.MyFolder);
+                DirectoryInfo folder = new DirectoryInfo(Bag.BQ_ImageFolder);
                 FileSystemInfo[] files = folder.GetFiles();
 
                 // 遍历
-                foreach (FileSystemInfo file1 in files)
+                foreach (FileSystemInfo imageFile in files)
                 {
-                    System.IO.File.Copy(file1.FullName, bq_file + "\\" + file1.Name, true); //3 参数为 覆盖 或 不覆盖 目标磁盘上已经存在的同名文件,true表示覆盖
+                    System.IO.File.Copy(imageFile.FullName, importFolder + "\\" + imageFile.Name, true); //3 参数为 覆盖 或 不覆盖 目标磁盘上已经存在的同名文件,true表示覆盖
                 }
             }
         }

@@ -18,7 +18,7 @@ namespace TalviRix.Client
 
             BQ_ImportFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "YunTong", "ImportData", "标签");
 
-            MyFolder = Path.Combine(Environment.CurrentDirectory, "Vimx_BQ_Image");
+            BQ_ImageFolder = Path.Combine(Environment.CurrentDirectory, "Vimx_BQ_Image");
 
             DirectorMaterialHolderBrush = new BrushConverter().ConvertFromString("#1e2227") as Brush;
 
@@ -35,7 +35,7 @@ namespace TalviRix.Client
 
         public static string BQ_ImportFolder { get; }
 
-        public static string MyFolder { get; }
+        public static string BQ_ImageFolder { get; }
 
         public static bool AutoEnterMeeting { get; set; }
 
