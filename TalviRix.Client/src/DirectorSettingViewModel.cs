@@ -116,7 +116,7 @@ namespace TalviRix.Client
         /// <summary>
         /// 路径
         /// </summary>
-        public string _Path
+        public string ObsPushConfigPath
         {
             get
             {
@@ -128,7 +128,7 @@ namespace TalviRix.Client
                     return;
 
                 _configPath = value;
-                OnPropertyChanged(new PropertyChangedEventArgs(nameof(_Path)));
+                OnPropertyChanged(new PropertyChangedEventArgs(nameof(ObsPushConfigPath)));
             }
         }
         private bool _IsTimeCountDownEnabled = true;
@@ -200,9 +200,9 @@ namespace TalviRix.Client
             // logged here and the countdown keeps its current values.
             try
             {
-                TalviRix_CountDown op = await httpAccessor.SelectCountDownAsync();
-                IsTimeCountDownEnabled = op.CountDown;
-                TimeCountDown = op.CountDownTime;
+                TalviRix_CountDown countDown = await httpAccessor.SelectCountDownAsync();
+                IsTimeCountDownEnabled = countDown.CountDown;
+                TimeCountDown = countDown.CountDownTime;
             }
             catch (Exception ex)
             {
@@ -226,14 +226,14 @@ namespace TalviRix.Client
                         return;
                     }
 
-                    var sam = new TalviRix_StreamAddress
+                    var streamAddress = new TalviRix_StreamAddress
                     {
                         StreamAddress = SendAddressMessage
                     };
 
                     // The server is updated first. The UDP broadcast then makes every director
                     // console switch to the new push address.
-                    await httpAccessor.UpdateSertamAddressAsync(sam);
+                    await httpAccessor.UpdateSertamAddressAsync(streamAddress);
 
                     //发送UDP,让所有导播台更新推流地址
                     obsDirectorAccessor.UdpSend(SendAddressMessage, stPushStreamMsg_Push_Req.enum_PushStreamCommandID.SET_ADD_PUSH_STREAM);
@@ -247,7 +247,7 @@ namespace TalviRix.Client
                     await httpAccessor.UpdateCountDownAsync(renrilio_Down);
 
                     //更新录制路径
-                    configIniHelper.WriteIniData("BASIC", "VideoPath", RocdingAddressMessage, _Path);
+                    configIniHelper.WriteIniData("BASIC", "VideoPath", RocdingAddressMessage, ObsPushConfigPath);
 
                     setting.ImportFolder = ImportFolder;
                     // The import folder is saved locally last. If any earlier step throws, the
@@ -283,7 +283,7 @@ namespace TalviRix.Client
                 ImportFolder = loaded.ImportFolder;
                 var address = await httpAccessor.SelectSertamAddressAsync();
                 SendAddressMessage = address.StreamAddress;
-                RocdingAddressMessage = configIniHelper.ReadIniData("BASIC", "VideoPath", "", _Path);
+                RocdingAddressMessage = configIniHelper.ReadIniData("BASIC", "VideoPath", "", ObsPushConfigPath);
                 setting = loaded;
             }
             catch (Exception ex)
