@@ -96,9 +96,9 @@ namespace TalviRix.Client
 
             }
             //视听模式
-            var tmp = BigVideo;
+            var previousBigVideo = BigVideo;
             BigVideo = null;
-            ActivateItem(tmp);
+            ActivateItem(previousBigVideo);
         }
 
 
@@ -132,12 +132,12 @@ namespace TalviRix.Client
             Items.Remove(camera);
             // Any previous large video goes back into the grid before the clicked tile takes its
             // place.
-            var tmp = BigVideo;
+            var previousBigVideo = BigVideo;
 
-            if (tmp != null)
+            if (previousBigVideo != null)
             {
                 BigVideo = null;
-                ActivateItem(tmp);
+                ActivateItem(previousBigVideo);
             }
             BigVideo = camera;
         }
@@ -168,12 +168,12 @@ namespace TalviRix.Client
             try
             {
                 //状态改变后由RemoteUsers更改其他参会者的IsCameraOn
-                var _item = RoomMembers.FirstOrDefault(dd => dd.Member.MeetMembersId == e.StreamId);
-                if (_item != null)
+                var roomMember = RoomMembers.FirstOrDefault(dd => dd.Member.MeetMembersId == e.StreamId);
+                if (roomMember != null)
                     switch (e.Operate)
                     {
                         case TrtcOperateType.Camera:
-                            _item.IsCameraOn = e.State;
+                            roomMember.IsCameraOn = e.State;
                             break;
                         case TrtcOperateType.Mic:
                             break;
@@ -357,15 +357,9 @@ namespace TalviRix.Client
         {
             try
             {
-                var tmpList = trtcAccessor.MeetMembers;
-
-                var tmpList2 = httpAccessor.MeetUserMembers;
-
-                var tmp = httpAccessor.MeetMember;
-
-                myVideoItem.Member = tmp;
+                myVideoItem.Member = httpAccessor.MeetMember;
                 myVideoItem.IsLocal = true;
-                if (myVideoItem.IsLocal && myVideoItem.Member.meetRole == 6)
+                if (myVideoItem.IsLocal && myVideoItem.Member.meetRole == (int)CustomMembers.Compere)
                 {
                     myVideoItem.IsAssistant = true;
                 }
@@ -453,8 +447,8 @@ namespace TalviRix.Client
         {
             // True when a later page exists. The last page index is ceil(count / 9) - 1, so 10
             // members give pages 0 and 1, and 9 members give only page 0.
-            bool isSet = PageIndex < Math.Ceiling((double)RoomMembers.Count / (double)PageSize) - 1;
-            if (isSet)
+            bool hasNextPage = PageIndex < Math.Ceiling((double)RoomMembers.Count / PageSize) - 1;
+            if (hasNextPage)
             {
                 return true;
             }
@@ -468,8 +462,8 @@ namespace TalviRix.Client
         public void  NextPage()
         {
             
-            bool isSet = PageIndex < Math.Ceiling((double)RoomMembers.Count / (double)PageSize) - 1;
-            if (isSet)//未到最后一页的情况加一
+            bool hasNextPage = PageIndex < Math.Ceiling((double)RoomMembers.Count / PageSize) - 1;
+            if (hasNextPage)//未到最后一页的情况加一
             {
                 PageNext = 1;
                 TurnPage(++PageIndex, PageNext);
@@ -483,11 +477,11 @@ namespace TalviRix.Client
         /// 翻页方法
         /// </summary>
         /// <param name="pageIndex">第几页</param>
-        public List<MultiVideoItemViewModel> TurnPage(int pageIndex, int PageNext)
+        public List<MultiVideoItemViewModel> TurnPage(int pageIndex, int direction)
         {
             // Page_i moves in step with the direction: -1 decrements it, and any other value
             // increments it.
-            if(PageNext==-1)
+            if(direction==-1)
             {
                 Page_i--;
             }
@@ -495,7 +489,7 @@ namespace TalviRix.Client
             {
                 Page_i++;
             }
-            List<MultiVideoItemViewModel> tmpRemove = null;
+            List<MultiVideoItemViewModel> pageMembers = null;
             // The upper bound is the member count, not the page count. Requests outside this range
             // still refresh the tiles but keep the existing items.
             if (pageIndex >= 0 && pageIndex <= RoomMembers.Count)
@@ -513,7 +507,7 @@ namespace TalviRix.Client
             }
 
             //刷新本人以外的成员人数（刷新就是当点击翻页时，将Item 切换）
-            tmpRemove = RefreshItems();
+            pageMembers = RefreshItems();
             // After the grid is rebuilt, teaching mode again takes the first tile of the new page
             // as the large video.
             if (IsTeachingMode)
@@ -526,7 +520,7 @@ namespace TalviRix.Client
                     Items.Remove(Items.FirstOrDefault());
                 }
             }
-            return tmpRemove;
+            return pageMembers;
         }
 
         private ITRTCCloud trtcCloud;
@@ -544,14 +538,14 @@ namespace TalviRix.Client
         private bool _IsLocalCameraOn;
 
         private bool _IsLocalMicOn;
-        readonly SourceCache<MultiVideoItemViewModel, string> materialsCache = new SourceCache<MultiVideoItemViewModel, string>(tt=>tt.Key);
+        readonly SourceCache<MultiVideoItemViewModel, string> roomMembersCache = new SourceCache<MultiVideoItemViewModel, string>(tt=>tt.Key);
 
         /// <summary>
         /// 刷新方法
         /// </summary>
         private List<MultiVideoItemViewModel> RefreshItems()
         {
-            var tmpRemove = new List<MultiVideoItemViewModel>();
+            var pageMembers = new List<MultiVideoItemViewModel>();
 
             // Fills the grid only while it holds fewer tiles than both the members left from this
             // page onward and the page size. For example, with 20 members on page index 2, 20 - 18
@@ -564,26 +558,26 @@ namespace TalviRix.Client
                 // returned.
                 if (trtcAccessor.IsShareScreenOn)
                 {
-                    return tmpRemove;
+                    return pageMembers;
                 }
 
                 
                 //此处先筛选不在面板上的RoomMember
-                var RemovALL = RoomMembers.Where(a => !Items.Select(b => b.UserId).Contains(a.UserId)).ToList();
+                var membersNotInGrid = RoomMembers.Where(a => !Items.Select(b => b.UserId).Contains(a.UserId)).ToList();
                 // Puts members whose meetRole is not 6 first. The returned list is that order cut
                 // to the current page.
-                var tmpItemALL = RoomMembers.OrderByDescending(RoomMembers => RoomMembers.Member.meetRole != 6);
+                var orderedMembers = RoomMembers.OrderByDescending(member => member.Member.meetRole != (int)CustomMembers.Compere);
                 
                 
                 //通过index计算出应该展示的　RoomMember　并且　Skip(PageIndex * PageSize) 　这里来控制页数切换
-                var tmpItem = tmpItemALL.Skip(PageIndex * PageSize).Take(PageSize);
-                tmpRemove.AddRange(tmpItem);
+                var pageSlice = orderedMembers.Skip(PageIndex * PageSize).Take(PageSize);
+                pageMembers.AddRange(pageSlice);
 
 
                 
                 //遍历不在面板上的成员RemovALL，判断是否是本人，将他们加入Items中
                 // Only those on the current page's slice are added.
-                foreach (var item in tmpItem.Intersect(RemovALL))
+                foreach (var item in pageSlice.Intersect(membersNotInGrid))
                 {
 
                     if (item != null)
@@ -619,7 +613,7 @@ namespace TalviRix.Client
 
             }
 
-            return tmpRemove;
+            return pageMembers;
         }
 
 
@@ -630,10 +624,9 @@ namespace TalviRix.Client
         {
             try
             {
-                var tmp = await httpAccessor.MeetSelectSecretaryAsync(httpAccessor.Meeting?.MeetId);//把所有成员拿下来的一个函数所有改变成调用MeetSelectSecretaryAsync,拿下来后放到httpAccessor.MeetUserMembers中
+                await httpAccessor.MeetSelectSecretaryAsync(httpAccessor.Meeting?.MeetId);//把所有成员拿下来的一个函数所有改变成调用MeetSelectSecretaryAsync,拿下来后放到httpAccessor.MeetUserMembers中
                                                                                                     //至此httpAccessor.MeetUserMembers已改变成最新的会议成员
 
-                _ = tmp;
                 
                 if (e.IsLocal)
                 {
@@ -659,7 +652,7 @@ namespace TalviRix.Client
                             viewItem.IsMicOn = myVideoItem.IsMicOn;
                             viewItem.IsCameraOn = myVideoItem.IsCameraOn;
                             viewItem.IsAssistant = myVideoItem.IsAssistant;
-                            if (viewItem.Member.meetRole == 6)
+                            if (viewItem.Member.meetRole == (int)CustomMembers.Compere)
                             {
                                 viewItem.IsAssistant = true;
                             }
@@ -683,7 +676,7 @@ namespace TalviRix.Client
 
                             viewItem.Member = guest;
                             viewItem.IsLocal = e.IsLocal;
-                            if (viewItem.Member.meetRole == 6)
+                            if (viewItem.Member.meetRole == (int)CustomMembers.Compere)
                             {
                                 viewItem.IsAssistant = true;
                             }
@@ -697,13 +690,13 @@ namespace TalviRix.Client
                         if (willRemove != null) RoomMembers.Remove(willRemove);
 
 
-                        var tmpItem = Items.FirstOrDefault(dd => dd.UserId == e.UserId);//判断Items Count项里是否有会议成员
-                        if (tmpItem != null)
+                        var leavingTile = Items.FirstOrDefault(dd => dd.UserId == e.UserId);//判断Items Count项里是否有会议成员
+                        if (leavingTile != null)
                         {
                             // Releases the video before closing the tile, because DeactivateItem
                             // with close removes it from Items.
-                            tmpItem.UninitVideo();
-                            DeactivateItem(tmpItem, true);
+                            leavingTile.UninitVideo();
+                            DeactivateItem(leavingTile, true);
                         }
 
                         // If the departure empties a page past the first, go back one page.
@@ -776,10 +769,10 @@ namespace TalviRix.Client
             }
         }
 
-        private IDisposable ConnectMaterialsList()
+        private IDisposable ConnectRoomMembersList()
         {
-            return materialsCache.Connect()
-                .Sort(SortExpressionComparer<MultiVideoItemViewModel>.Ascending(dd => !(dd.Member.meetRole == 6)))//协助者排在前面
+            return roomMembersCache.Connect()
+                .Sort(SortExpressionComparer<MultiVideoItemViewModel>.Ascending(dd => !(dd.Member.meetRole == (int)CustomMembers.Compere)))//协助者排在前面
                 .Bind(RoomMembers)
                 .Subscribe();
         }
