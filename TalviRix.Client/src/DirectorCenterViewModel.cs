@@ -206,7 +206,7 @@ namespace TalviRix.Client
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void ObsDirectorAccessor_mErrorCode(object sender, stPushStreamMsg_Push_Reveice e)
+        private void ObsDirectorAccessor_ObsPushChanged(object sender, stPushStreamMsg_Push_Reveice e)
         {
             // Only ERR_BIND_WINDOW recovers by itself: the preview window is sent again. The other
             // errors only tell the user. Unlisted codes are ignored.
@@ -244,20 +244,16 @@ namespace TalviRix.Client
             if (handle == null) return;
             RECT outRect = new RECT();
 
-            IntPtr Hwnd = handle.Value;
-            ObsDirectorAccessor.GetWindowRect(Hwnd, ref outRect);
+            IntPtr hwnd = handle.Value;
+            ObsDirectorAccessor.GetWindowRect(hwnd, ref outRect);
 
             int width = outRect.Right - outRect.Left;
             int height = outRect.Bottom - outRect.Top;
 
-            int x = outRect.Left;
-            int y = outRect.Top;
-
-
             // The handle travels as a 32-bit int in the command.
-            int num = (int)Hwnd;
+            int handleValue = (int)hwnd;
 
-            obsDirectorAccessor.UdpSendPVW(num, width, height, stPushStreamMsg_Push_Req.enum_PushStreamCommandID.PUSH_PVW);
+            obsDirectorAccessor.UdpSendPVW(handleValue, width, height, stPushStreamMsg_Push_Req.enum_PushStreamCommandID.PUSH_PVW);
         }
 
 
@@ -273,10 +269,10 @@ namespace TalviRix.Client
             // built inside ViewLoaded and not straight after ShowWindow. The handler of an earlier
             // view load is replaced, so one inject is built per expansion load.
             LiveStreamExpansionScreen.ViewLoaded -= liveStreamExpansionViewLoaded;
-            liveStreamExpansionViewLoaded = (ss, ee) =>
+            liveStreamExpansionViewLoaded = (sender, args) =>
             {
 
-                liveStreamExpansionInject = new LiveStreamExpansionInject(dcv, ee.View);
+                liveStreamExpansionInject = new LiveStreamExpansionInject(dcv, args.View);
                 liveStreamExpansionInject.Connect();
 
 
@@ -351,7 +347,7 @@ namespace TalviRix.Client
             this.ActivateAll(RealtimeScreen, ChatScreen, AttendeesScreen, MaterialScreen);
             // Subscribed on every activation and unsubscribed on deactivation, so error messages
             // are only handled while this screen is active.
-            obsDirectorAccessor.ObsPushChanged += ObsDirectorAccessor_mErrorCode;
+            obsDirectorAccessor.ObsPushChanged += ObsDirectorAccessor_ObsPushChanged;
         }
         protected override void OnDeactivate(bool close)
         {
@@ -362,7 +358,7 @@ namespace TalviRix.Client
 
             // 关闭接收线程
             ObsDirectorAccessor.threadReceive.Abort();
-            obsDirectorAccessor.ObsPushChanged -= ObsDirectorAccessor_mErrorCode;
+            obsDirectorAccessor.ObsPushChanged -= ObsDirectorAccessor_ObsPushChanged;
             DestoryNAudio();
             // The expansion windows are only closed when the console itself closes. A plain
             // deactivation leaves them open.
@@ -382,8 +378,8 @@ namespace TalviRix.Client
         public override async void CanClose(Action<bool> callback)
         {
             // A close the code forces itself (CloseWithoutHint) goes ahead; otherwise only when the user confirms.
-            var wr = CloseWithoutHint || await windowAccessor.ConfirmAsync("是否要退出会议？一些操作可能不会被保存。", "退出", MessageBoxImage.None);
-            callback?.Invoke(wr);
+            var canClose = CloseWithoutHint || await windowAccessor.ConfirmAsync("是否要退出会议？一些操作可能不会被保存。", "退出", MessageBoxImage.None);
+            callback?.Invoke(canClose);
         }
 
         #endregion
@@ -449,7 +445,7 @@ namespace TalviRix.Client
                 // from another folder makes this check fail.
                 string path= System.IO.Path.Combine(Environment.CurrentDirectory, @"ObsPushs\ObsPush\bin\64bit\TalviRixObsPush.exe");
 
-            string exdir = System.IO.Path.Combine(Environment.CurrentDirectory, @"ObsPushs\ObsPush\bin\64bit");
+            string workingDirectory = System.IO.Path.Combine(Environment.CurrentDirectory, @"ObsPushs\ObsPush\bin\64bit");
 
             if (!System.IO.File.Exists(path))
             {
@@ -459,13 +455,13 @@ namespace TalviRix.Client
 
             //判断是否已经启动
 
-            var myProcess = System.Diagnostics.Process.GetProcesses();
+            var processes = System.Diagnostics.Process.GetProcesses();
 
             // Only one helper instance is kept: if a process with that exact name exists, nothing
             // is started.
-            for (int i = 0; i < myProcess.GetLength(0); i++)
+            for (int i = 0; i < processes.GetLength(0); i++)
             {
-                if (myProcess[i].ProcessName.Equals("TalviRixObsPush"))
+                if (processes[i].ProcessName.Equals("TalviRixObsPush"))
                 {
                     return;
                 }
@@ -475,7 +471,7 @@ namespace TalviRix.Client
                 // Verb has an effect only when UseShellExecute is true, so with false the helper
                 // starts without elevation and runs hidden.
                 startInfo.UseShellExecute = false;
-            startInfo.WorkingDirectory = exdir;
+            startInfo.WorkingDirectory = workingDirectory;
                 startInfo.CreateNoWindow = true;
                 startInfo.Verb = "runas";
                 Process.Start(startInfo);
@@ -529,15 +525,15 @@ namespace TalviRix.Client
         public  void KillObsPush()
         {
 
-            var myProcess = System.Diagnostics.Process.GetProcesses();
+            var processes = System.Diagnostics.Process.GetProcesses();
 
-            for (int i = 0; i < myProcess.GetLength(0); i++)
+            for (int i = 0; i < processes.GetLength(0); i++)
             {
                 // Matches by substring, unlike the exact check in StartObsPush, so every process
                 // whose name contains the helper name is killed.
-                if (myProcess[i].ProcessName.Contains("TalviRixObsPush"))
+                if (processes[i].ProcessName.Contains("TalviRixObsPush"))
                 {
-                    myProcess[i].Kill();
+                    processes[i].Kill();
                 }
             }
         }
