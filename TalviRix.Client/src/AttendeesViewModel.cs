@@ -128,8 +128,7 @@ namespace TalviRix.Client
         {
             try
             {
-                var mid = httpAccessor.Meeting?.MeetId;
-                var mmbers = await httpAccessor.MeetSelectSecretaryAsync(mid);
+                await httpAccessor.MeetSelectSecretaryAsync(httpAccessor.Meeting?.MeetId);
                 if(e.IsLocal)
                 {
                     if(e.State)
@@ -290,13 +289,13 @@ namespace TalviRix.Client
             // this always returns true.
             screen.SubmitContinue = async () =>
             {
-                var talviRix = new TalviRix_NickName()
+                var nickName = new TalviRix_NickName()
                 {
                     MeetId = httpAccessor.Meeting.MeetId,
                     MeetingNickName = screen.Text,
                     GuestGuid = attendee.MemberId,
                 };
-                var res = await httpAccessor.UpdateUserMeetingNickNameAsync(talviRix);
+                var res = await httpAccessor.UpdateUserMeetingNickNameAsync(nickName);
                 if(res)
                 {
                     httpAccessor.WsSendAllUpdateReName(CustomCommand.GuestModifyName, attendee.MemberId, screen.Text);
@@ -322,23 +321,23 @@ namespace TalviRix.Client
         {
             try
             {
-                var ol = AttendeeModels;
-                var oldTop = ol.FirstOrDefault();
+                var attendees = AttendeeModels;
+                var oldTop = attendees.FirstOrDefault();
                 if(oldTop == null || newTop == null || oldTop == newTop)
                     return;
 
-                var tindex = ol.IndexOf(newTop);
+                var newTopIndex = attendees.IndexOf(newTop);
                 AttendeeModel prev = null;
-                var pindex = tindex - 1;
-                if(!(pindex < 0))
+                var prevIndex = newTopIndex - 1;
+                if(!(prevIndex < 0))
                 {
-                    prev = ol[pindex];
+                    prev = attendees[prevIndex];
                 }
                 AttendeeModel next = null;
-                var nindex = tindex + 1;
-                if(nindex < ol.Count)
+                var nextIndex = newTopIndex + 1;
+                if(nextIndex < attendees.Count)
                 {
-                    next = ol[nindex];
+                    next = attendees[nextIndex];
                 }
 
                 // Example with order A,B,C,D and C moved up: A points to C, C becomes the head,
@@ -356,7 +355,7 @@ namespace TalviRix.Client
                 await httpAccessor.Guest1SetTopAsync(mid, oldTop.MemberId, prev?.MemberId, newTop.MemberId, next?.MemberId);
                 httpAccessor.WsSendAllGuestTop(newTop.MemberId);
                 // Only OrderIndex is rewritten. The collection itself keeps its insertion order.
-                SortAndSetIndexTrtc(ol);
+                SortAndSetIndexTrtc(attendees);
             }
             catch(Exception ex)
             {
@@ -423,27 +422,27 @@ namespace TalviRix.Client
             if(topId == null)
                 return;
 
-            var ol = AttendeeModels;
-            var newTop = ol.FirstOrDefault(dd => dd.MemberId == topId);
-            var oldTop = ol.FirstOrDefault();
+            var attendees = AttendeeModels;
+            var newTop = attendees.FirstOrDefault(dd => dd.MemberId == topId);
+            var oldTop = attendees.FirstOrDefault();
             if(oldTop == null || newTop == null)
                 return;
 
             if(oldTop == newTop)
                 return;
 
-            var tindex = ol.IndexOf(newTop);
+            var newTopIndex = attendees.IndexOf(newTop);
             AttendeeModel prev = null;
-            var pindex = tindex - 1;
-            if(!(pindex < 0))
+            var prevIndex = newTopIndex - 1;
+            if(!(prevIndex < 0))
             {
-                prev = ol[pindex];
+                prev = attendees[prevIndex];
             }
             AttendeeModel next = null;
-            var nindex = tindex + 1;
-            if(nindex < ol.Count)
+            var nextIndex = newTopIndex + 1;
+            if(nextIndex < attendees.Count)
             {
-                next = ol[nindex];
+                next = attendees[nextIndex];
             }
 
             oldTop.MeetOrder = newTop.MemberId;
@@ -453,7 +452,7 @@ namespace TalviRix.Client
                 next.MeetOrder = prev.MemberId;
             }
 
-            SortAndSetIndexTrtc(ol);
+            SortAndSetIndexTrtc(attendees);
         }
 
         /// <summary>
