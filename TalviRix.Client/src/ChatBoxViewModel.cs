@@ -214,7 +214,7 @@ namespace TalviRix.Client
             {
                 Interval = TimeSpan.FromSeconds(1),
             };
-            TimerRelease.Tick += (a, b) =>
+            TimerRelease.Tick += (sender, e) =>
             {
                 TickCount++;
                 // With the default NoSpeakingTime of 10 and a 1 second interval, sending is
@@ -250,16 +250,16 @@ namespace TalviRix.Client
         /// <summary>
         /// 撤回
         /// </summary>
-        /// <param name="oo"></param>
+        /// <param name="message"></param>
         /// <returns></returns>
-        public async Task Withdraw(SendMessageInfo oo)
+        public async Task Withdraw(SendMessageInfo message)
         {
             // MessageSeqId is held as a string, so Convert.ToInt32 throws on text that is not a
             // number or is out of Int32 range. It returns 0 for null.
             TalviRix_IM_GroupUndo rq = new TalviRix_IM_GroupUndo
             {
                 GroupId = Meeting.IMGroupId,
-                MessageSeq = Convert.ToInt32(oo.MessageSeqId)
+                MessageSeq = Convert.ToInt32(message.MessageSeqId)
             };
 
             await httpAccessor.GroupUndoAsync(rq);
@@ -267,11 +267,11 @@ namespace TalviRix.Client
         /// <summary>
         /// 禁言
         /// </summary>
-        /// <param name="oo"></param>
+        /// <param name="message"></param>
         /// <returns></returns>
-        public async Task NoSpeaking(SendMessageInfo oo, int time)
+        public async Task NoSpeaking(SendMessageInfo message, int time)
         {
-            if (oo == null)
+            if (message == null)
                 return;
 
             if (time <= 0)
@@ -282,14 +282,14 @@ namespace TalviRix.Client
             TalviRix_IM_GroupBanned rq = new TalviRix_IM_GroupBanned
             {
                 GroupId = Meeting.IMGroupId,
-                Account = oo.GuId_Message_Sender,
+                Account = message.GuId_Message_Sender,
                 ShutUpTime = time
             };
             // The websocket push is sent only after the server ban call returns without throwing,
             // so the muted client is not told about a ban that failed.
             await httpAccessor.GroupBannedAsync(rq);
             //websocket禁言推送
-            httpAccessor.WsSendUserShutUp(oo.GuId_Message_Sender, CustomCommand.ShutUp);
+            httpAccessor.WsSendUserShutUp(message.GuId_Message_Sender, CustomCommand.ShutUp);
         }
         /// <summary>
         /// 解除禁言
@@ -321,15 +321,15 @@ namespace TalviRix.Client
         {
             //每点击一次需要先清空之前添加的
             ExpressionList.Clear();
-            FileInfo[] fileinfo;
+            FileInfo[] files;
             // Emoji images are read from Resources\emo beside the executable. The tooltip is the
             // file name without its last extension, so a file with no dot makes Remove(-1) throw.
             string path = AppDomain.CurrentDomain.BaseDirectory + "Resources\\emo";
             DirectoryInfo theFoder = new DirectoryInfo(path);
             if (theFoder.Exists)
             {
-                fileinfo = theFoder.GetFiles();
-                foreach (FileInfo fileInfo in fileinfo)
+                files = theFoder.GetFiles();
+                foreach (FileInfo fileInfo in files)
                 {
                     Expression expression = new Expression
                     {
@@ -373,8 +373,8 @@ namespace TalviRix.Client
             };
             // Only the first element is looked at. Image or other element types are not added
             // here, because ImgSending already adds the image locally.
-            var a = message.Message_Elem_Array.FirstOrDefault();
-            TextElem textElem = a as TextElem;
+            var firstElem = message.Message_Elem_Array.FirstOrDefault();
+            TextElem textElem = firstElem as TextElem;
             if (textElem != null)
             {
                 sendMessageInfo.SendTaskMessage = textElem.Text_Elem_Content;
@@ -393,10 +393,6 @@ namespace TalviRix.Client
             // Only the first entry's message_locator_seq is used. Its first local message with a
             // matching sequence is removed from the list.
             var messInfoSeq = jarr[0]["message_locator_seq"].ToString();
-            SendMessageInfo sendMessageInfo = new SendMessageInfo
-            {
-                MessageSeqId=messInfoSeq
-            };
             Messages.Where(x => x.MessageSeqId == messInfoSeq).ForFirst(s => Messages.Remove(s));
         }
         /// <summary>
@@ -436,14 +432,14 @@ namespace TalviRix.Client
                 }
                 // The sender's nickname comes from the meeting member list when the sender is found
                 // there. Otherwise the IM profile nickname is used.
-                var crrr = (from n in MeetUserMembers
+                var senderMembers = (from n in MeetUserMembers
                             where n.MeetMembersId == userguid.ToString()
                             select new Models.ChatBoxImMeetingMember(n));
-                var cslll = crrr.FirstOrDefault();
+                var senderMember = senderMembers.FirstOrDefault();
                 string nickname;
-                if (cslll != null)
+                if (senderMember != null)
                 {
-                    nickname = cslll.NickName;
+                    nickname = senderMember.NickName;
                 }
                 else
                 {
@@ -464,20 +460,20 @@ namespace TalviRix.Client
         /// <summary>
         /// 图片发送
         /// </summary>
-        /// <param name="o"></param>
-        public void ImgSending(Expression o)
+        /// <param name="expression"></param>
+        public void ImgSending(Expression expression)
         {
             try
             {
                 string meetingGuid = Meeting.IMGroupId;
                 // The image is added to the list locally whatever m_Result reports, and it has no
                 // MessageSeqId, so it cannot be recalled or removed by the failure callback.
-                TImSdk.DoTIMResult m_Result = TImSdk.TImSdkService.GetInstance.TIMMsgSendImageMsg(meetingGuid, TIMConvType.TIM_CONV_TYPE_GROUP, o.ExpressionPath, 0);
+                TImSdk.DoTIMResult m_Result = TImSdk.TImSdkService.GetInstance.TIMMsgSendImageMsg(meetingGuid, TIMConvType.TIM_CONV_TYPE_GROUP, expression.ExpressionPath, 0);
                 SendMessageInfo sendMessageInfo = new SendMessageInfo
                 {
                     NickName = MeetMember.meetName,
                     Location = CustomLocation.Right.ToString(),
-                    TaskImage = o.ExpressionPath,
+                    TaskImage = expression.ExpressionPath,
                 };
                 Messages.Add(sendMessageInfo);
                 ExpressionSwitch = false;
