@@ -70,18 +70,18 @@ namespace TalviRix.Client
         /// Takes the role ComboBox and the number TextBox themselves, so passing any other control
         /// type throws an InvalidCastException on the casts below.
         /// </summary>
-        public async Task Submit(object meetRole, object meetName)
+        public async Task Submit(object roleControl, object phoneControl)
         {
             // Clears the previous message first so a stale error does not outlive a successful
             // add.
             this.ErrorMessage = string.Empty;
-            var combomeetRole = (ComboBox)meetRole;
-            var combomeetName = (TextBox)meetName;
-            var _meetRole= combomeetRole.SelectedValue;
-            var _meetName= combomeetName.Text;
+            var roleComboBox = (ComboBox)roleControl;
+            var phoneTextBox = (TextBox)phoneControl;
+            var role= roleComboBox.SelectedValue;
+            var phone= phoneTextBox.Text;
             // The role is checked before the number, so with both missing only the role message is
             // shown.
-            var (result, errMsg) = ValidatePhone(_meetName, _meetRole);
+            var (result, errMsg) = ValidatePhone(phone, role);
             if (!result)
             {
                 this.ErrorMessage = errMsg;
@@ -89,19 +89,19 @@ namespace TalviRix.Client
                 return;
             }
 
-            SelectUserPhoneInfo _selectUser = new SelectUserPhoneInfo()
+            SelectUserPhoneInfo selectUser = new SelectUserPhoneInfo()
             {
-                UserName = _meetName,
+                UserName = phone,
                 MeetId = talviRix_Meeting.MeetId,
-                meetRole = Convert.ToInt32(_meetRole),
+                meetRole = Convert.ToInt32(role),
                 MeetTitle = talviRix_Meeting.MeetTitle,
                 StartTime =talviRix_Meeting.StartTime
             };
 
-            var ss = await httpAccessor.SelectUserRegisterAsync(_selectUser);
+            var response = await httpAccessor.SelectUserRegisterAsync(selectUser);
             // A status code of "0" counts as success; any other code shows the server's message
             // and leaves the list unchanged.
-            if (ss.StatusCode == "0")
+            if (response.StatusCode == "0")
             {
                 // Reloads the whole member list rather than appending, so the list matches what
                 // the server now holds.
@@ -109,7 +109,7 @@ namespace TalviRix.Client
             }
             else
             {
-                ErrorMessage = ss.StatusMessage;
+                ErrorMessage = response.StatusMessage;
                 return;
             }
         }
@@ -122,8 +122,8 @@ namespace TalviRix.Client
         public async Task EndMeeting()
         {
             // The meeting is concluded only when the user confirms; declining makes no request.
-            bool wr=await windowAccessor.ConfirmAsync("确认是否结束会议？会议结束后不可恢复。", "退出");
-            if (wr)
+            bool confirmed=await windowAccessor.ConfirmAsync("确认是否结束会议？会议结束后不可恢复。", "退出");
+            if (confirmed)
             {
                 await httpAccessor.UpdateMeeting(talviRix_Meeting.MeetId, talviRix_Meeting.IMGroupId, CustomMeeting.Conclude);
             }
@@ -160,17 +160,17 @@ namespace TalviRix.Client
         {
             // The list is cleared before the request, so it stays empty if the request throws.
             MyMeetings.Clear();
-            SelectUserPhoneInfo _selectUser = new SelectUserPhoneInfo()
+            SelectUserPhoneInfo selectUser = new SelectUserPhoneInfo()
             {
                 MeetId = talviRix_Meeting.MeetId
             };
-            var info = await httpAccessor.MeetingAuthorizationAsync(_selectUser);
+            var info = await httpAccessor.MeetingAuthorizationAsync(selectUser);
             MyMeetings.AddRange(info);
         }
 
-        public async Task DeleteMeetingAssistant(TalviRix_MeetingMembersInfo _MeetingMembersInfo)
+        public async Task DeleteMeetingAssistant(TalviRix_MeetingMembersInfo member)
         {
-            var info = await httpAccessor.DeleteUserAssistantAsync(_MeetingMembersInfo);
+            var info = await httpAccessor.DeleteUserAssistantAsync(member);
             if (info.StatusCode == "0")
             {
                 await TryLoad();
@@ -181,9 +181,9 @@ namespace TalviRix.Client
             }
         }
 
-        public async Task OffOnCombinationStream(TalviRix_MeetingMembersInfo _MeetingMembersInfo)
+        public async Task OffOnCombinationStream(TalviRix_MeetingMembersInfo member)
         {
-            var info = await httpAccessor.UpdateUserAssistantPermissionsStreamAsync(_MeetingMembersInfo);
+            var info = await httpAccessor.UpdateUserAssistantPermissionsStreamAsync(member);
             // On success nothing is reloaded; the bound item keeps whatever state the view gave
             // it.
             if (info.StatusCode == "0")
