@@ -26,8 +26,8 @@ namespace TalviRix.Client
         public AppBootstrapper()
             : base(useApplication: true)
         {
-            AppDomain.CurrentDomain.UnhandledException += (ss, ee) => HandleApplicationException(ee.ExceptionObject as Exception);
-            System.Threading.Tasks.TaskScheduler.UnobservedTaskException += (ss, ee) => HandleApplicationException(ee.Exception);
+            AppDomain.CurrentDomain.UnhandledException += (sender, e) => HandleApplicationException(e.ExceptionObject as Exception);
+            System.Threading.Tasks.TaskScheduler.UnobservedTaskException += (sender, e) => HandleApplicationException(e.Exception);
 
             Initialize();
         }
@@ -131,16 +131,14 @@ namespace TalviRix.Client
 
         protected override object GetInstance(Type service, string key)
         {
-            object instance = (string.IsNullOrEmpty(key)
+            return (string.IsNullOrEmpty(key)
                 ? container.Resolve(service)
                 : container.ResolveKeyed(key, service)) ?? throw new NullReferenceException(string.Format("无法由容器生成实例，可能未注册模块：{0}", service));
-            return instance;
         }
 
         protected override IEnumerable<object> GetAllInstances(Type service)
         {
-            var services = container.Resolve(typeof(IEnumerable<>).MakeGenericType(service)) as IEnumerable<object>;
-            return services;
+            return container.Resolve(typeof(IEnumerable<>).MakeGenericType(service)) as IEnumerable<object>;
         }
 
         protected override void BuildUp(object instance)
