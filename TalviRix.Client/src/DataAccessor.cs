@@ -13,45 +13,43 @@ namespace TalviRix.Client
 
         private static readonly string connect_string = $"Filename={db_file}; Password={Bag.AppId}";
 
-        public ILiteDbEntity FindOne<ILiteDbEntity>(ObjectId id = null)
+        public TEntity FindOne<TEntity>(ObjectId id = null)
         {
             using (var db = new LiteDatabase(connect_string))
             {
-                var document = db.GetCollection<ILiteDbEntity>();
+                var collection = db.GetCollection<TEntity>();
 
                 return (id == null
-                    ? document.FindAll().FirstOrDefault()
-                    : document.FindById(id));
+                    ? collection.FindAll().FirstOrDefault()
+                    : collection.FindById(id));
             }
         }
 
-        public IReadOnlyCollection<ILiteDbEntity> FindAll<ILiteDbEntity>()
+        public IReadOnlyCollection<TEntity> FindAll<TEntity>()
         {
             using (var db = new LiteDatabase(connect_string))
             {
-                ILiteDbEntity[] items = db.GetCollection<ILiteDbEntity>().FindAll().ToArray();
-
-                return items;
+                return db.GetCollection<TEntity>().FindAll().ToArray();
             }
         }
 
         // A list or array is no ILiteDbMember, so it binds to the overload below.
-        public bool Upsert<ILiteDbEntity>(ILiteDbEntity entity) where ILiteDbEntity : Models.ILiteDbMember
+        public bool Upsert<TEntity>(TEntity entity) where TEntity : Models.ILiteDbMember
         {
             using (var db = new LiteDatabase(connect_string))
             {
-                var document = db.GetCollection<ILiteDbEntity>();
-                return document.Upsert(entity);
+                var collection = db.GetCollection<TEntity>();
+                return collection.Upsert(entity);
             }
         }
 
 
-        public void Upsert<ILiteDbEntity>(IEnumerable<ILiteDbEntity> entities)
+        public void Upsert<TEntity>(IEnumerable<TEntity> entities)
         {
             using (var db = new LiteDatabase(connect_string))
             {
-                var document = db.GetCollection<ILiteDbEntity>();
-                document.Upsert(entities);
+                var collection = db.GetCollection<TEntity>();
+                collection.Upsert(entities);
             }
         }
 
@@ -61,9 +59,7 @@ namespace TalviRix.Client
             {
                 var collection = db.GetCollection<TEntity>();
 
-                var n = collection.Delete(docId);
-
-                return n;
+                return collection.Delete(docId);
             }
         }
 
@@ -71,11 +67,9 @@ namespace TalviRix.Client
         {
             using (var db = new LiteDatabase(connect_string))
             {
-                var collections = db.GetCollection<T>();
+                var collection = db.GetCollection<T>();
 
-                var where = collections.Query().Where(predicate).ToArray();
-
-                return where;
+                return collection.Query().Where(predicate).ToArray();
             }
         }
     }
