@@ -73,8 +73,7 @@ namespace TalviRix.Client
         /// </summary>
         protected override MaterialViewModel CloneProtected()
         {
-            var result = lifetimeScope.Resolve<ImageMaterialViewModel>();
-            return result;
+            return lifetimeScope.Resolve<ImageMaterialViewModel>();
         }
 
         public override string Key
