@@ -28,7 +28,7 @@ namespace TalviRix.Client
         private readonly IWindowManager windowManager;
         private readonly HttpAccessor httpAccessor;
         private readonly WindowAccessor windowAccessor;
-        private List<TalviRix_EvenMichaelInfo> _mSC_EvenMichaelInfos = new List<TalviRix_EvenMichaelInfo>();
+        private List<TalviRix_EvenMichaelInfo> _evenMichaelInfos = new List<TalviRix_EvenMichaelInfo>();
         private BindableCollection<TalviRix_EvenMichaelInfo> _myMeetings = new BindableCollection<TalviRix_EvenMichaelInfo>();
 
         public EvenMichaelPersonnelViewModel(IWindowManager windowManager, HttpAccessor httpAccessor, WindowAccessor windowAccessor)
@@ -48,14 +48,14 @@ namespace TalviRix.Client
         /// </summary>
         public int EvenMichaelCount => MyMeetings.Count;
 
-        public List<TalviRix_EvenMichaelInfo> mSC_EvenMichaelInfos
+        public List<TalviRix_EvenMichaelInfo> EvenMichaelInfos
         {
-            get => _mSC_EvenMichaelInfos;
+            get => _evenMichaelInfos;
             set
             {
-                if (Equals(mSC_EvenMichaelInfos, value)) return;
-                _mSC_EvenMichaelInfos = value;
-                OnPropertyChanged(new PropertyChangedEventArgs(nameof(mSC_EvenMichaelInfos)));
+                if (Equals(EvenMichaelInfos, value)) return;
+                _evenMichaelInfos = value;
+                OnPropertyChanged(new PropertyChangedEventArgs(nameof(EvenMichaelInfos)));
                 // The view lists MyMeetings, so the server's requests replace its rows.
                 MyMeetings.Clear();
                 MyMeetings.AddRange(value);
@@ -77,30 +77,30 @@ namespace TalviRix.Client
         /// <summary>
         /// Matches by Id; a request not in the list gives null and the status assignment throws.
         /// </summary>
-        public void ConsentMichael(TalviRix_EvenMichaelInfo mSC_EvenMichaelInfo)
+        public void ConsentMichael(TalviRix_EvenMichaelInfo request)
         {
-            TalviRix_EvenMichaelInfo oo = MyMeetings.Where(x => x.Id == mSC_EvenMichaelInfo.Id).FirstOrDefault();
+            TalviRix_EvenMichaelInfo listed = MyMeetings.Where(x => x.Id == request.Id).FirstOrDefault();
 
-            oo.EvenCheckStatus = CustomEvenStatus.正常;
-            oo.EvenStatus = 1;
+            listed.EvenCheckStatus = CustomEvenStatus.正常;
+            listed.EvenStatus = 1;
         }
 
-        public async void RefuseMichael(TalviRix_EvenMichaelInfo mSC_EvenMichaelInfo)
+        public async void RefuseMichael(TalviRix_EvenMichaelInfo request)
         {
             // The entry leaves the list before the server call, so a failed delete still hides it
             // locally.
-            MyMeetings.Remove(mSC_EvenMichaelInfo);
-            mSC_EvenMichaelInfo.EvenCheckStatus = CustomEvenStatus.拒绝接受;
+            MyMeetings.Remove(request);
+            request.EvenCheckStatus = CustomEvenStatus.拒绝接受;
 
-            await this.httpAccessor.DeleteLinkTheMicMeetingsAsync(mSC_EvenMichaelInfo);
+            await this.httpAccessor.DeleteLinkTheMicMeetingsAsync(request);
         }
 
-        public async void HangUpSeting(TalviRix_EvenMichaelInfo mSC_EvenMichaelInfo)
+        public async void HangUpSeting(TalviRix_EvenMichaelInfo request)
         {
-            MyMeetings.Remove(mSC_EvenMichaelInfo);
-            mSC_EvenMichaelInfo.EvenCheckStatus = CustomEvenStatus.挂起设置;
+            MyMeetings.Remove(request);
+            request.EvenCheckStatus = CustomEvenStatus.挂起设置;
 
-            await this.httpAccessor.DeleteLinkTheMicMeetingsAsync(mSC_EvenMichaelInfo);
+            await this.httpAccessor.DeleteLinkTheMicMeetingsAsync(request);
         }
 
 

@@ -910,7 +910,7 @@ namespace TalviRix.Client
             var value = await httpAccessor.SelectLinkTheMicMeetingsAsync(httpAccessor.Meeting.MeetId);
             // This replaces the selection window's list with the one the server returned for this
             // meeting.
-            MichaelPersonnelScreen.mSC_EvenMichaelInfos = value;
+            MichaelPersonnelScreen.EvenMichaelInfos = value;
         }
 
         protected override async void OnViewLoaded(object view)

@@ -367,7 +367,7 @@ namespace TalviRix.Tests.Jobs
             var count = -1;
             list.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(list.EvenMichaelCount)) count = list.EvenMichaelCount; };
             // LiveBroadcastViewModel.LoadMeetingsAsync, run when the host opens the list.
-            list.mSC_EvenMichaelInfos = await room.Host.SelectLinkTheMicMeetingsAsync(room.Meeting.MeetId);
+            list.EvenMichaelInfos = await room.Host.SelectLinkTheMicMeetingsAsync(room.Meeting.MeetId);
             Assert.Contains(list.MyMeetings, m => m.EvenPhone == phone);
             Assert.Equal(list.MyMeetings.Count, count);
         }
