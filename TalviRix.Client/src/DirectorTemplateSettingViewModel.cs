@@ -76,7 +76,7 @@ namespace TalviRix.Client
         /// <returns></returns>
         public async Task Submit()
         {
-            var tmp = Template.Template;
+            var template = Template.Template;
             try
             {
                 // Only custom templates are uploaded to the server. For other templates, only the
@@ -95,14 +95,14 @@ namespace TalviRix.Client
                             throw new Exception("文件太大，请限制在2M内。");
 
                         TemplateImageInfo resp = await httpAccessor.AddTemplateImageAsync(fi.FullName);
-                        tmp.BackgroundImage = resp.ImageUrl;
+                        template.BackgroundImage = resp.ImageUrl;
                     }
                     else
                     {
                         // An empty path clears the background on the server.
-                        tmp.BackgroundImage = null;
+                        template.BackgroundImage = null;
                     }
-                    await httpAccessor.UpdateTemplateElement(tmp);
+                    await httpAccessor.UpdateTemplateElement(template);
                 }
                 Template.BackgroundPictureFile = PictureFile;
                 TryClose();
@@ -115,9 +115,9 @@ namespace TalviRix.Client
             }
         }
         /// <summary>
-        /// 提交方法222
+        /// 提交方法
         /// </summary>
-        public void Submit222()
+        public void SubmitWithoutUpload()
         {
             Template.BackgroundPictureFile = PictureFile;
             TryClose();
