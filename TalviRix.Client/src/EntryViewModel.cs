@@ -60,15 +60,15 @@ namespace TalviRix.Client
         /// The caller supplies this; returning false keeps the dialog open, for example after a
         /// failed save.
         /// </summary>
-        private Func<Task<bool>> _toSubmit;
+        private Func<Task<bool>> _submitContinue;
 
         public Func<Task<bool>> SubmitContinue
         {
-            get => _toSubmit;
+            get => _submitContinue;
             set
             {
                 if (Equals(SubmitContinue, value)) return;
-                _toSubmit = value;
+                _submitContinue = value;
                 OnPropertyChanged(new PropertyChangedEventArgs(nameof(SubmitContinue)));
             }
         }
