@@ -76,10 +76,10 @@ namespace TalviRix.Client
         /// </summary>
         public void Submit()
         {
-            var mteInfo = $"会议主题:{MeetTitle}{Environment.NewLine}会议号:{MeetRoomNo}{Environment.NewLine}密码:{MeetPwd}{Environment.NewLine}时间:{MeetTime}{Environment.NewLine}下载地址:{DownLoadUrl}";
+            var invitation = $"会议主题:{MeetTitle}{Environment.NewLine}会议号:{MeetRoomNo}{Environment.NewLine}密码:{MeetPwd}{Environment.NewLine}时间:{MeetTime}{Environment.NewLine}下载地址:{DownLoadUrl}";
             // Clipboard access needs the UI thread, and it can throw if another process holds the
             // clipboard, in which case the dialog stays open.
-            Clipboard.SetDataObject(mteInfo);
+            Clipboard.SetDataObject(invitation);
             TryClose();
         }
     }

@@ -151,9 +151,9 @@ namespace TalviRix.Client
                 {
                     await this.httpAccessor.MeetSelectSecretaryAsync(data.CasualMeetId);
 
-                    TalviRix_Meeting metting = await this.httpAccessor.GetMeetingAsync(data.CasualMeetId);
+                    TalviRix_Meeting meeting = await this.httpAccessor.GetMeetingAsync(data.CasualMeetId);
 
-                    TalviRix_MeetingMembersInfo info = await this.httpAccessor.JoinMeetingAsync(metting);
+                    TalviRix_MeetingMembersInfo info = await this.httpAccessor.JoinMeetingAsync(meeting);
 
                     // The same role-to-view mapping as IntoMeetingViewModel. This path does not
                     // check for an already open room.
