@@ -46,11 +46,11 @@ namespace TalviRix.Client
             double width = First.ActualWidth;
             double height = First.ActualHeight;
 
-            double width1 = height * ratio;
-            if (width > width1)
+            double widthAtRatio = height * ratio;
+            if (width > widthAtRatio)
             {
                 Second.Height = height;
-                Second.Width = width1;
+                Second.Width = widthAtRatio;
             }
             else
             {

@@ -138,8 +138,8 @@ namespace TalviRix.Client
             CurrentTemplate = template;
             this.DeactivateAll<MaterialViewModel>(true);
             // 这个克隆的素材怎么活激活状态不了解，卸载掉避免有什么副作用
-            var mas = materials.Select(dd => dd.Clone() as MaterialViewModel);
-            this.ActivateAll(mas);
+            var clones = materials.Select(dd => dd.Clone() as MaterialViewModel);
+            this.ActivateAll(clones);
 
 
             // 播放音乐/视频等
