@@ -126,7 +126,7 @@ namespace TalviRix.Client
         {
             if(message != null)
             {
-                if (message.Status == 0)
+                if (message.Status == EvenMichaelNotification.EvenState.Open)
                 {
                     TalviRix_EvenMichaelInfo user = new TalviRix_EvenMichaelInfo();
                     user.EvenName = message.EvenName;
